@@ -1,0 +1,4 @@
+/// <summary>
+/// A parameterless callback, so handlers get no connection details.
+/// </summary>
+public delegate void Connected();

@@ -1,0 +1,13 @@
+using Engine.Common;
+using Engine.Common.AppEvents.GameEvents;
+using Engine.UnityEngine;
+
+using UnityEngine;
+
+/// <summary>
+/// Holds only the damage value; no behaviour lives here.
+/// </summary>
+public class MachineGunAmmo : MonoBehaviour
+{
+    public float damage = 5;
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the add-points pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodAddPoints : PlayerModifierPowerupLikelihood { }

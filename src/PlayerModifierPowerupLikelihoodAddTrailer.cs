@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the add-trailer pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodAddTrailer : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the bomb pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodBomb : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the brick wall pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodBrickWall : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the player's favourite pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodFavourite : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the flash pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodFlash : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the gun pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodGun : PlayerModifierPowerupLikelihood { }

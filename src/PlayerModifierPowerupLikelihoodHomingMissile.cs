@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the homing missile pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodHomingMissile : PlayerModifierPowerupLikelihood { }

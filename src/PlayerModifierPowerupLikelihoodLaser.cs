@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the laser pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodLaser : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the mine pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodMine : PlayerModifierPowerupLikelihood { }

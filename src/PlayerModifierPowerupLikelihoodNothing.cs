@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance of getting nothing.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodNothing : PlayerModifierPowerupLikelihood { }

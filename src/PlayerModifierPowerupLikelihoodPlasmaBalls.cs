@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the plasma balls pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodPlasmaBalls : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the rockets pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodRockets : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the shield pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodShield : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the shocker pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodShocker : PlayerModifierPowerupLikelihood { }

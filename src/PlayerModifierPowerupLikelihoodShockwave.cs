@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the shockwave pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodShockwave : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the speed boost pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodSpeedBoost : PlayerModifierPowerupLikelihood { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Drop chance for the tailgun pickup.
+/// </summary>
+public class PlayerModifierPowerupLikelihoodTailgun : PlayerModifierPowerupLikelihood { }

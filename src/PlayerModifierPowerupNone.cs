@@ -1,0 +1,4 @@
+/// <summary>
+/// Empty pickup whose hooks do nothing.
+/// </summary>
+public class PlayerModifierPowerupNone : PlayerModifierPowerup { }

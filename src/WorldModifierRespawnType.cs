@@ -1,0 +1,10 @@
+using UnityEngine;
+using Newtonsoft.Json.Linq;
+
+[System.Serializable]
+public class WorldModifierRespawnType : GameModifier
+{
+
+    public RespawnType type;
+
+}

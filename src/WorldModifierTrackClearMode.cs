@@ -1,0 +1,12 @@
+using UnityEngine;
+using Newtonsoft.Json.Linq;
+
+/// <summary>
+/// Setting only; not read here.
+/// </summary>
+[System.Serializable]
+public class WorldModifierTrackClearMode : GameModifier
+{
+    public bool clearAfterRound;
+
+}

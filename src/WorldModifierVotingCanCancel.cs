@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets whether a vote can be cancelled.
+/// </summary>
+public class WorldModifierVotingCanCancel : GameModifier {
+	public bool canCancel;
+}

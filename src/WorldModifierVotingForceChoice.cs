@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets whether a choice is forced.
+/// </summary>
+public class WorldModifierVotingForceChoice : GameModifier {
+	public bool forceChoice;
+}
