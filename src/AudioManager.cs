@@ -338,7 +338,7 @@ public class AudioManager : IListenToMainGameEvents
         }
     }
 
-    public void PlayEndBeep(bool fast, float v, float p)
+    public void PlayEndBeep(bool fast, float v = 1f, float p = 1f)
     {
         if (!fast)
         {

@@ -95,7 +95,7 @@ public class CategoryPreset : MonoBehaviour
         {
             // Only fixed (non-random) settings are checked, so a locked modifier reached through a
             // random setting does not lock the preset.
-            if (setting.randomMode == GameModifierRow.RandomMode.Off)
+            if (setting.randomMode == GameModifierRow.RandomMode.NotRandom)
                 if (setting.modifier.modifier == null)
                 {
                     Debug.LogWarning("Modifier link null in game mode " + this);
@@ -154,7 +154,7 @@ public class CategoryPreset : MonoBehaviour
 
                 // In a random preset each non-excluded row is randomised with its own chance, e.g.
                 // a chance of 0.3 randomises that row in about 3 of 10 applications.
-                if (usesRandomModeForAllThatArentExcluded != GameModifierRow.RandomMode.Off &&
+                if (usesRandomModeForAllThatArentExcluded != GameModifierRow.RandomMode.NotRandom &&
                    !row.excludeFromRandom && Random.value < row.chanceOfBeingChosenForRandomInRandomPreset)
                 {
                     row.SetSelectionToRandom(player, usesRandomModeForAllThatArentExcluded, changeMode);

@@ -159,14 +159,14 @@ public class Coin : MonoBehaviour {
 
 		switch (UnitySingleton<CoinManager>.instance.collectMode)
 		{
-			case CoinManager.CoinCollectMode.First:
+			case CoinManager.CollectionMode.FirstPersonCollected:
 				// In First mode one pickup is enough; the second test also lets the coin move when
 				// nobody is alive.
 				if (this.players.Count < 1 && players.Count < GameController.instance.AliveCount())
 					return;
 				break;
 
-			case CoinManager.CoinCollectMode.All:
+			case CoinManager.CollectionMode.EveryoneCollected:
 			default:
 				if (players.Count < GameController.instance.AliveCount())
 					return;

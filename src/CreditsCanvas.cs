@@ -25,7 +25,7 @@ public class CreditsCanvas : UnitySingleton<CreditsCanvas> {
     private void Close() {
         scrolling = false;
         MainMenuCanvas.instance.Back();
-        zoomer.Close();
+        zoomer.Close(true);
     }
 
     private void ResetPosition() {

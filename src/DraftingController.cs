@@ -282,7 +282,7 @@ public class DraftingController : IListenToMainGameEvents
 
     public float GetDistance(Collider origin)
     {
-        int index = GetIndex(origin);
+        int index = System.Array.IndexOf(_colliders, origin);
         if (index == -1)
             return -1;
 

@@ -149,15 +149,15 @@ public class ExplosionUtil : UnitySingletonPersistent<ExplosionUtil> {
 				if (hit.vehicle.player == owner) {
 					// Ownership is vehicle.player == owner. With no owner, every vehicle that has
 					// a player goes through the others rules.
-					if ((instance.ignoreOwnerOverride | options.ignoresOwner).HasFlag(IgnoreMode.Force))
+					if ((instance.ignoreOwnerOverride | options.ignoresOwner).HasFlag(IgnoreMode.IgnoreForce))
 						hit.force = 0;
-					if ((instance.ignoreOwnerOverride | options.ignoresOwner).HasFlag(IgnoreMode.Damage))
+					if ((instance.ignoreOwnerOverride | options.ignoresOwner).HasFlag(IgnoreMode.IgnoreDamage))
 						hit.damage = 0;
 				} else {
 					//This is not the owner, so use the others rules.
-					if ((instance.ignoreOthersOverride | options.ignoresOthers).HasFlag(IgnoreMode.Damage))
+					if ((instance.ignoreOthersOverride | options.ignoresOthers).HasFlag(IgnoreMode.IgnoreDamage))
 						hit.damage = 0;
-					if ((instance.ignoreOthersOverride | options.ignoresOthers).HasFlag(IgnoreMode.Force))
+					if ((instance.ignoreOthersOverride | options.ignoresOthers).HasFlag(IgnoreMode.IgnoreForce))
 						hit.force = 0;
 				}
 			}

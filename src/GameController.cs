@@ -145,7 +145,7 @@ public class GameController : MonoBehaviour
     [HideInInspector]
     public float oldTimeScale;
 
-    public enum State { Splash, TitleSafe, Menu, RoundIntro, Round, RoundScores, MatchScores, PauseMenu, InDialog}
+    public enum State { Unknown, Splash, TitleSafe, Menu, RoundIntro, Round, RoundScores, MatchScores, PauseMenu, InDialog}
     public State state = State.Menu;
 
     bool annoyingCheck;
@@ -416,12 +416,12 @@ public class GameController : MonoBehaviour
             StatusBar.instance.Clear();
             StatusBar.instance.CreateAction(new ActionButton(actions.Pause, StatusBar.instance.resume));
             StatusBar.instance.CreateAction(new ActionButton(actions.Skip));
-            quitButton = StatusBar.instance.CreateAction(new ActionButton(actions.Quit, holdable:true));
+            quitButton = StatusBar.instance.CreateAction(new ActionButton(actions.Quit, isHoldButton:true));
             if (XMBRow.instance.hasWarned)
             {
-                customiseButton = StatusBar.instance.CreateAction(new ActionButton(actions.Customise, holdable: true));
+                customiseButton = StatusBar.instance.CreateAction(new ActionButton(actions.Customise, isHoldButton: true));
             }
-            restartButton = StatusBar.instance.CreateAction(new ActionButton(actions.Restart, holdable: true));
+            restartButton = StatusBar.instance.CreateAction(new ActionButton(actions.Restart, isHoldButton: true));
 
             // A timeScale of 0 is not saved over oldTimeScale, so pausing while already frozen
             // keeps the last real speed to restore on resume.

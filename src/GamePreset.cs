@@ -149,12 +149,12 @@ public class GamePreset : MonoBehaviour
 
                 if (preset.isRandom) randomMode = preset.usesRandomModeForAllThatArentExcluded;
                 categoryID = preset.category.id;
-                if (randomMode == GameModifierRow.RandomMode.None)
+                if (randomMode == GameModifierRow.RandomMode.NotRandom)
                     presetID = preset.id;
             }
             public void Load()
             {
-                if (randomMode == GameModifierRow.RandomMode.None)
+                if (randomMode == GameModifierRow.RandomMode.NotRandom)
                     preset = GameModifierTable.instance.GetCategory(categoryID).GetPreset(presetID);
                 else
                     preset = GameModifierTable.instance.GetCategory(categoryID).GetRandomPreset(randomMode);
@@ -264,7 +264,7 @@ public class GamePreset : MonoBehaviour
         if (modifiersSettings != null)
             foreach (Setting s in modifiersSettings)
             {
-                if (s.randomMode == GameModifierRow.RandomMode.None)
+                if (s.randomMode == GameModifierRow.RandomMode.NotRandom)
                 {
                     if (s.modifier.modifier == null)
                     {
@@ -300,7 +300,7 @@ public class GamePreset : MonoBehaviour
                 row.SetSelectionsToDefault();
                 // In a random preset each non-excluded row is independently randomised with its
                 // own chance, so two applies can differ.
-                if (usesRandomModeForAllThatArentExcluded != GameModifierRow.RandomMode.None && !row.excludeFromRandom && UnityEngine.Random.value < row.chanceOfBeingChosenForRandomInRandomPreset)
+                if (usesRandomModeForAllThatArentExcluded != GameModifierRow.RandomMode.NotRandom && !row.excludeFromRandom && UnityEngine.Random.value < row.chanceOfBeingChosenForRandomInRandomPreset)
                     row.SetSelectionsToRandomMode(usesRandomModeForAllThatArentExcluded);
             }
         }

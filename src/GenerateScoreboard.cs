@@ -443,7 +443,7 @@ public class GenerateScoreboard : IListenToMainGameEvents
 
     public IEnumerator Hide()
     {
-        zoomer.Close(sound:false,bringBackCannon: true);
+        zoomer.Close(false, playSound: false);
         yield return new WaitForEndOfFrame();
     }
 
@@ -549,7 +549,7 @@ public class GenerateScoreboard : IListenToMainGameEvents
         if (header)
         {
             text.text = rankerStats[statNumber].GetHeading().ToUpper();
-            if (Localization.instance.CurrentLanguage == Language.EN)
+            if (Localization.instance.CurrentLanguage == Language.English)
                 text.text = text.text.Replace(" ", "\n");
         }
         else

@@ -14,7 +14,7 @@ public class GlobalsSingleton : UnitySingleton<GlobalsSingleton> {
 	
 	public string[] hardCodedNames;				// If names are empty, use these
 	public Texture2D[] hardCodedProfilePics;	// If pics are empty, use these
-	public ExplosionOption endRoundExplosion = null;
+	public ExplosionOption endRoundExplosion;
 	
 	[HideInInspector]
 	public int numFixUpdates;

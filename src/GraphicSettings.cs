@@ -8,7 +8,7 @@ public class GraphicSettings
         get
         {
             // Any stored value other than exactly "On" reads as off.
-            return UnitySingleton<Settings>.instance.GetString(Setting.ScreenSpaceReflection, checkPlayerPrefs: true) == "On";
+            return UnitySingleton<Settings>.instance.GetString(Setting.ScreenSpaceReflection, cache: true) == "On";
         }
         set
         {

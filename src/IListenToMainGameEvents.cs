@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using console;
 using UnityEngine.Networking;
 using UnityEngine.Events;
 

@@ -1,4 +1,3 @@
-using Eppy;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

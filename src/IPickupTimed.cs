@@ -1,6 +1,3 @@
-using Engine.Common;
-using Engine.Common.AppEvents.GameEvents;
-using Engine.UnityEngine;
 
 using UnityEngine;
 

@@ -1,6 +1,3 @@
-using Engine.Common;
-using Engine.Common.AppEvents.GameEvents;
-using Engine.UnityEngine;
 
 using System.Collections.Generic;
 using UnityEngine;
@@ -108,7 +105,7 @@ public class LandMine : MonoBehaviour
 
         _exploded = true;
 
-        ExplosionUtil.Explode(transform.position, explosion, instigator: _owner ? _owner.player : null);
+        ExplosionUtil.Explode(transform.position, explosion, owner: _owner ? _owner.player : null);
         Destroy(gameObject);
     }
 

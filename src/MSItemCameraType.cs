@@ -5,8 +5,8 @@ public class MSItemCameraType : ManyScreenItem {
 	public CategoryPreset cameraPreset;
 	public override void Select() {
 		base.Select();
-		// Presets applied from the menu are applied with applyIsMenu set and the game is not quit.
-		cameraPreset.Apply(0,withQuitGame:false,changable:GameModifierRow.Changable.AtMenuOnly, applyIsMenu: true);
+		// Applied for player 0 at menu time, with the rows reset to default first and the column refreshed.
+		cameraPreset.Apply(0,setDirectly:false,changeMode:GameModifierRow.Changable.AtMenuOnly, applyDefaultFirst: true);
 	}
 	public override string GetInformationBody() {
 		return (string)cameraPreset.info.description_Loc;

@@ -152,7 +152,7 @@ public class MainMenuCanvas : IListenToMainGameEventsNetworked, IListenToLanguag
 	/// </summary>
 	public void DisplayCustomizeWarnings()
 	{
-		if (!Platform.MasterPlayer.GetPreference<bool>(WARNINGS_KEY) && !warned)
+		if (!Platform.MasterPlayer.GetPreference<bool>(WARNINGS_KEY, false) && !warned)
 		{
 			// use first message
 			ScreenManager.PGScreen[] warnings = new ScreenManager.PGScreen[warningMessages.Length];
@@ -754,4 +754,122 @@ public class MainMenuCanvas : IListenToMainGameEventsNetworked, IListenToLanguag
 	{
 		UnitySingleton<StatusBar>.instance.SetActions(new ActionButton(Platform.MenuActionSet.Select, UnitySingleton<StatusBar>.instance.continueText));
 	}
+
+	public void CallRpcSelect()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcSelect called on client.");
+			return;
+		}
+
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcSelect);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		this.SendRPCInternal(networkWriter, 0, "RpcSelect");
+	}
+
+	public void CallRpcNext()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcNext called on client.");
+			return;
+		}
+
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcNext);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		this.SendRPCInternal(networkWriter, 0, "RpcNext");
+	}
+
+	public void CallRpcPrevious()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcPrevious called on client.");
+			return;
+		}
+
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcPrevious);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		this.SendRPCInternal(networkWriter, 0, "RpcPrevious");
+	}
+
+	public void CallRpcBack()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcBack called on client.");
+			return;
+		}
+
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcBack);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		this.SendRPCInternal(networkWriter, 0, "RpcBack");
+	}
+
+	protected static void InvokeRpcRpcSelect(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcSelect called on server.");
+			return;
+		}
+		((MainMenuCanvas)obj).RpcSelect();
+	}
+
+	protected static void InvokeRpcRpcNext(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcNext called on server.");
+			return;
+		}
+		((MainMenuCanvas)obj).RpcNext();
+	}
+
+	protected static void InvokeRpcRpcPrevious(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcPrevious called on server.");
+			return;
+		}
+		((MainMenuCanvas)obj).RpcPrevious();
+	}
+
+	protected static void InvokeRpcRpcBack(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcBack called on server.");
+			return;
+		}
+		((MainMenuCanvas)obj).RpcBack();
+	}
+
+	static MainMenuCanvas()
+	{
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainMenuCanvas), kRpcRpcSelect, new NetworkBehaviour.CmdDelegate(MainMenuCanvas.InvokeRpcRpcSelect));
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainMenuCanvas), kRpcRpcNext, new NetworkBehaviour.CmdDelegate(MainMenuCanvas.InvokeRpcRpcNext));
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainMenuCanvas), kRpcRpcPrevious, new NetworkBehaviour.CmdDelegate(MainMenuCanvas.InvokeRpcRpcPrevious));
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainMenuCanvas), kRpcRpcBack, new NetworkBehaviour.CmdDelegate(MainMenuCanvas.InvokeRpcRpcBack));
+		NetworkCRC.RegisterBehaviour("MainMenuCanvas", 0);
+	}
+
+	static int kRpcRpcSelect = 1423029281;
+	static int kRpcRpcNext = 1618980000;
+	static int kRpcRpcPrevious = -914801503;
+	static int kRpcRpcBack = 161381803;
 }

@@ -274,7 +274,7 @@ public abstract class ManyScreensCanvas : IListenToMainGameEvents, IListenToLang
 				currentX = columnCount - 1;
 			}
 			navigated = true;
-			MenuSoundHooks.instance.Navigate(right:false,trigger:false,tip:false,edge:false,reverse:false);
+			MenuSoundHooks.instance.Navigate();
 		}
 		if (Right()) {
 			currentX++;
@@ -285,7 +285,7 @@ public abstract class ManyScreensCanvas : IListenToMainGameEvents, IListenToLang
 				currentX = columnCount - 1;
 			}
 			navigated = true;
-			MenuSoundHooks.instance.Navigate(right: false, trigger: false, tip: false, edge: false, reverse: false);
+			MenuSoundHooks.instance.Navigate();
 		}
 		if (Up()) {
 			currentY--;
@@ -296,7 +296,7 @@ public abstract class ManyScreensCanvas : IListenToMainGameEvents, IListenToLang
 				currentY = rowCount - 1;
 			}
 			navigated = true;
-			MenuSoundHooks.instance.Navigate(right: false, trigger: false, tip: false, edge: false, reverse: false);
+			MenuSoundHooks.instance.Navigate();
 		}
 		if (Down()) {
 			currentY++;
@@ -307,7 +307,7 @@ public abstract class ManyScreensCanvas : IListenToMainGameEvents, IListenToLang
 				currentY = rowCount - 1;
 			}
 			navigated = true;
-			MenuSoundHooks.instance.Navigate(right: false, trigger: false, tip: false, edge: false, reverse: false);
+			MenuSoundHooks.instance.Navigate();
 		}
 		if (navigated) {
 			// Clamps to the last item when the grid position is past the end of a short last row.
@@ -769,7 +769,7 @@ public abstract class ManyScreensCanvas : IListenToMainGameEvents, IListenToLang
 		// The customise view is left first; the recursive call then finishes the move, and the
 		// code below runs the same path again.
 		if (ManyScreensBreadCrumbs.customIsInTheCrumbs) {
-			ManyScreensBreadCrumbs.instance.ExitCustomGameScreen(instant:true);
+			ManyScreensBreadCrumbs.instance.ExitCustomGameScreen(back:true);
 			BackTo(canvas);
 		}
 		if (canvas==null) {
@@ -803,7 +803,7 @@ public abstract class ManyScreensCanvas : IListenToMainGameEvents, IListenToLang
 		}
 		else {
 			UnityEngine.Debug.Log("customize screen mouse back?");
-			ManyScreensBreadCrumbs.instance.ExitCustomGameScreen(instant: true);
+			ManyScreensBreadCrumbs.instance.ExitCustomGameScreen(back: true);
 			ContinueToGoBackTo();
 		}
 	}

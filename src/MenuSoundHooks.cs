@@ -9,7 +9,7 @@ public class MenuSoundHooks : UnitySingleton<MenuSoundHooks> {
 	/// Every menu sound goes through here to the interface channel of AudioManager.
 	/// </summary>
 	void SolsarioIsLazy(AudioClip c) {
-		AudioManager.instance.PlayInterfaceSound(c);
+		AudioManager.instance.PlayInterfaceSound(c, 0);
 	}
 
 	void SolsarioIsLazy2() {

@@ -1,4 +1,3 @@
-using Doozy.Engine.Progress;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -153,7 +153,7 @@ public class ModifierVideoAndImage : UnitySingleton<ModifierVideoAndImage>
                     }
                 }
             }
-            if (mod != null && mod.info)
+            if (mod != null && mod.info != null)
             {
                 if (string.IsNullOrEmpty(title))
                 {
@@ -229,7 +229,7 @@ public class ModifierVideoAndImage : UnitySingleton<ModifierVideoAndImage>
                         break;
                 }
             }
-            if (preset != null && preset.info)
+            if (preset != null && preset.info != null)
             {
                 if (string.IsNullOrEmpty(title))
                 {

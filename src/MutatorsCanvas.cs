@@ -1,6 +1,4 @@
 using UnityEngine;
-using TDK;
-using CustomExtensions;
 
 /// <summary>
 /// A screen that delegates mutator open/close, creation and clearing to its child MutatorsUI.

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using CustomExtensions;
 
 /// <summary>
 /// The mutator list for either the global menu (playerNumber -1) or one player's handicaps. The

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Networking;
-using KinematicCharacterController;
 using UnityEngine.SceneManagement;
 
 public class Online : MonoBehaviour

@@ -580,7 +580,7 @@ public class PerPlayerVehicleSetting : IListenToMainGameEvents, IListenToLanguag
 			if(inColourRow)
 				return false;
 				
-			if(currentRow.selectedRandom[playerNumber] != GameModifierRow.RandomisationType.None)
+			if(currentRow.selectedRandom[playerNumber] != GameModifierRow.RandomMode.NotRandom)
 				return true;
 			
 			return !currentRow.IsSetToPlayerChosen(playerNumber);
@@ -819,7 +819,7 @@ public class PerPlayerVehicleSetting : IListenToMainGameEvents, IListenToLanguag
 
                 value.text = currentModifier.info.name_Loc.ToUpper();
 
-                if (currentRow.selectedRandom[playerNumber] != GameModifierRow.RandomisationType.None)
+                if (currentRow.selectedRandom[playerNumber] != GameModifierRow.RandomMode.NotRandom)
                 {
                     icon.sprite = XMBRow.instance.randomImage;
                     value.text = XMBRow.instance.randomPerMatch.ToString().ToUpper();

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using Rewired;
-using UI;
-using I2.Loc;
 using System;
 
 public class PhotoModeCamera : UnitySingleton<PhotoModeCamera> {

@@ -47,7 +47,7 @@ public class PickupLaser : IPickupConsumed
     }
 
     protected override IPickupAI GetAIBehaviour(){
-        var ai = new PAIGun(this);
+        var ai = new PAIGun(this, true);
         ai.attackVolumeRadius = 0.5f;
         ai.attackVolumeLength = railLength;
         return ai;

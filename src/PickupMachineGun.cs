@@ -85,6 +85,6 @@ public class PickupMachineGun : PickupLaser
     }
 
     protected override IPickupAI GetAIBehaviour(){
-        return new PAIGun(this);
+        return new PAIGun(this, true);
     }
 }

@@ -417,7 +417,10 @@ public class PlatformWindows : Platform
                     rm.IV = rfc2898.GetBytes(128 / 8);
                     using (CryptoStream cs = new CryptoStream(f, rm.CreateDecryptor(), CryptoStreamMode.Read))
                     {
-                        cs.Read(data, 0, data.Length);
+                        // One Read may return only part of the data, so read until the stream ends.
+                        int total = 0, n;
+                        while (total < data.Length && (n = cs.Read(data, total, data.Length - total)) > 0) total += n;
+                        Array.Resize(ref data, total);
                     }
                 }
                 return data;

@@ -18,8 +18,8 @@ public class PlayerModifierHealthRegeneration : GameModifierSlidable
     /// </summary>
     private void FixedUpdate()
     {
-        if(GameController.instance.state < GameState.Countdown ||
-            GameController.instance.state > GameState.Race)
+        if(GameController.instance.state < GameController.State.RoundIntro ||
+            GameController.instance.state > GameController.State.Round)
         {
             return;
         }

@@ -735,7 +735,7 @@ public class PlayerObj : IListenToMainGameEventsNetworked
 			trophyTrackingStats.gameModesMatchWon.AddIfNew(GamePreset.currentPreset.name);
 			// Winning in all modes is capped at 40 needed modes.
 			int modeCountNeeded = Mathf.Min(40, UnitySingleton<GameStyles>.instance.TotalGameModes());
-			UnitySingleton<TrophyDetails>.instance.trophyDetails[54].requiredValue = modeCountNeeded;
+			UnitySingleton<TrophyDetails>.instance.trophyDetails[(int)Constants.Trophies.AllRounder].requiredValue = modeCountNeeded;
 			CheckAwardTrophy(Constants.Trophies.AllRounder, trophyTrackingStats.gameModesMatchWon.Count);
 			if (trophyTrackingStatsThisSession.isUnderdog)
 			{

@@ -175,9 +175,9 @@ public class PowerupController : IListenToMainGameEvents
 			return false;
 		}
 
-		// Only the PowerUp1 controller asks the others; each other controller is checked only if
+		// Only the Square (first) controller asks the others; each other controller is checked only if
 		// its matchType1 is set.
-		if (buttonAssignment == PowerUpAssignment.PowerUp1) {
+		if (buttonAssignment == PowerUpAssignment.Square) {
 			for (int i = 0; i < powerupTypes.Length; ++i) {
 				if (powerupTypes[i] == buttonAssignment) {
 					continue;
@@ -203,7 +203,7 @@ public class PowerupController : IListenToMainGameEvents
 			return false;
 		}
 
-		if (buttonAssignment == PowerUpAssignment.PowerUp1) {
+		if (buttonAssignment == PowerUpAssignment.Square) {
 			for (int i = 0; i < powerupTypes.Length; ++i) {
 				if (powerupTypes[i] == buttonAssignment) {
 					continue;

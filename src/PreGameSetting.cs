@@ -77,7 +77,7 @@ public class PreGameSetting : MonoBehaviour
         }
         else
         {
-            value.text = m.info.name.ToUpper();
+            value.text = m.info.name_Loc.ToUpper();
 
             if (m.info.icon != null)
             {

@@ -1,4 +1,3 @@
-using DavidJalbert;
 using UnityEngine;
 
 /// <summary>

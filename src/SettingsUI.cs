@@ -723,7 +723,7 @@ public class SettingsUI : IListenToMainGameEventsNetworked, IListenToLanguageCha
           Create(baseList);
           currentList = baseList;
 
-          zoomer.Open();
+          zoomer.Open(false);
           SetButtons(false);
      }
 
@@ -733,7 +733,7 @@ public class SettingsUI : IListenToMainGameEventsNetworked, IListenToLanguageCha
      {
           // Saves to the platform only when prefs are dirty, after the main menu has been asked to
           // go back.
-          zoomer.Close();
+          zoomer.Close(true);
           MainMenuCanvas.instance.current = ourMainMenuID;
           MainMenuCanvas.instance.Back();
 
@@ -766,7 +766,7 @@ public class SettingsUI : IListenToMainGameEventsNetworked, IListenToLanguageCha
                     Item next = list.itemsAtThisLevel[i];
                     // Items are added before sub-lists. Passing items.Count gives each row its
                     // position index.
-                    items.Add(next.Create(pivot, items.Count, items.Count));
+                    items.Add((SettingsItem)next.Create(pivot, items.Count, items.Count));
                     next.UpdateDisplayText();
                }
           }
@@ -776,13 +776,13 @@ public class SettingsUI : IListenToMainGameEventsNetworked, IListenToLanguageCha
                for (int i = 0; i < list.subLists.Count; i++)
                {
                     ItemList next = list.subLists[i];
-                    items.Add(next.Create(pivot, items.Count, items.Count));
+                    items.Add((SettingsItem)next.Create(pivot, items.Count, items.Count));
                }
           }
 
           if (list.textObj != null)
           {
-               list.textObj.text = list.text.ToUpper();
+               list.textObj.text = ((string)list.text).ToUpper();
           }
      }
 

@@ -266,8 +266,8 @@ public class StatisticManager : UnitySingleton<StatisticManager>
     }
     private int CompareValues(PlayerStatistics comparitor, PlayerStatistics comparee, DescriptorKey statistic, WorldModifierRoundRanking.RankingAccessor.ComparisonOperator comparisonOperator)
     {
-        // LowestOutRanks flips the sign so the lower value wins, as for lap times.
-        int mul = comparisonOperator == WorldModifierRoundRanking.RankingAccessor.ComparisonOperator.LowestOutRanks ? -1 : 1;
+        // LessThan flips the sign so the lower value wins, as for lap times.
+        int mul = comparisonOperator == WorldModifierRoundRanking.RankingAccessor.ComparisonOperator.LessThan ? -1 : 1;
 
         return StatisticManager.instance.Compare(comparitor, comparee, statistic) * mul;
     }

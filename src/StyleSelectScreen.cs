@@ -1,5 +1,4 @@
 using UnityEngine;
-using TDK;
 
 public class StyleSelectScreen : ManyScreensCanvas {
 

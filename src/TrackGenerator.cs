@@ -820,7 +820,7 @@ public class TrackGenerator : UnitySingleton<TrackGenerator>
             return;
         }
 
-        Vector3 playerNodeWorldPosition = vehicle.player.nodeIndexDistanceFromStartingGridPosition.GetWorldPosition();
+        Vector3 playerNodeWorldPosition = vehicle.player.nodeIndexDistanceFromStartingGridPosition.GetWorldPosition(0);
         int currentNodeIndex = vehicle.player.nodeIndexDistanceFromStartingGridPosition.currentNodeIndexAsInt;
         float playerDistanceToCenter = Vector3.Distance(playerNodeWorldPosition, vehicle.player.vehicleBodies.current.anchorCenter.position);
         // Full road width at the player's current node.

@@ -344,7 +344,7 @@ public class TrackWallGenerator
                     AddCylinderCap(parent, getWallPointAtTrackIndex, ((segmentLength / step) - 1) * step, true, verts, tris, uvs);
                 }
             }
-            else if (gapType == WorldModifierTrackWallsGapEffect.Type.GapOnly)
+            else if (gapType == WorldModifierTrackWallsGapEffect.Type.Cliff)
             {
                 // Gap edge: a thin strip at the track edge, half the wall width wide, plus a lip
                 // three times wallHeight tall.
@@ -469,9 +469,9 @@ public class TrackWallGenerator
                 var mr = prefab.GetComponent<MeshRenderer>();
                 if(isWall)
                 {
-                    // Wall layer blocks the car only in GapOnly mode. Otherwise walls go on the
+                    // Wall layer blocks the car only in Cliff gap mode. Otherwise walls go on the
                     // ground plane layer.
-                    if (UnitySingleton<TrackGenerator>.instance.trackWallsEffectRow.selected.type == WorldModifierTrackWallsGapEffect.Type.GapOnly)
+                    if (UnitySingleton<TrackGenerator>.instance.trackWallsGapEffectRow.selected.type == WorldModifierTrackWallsGapEffect.Type.Cliff)
                     {
                         prefab.layer = (int)Constants.PhysicsLayers.Wall;
                     }

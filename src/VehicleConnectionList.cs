@@ -29,7 +29,7 @@ public class VehicleConnectionList
     /// Count is kept alongside the flags so Count need not tally bits.
     /// </summary>
     [SerializeField]
-    [Readonly(isReadonly: false)]
+    [Readonly(editableInPlaymode: true)]
     int _count;
 
     public PlayerCollisionFlag Connections => _connections;

@@ -182,7 +182,7 @@ public class VirtualDevice
     /// </summary>
     public static void ClearAllRumble()
     {
-        VirtualDevice[] devices = Platform.instance.GetVirtualDevices();
+        VirtualDevice[] devices = Platform.instance.GetVirtualDevices().ToArray();
         for(int i = 0; i < devices.Length; i++)
         {
             var device = devices[i];

@@ -1,4 +1,3 @@
-using console;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

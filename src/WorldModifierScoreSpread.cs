@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngineX;
 
 /// <summary>
 /// Turns a rank order into points per player.

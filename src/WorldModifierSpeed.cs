@@ -1,4 +1,3 @@
-using console;
 using UnityEngine;
 
 public class WorldModifierSpeed : GameModifierSlidable

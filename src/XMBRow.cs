@@ -1,4 +1,3 @@
-using BasicTools.ButtonInspector;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -1,0 +1,23 @@
+// Stand-in for Introloop's IntroloopAudio asset: a music track; Play/PlayFade hand it to IntroloopPlayer.
+using UnityEngine;
+
+public class IntroloopAudio : ScriptableObject
+{
+	public AudioClip audioClip;
+
+	public float ClipLength
+	{
+		get { return audioClip != null ? audioClip.length : 0f; }
+	}
+
+	public void Play()
+	{
+		IntroloopPlayer.Instance.Play(this);
+	}
+
+	/// <summary>No sound here, so the fade is not timed: the track becomes current at once.</summary>
+	public void PlayFade(float fadeLengthSeconds)
+	{
+		IntroloopPlayer.Instance.Play(this);
+	}
+}
