@@ -51,8 +51,8 @@ namespace UnityEngine
 			Coroutines.RunUpdatePhase();
 			Invokes.Run();
 			Message("LateUpdate");
-			Coroutines.RunEndOfFramePhase();
 			Lifecycle.RunPendingDestroys();
+			Coroutines.RunEndOfFramePhase();
 			if (QuitRequested && !s_QuitSent)
 			{
 				s_QuitSent = true;

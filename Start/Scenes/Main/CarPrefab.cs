@@ -1,0 +1,122 @@
+// Builds the car prefab that PlayerPrefabSpawner instantiates for each player, from the vehicle
+// components with the children and references they look up.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class CarPrefab
+{
+	public static GameObject Build(GameObject prefabs)
+	{
+		GameObject car = Make.Child(prefabs, "Car");
+		car.layer = (int)Constants.PhysicsLayers.VehicleBody;
+		Rigidbody rigidbody = Make.Add<Rigidbody>(car);
+		rigidbody.isKinematic = true;
+		Make.Add<BoxCollider>(car).size = new Vector3(2, 1, 4);
+
+		PlayerObj player = Make.Add<PlayerObj>(car);
+		VehicleController vehicle = Make.Add<VehicleController>(car);
+		VehicleBodyController bodies = Make.Add<VehicleBodyController>(car);
+		Make.Add<CollisionBooster>(car);
+		VariableBounce bounce = Make.Add<VariableBounce>(car);
+		Make.Add<VehicleInputAI>(car);
+		Make.Add<ObjectClearerRadius>(car);
+		Make.Add<HornController>(car).fadeOut = Make.Linear(1, 0);
+		Make.Add<TronController>(car);
+		DraftingController drafting = Make.Add<DraftingController>(car);
+		TrailerSpawner trailers = Make.Add<TrailerSpawner>(car);
+		SpeedModeController speedMode = Make.Add<SpeedModeController>(car);
+		Make.Add<SkidmarkController>(car);
+		Make.Add<CrownController>(car);
+		Make.Add<ScoreProjectionHandler>(car);
+		Make.Add<PowerupController>(car).buttonAssignment = PowerUpAssignment.Square;
+		Make.Add<PowerupController>(car).buttonAssignment = PowerUpAssignment.Circle;
+		Make.Add<PowerupController>(car).buttonAssignment = PowerUpAssignment.Triangle;
+		player.audioSource = Make.Add<AudioSource>(car);
+
+		// Body, with its anchors.
+		GameObject bodyObject = Make.Child(car, "Body");
+		VehicleBody body = Make.Add<VehicleBody>(bodyObject);
+		body.anchorFont = Make.Child(bodyObject, "AnchorFront").transform;
+		body.anchorBack = Make.Child(bodyObject, "AnchorBack").transform;
+		body.anchorTop = Make.Child(bodyObject, "AnchorTop").transform;
+		body.anchorCenter = Make.Child(bodyObject, "AnchorCenter").transform;
+		body.anchorBonnet = Make.Child(bodyObject, "AnchorBonnet").transform;
+		body.anchorBoot = Make.Child(bodyObject, "AnchorBoot").transform;
+		body.anchorFloor = Make.Child(bodyObject, "AnchorFloor").transform;
+		body.anchorCrown = Make.Child(bodyObject, "AnchorCrown").transform;
+		MeshRenderer paint = Make.Add<MeshRenderer>(bodyObject);
+		paint.sharedMaterial = Make.Material();
+		body.renderers.emissiveRenderer = new Renderer[] { paint };
+		body.renderers.baseRenderer = new Renderer[0];
+		bodies.bodies = new VehicleBodyController.VehicleBodyMap[] { new VehicleBodyController.VehicleBodyMap { type = PlayerModifierCarBody.Type.MuscleCar, body = body } };
+		bodies.baseTrailMaterial = Make.Material();
+		Make.Set(bodies, "_current", body);
+		player.vehicleBodies = bodies;
+
+		// A hat of every type under the crown anchor; the first is the current one.
+		GameObject hatsObject = Make.Child(body.anchorCrown.gameObject, "Hats");
+		HatController hats = Make.Add<HatController>(hatsObject);
+		Hat[] hatList = new Hat[System.Enum.GetValues(typeof(Hat.Type)).Length];
+		for (int i = 0; i < hatList.Length; i++)
+		{
+			hatList[i] = Make.Add<Hat>(Make.Child(hatsObject, ((Hat.Type)i).ToString()));
+			hatList[i].type = (Hat.Type)i;
+		}
+		Make.Set(hats, "_hatList", hatList);
+		Make.Set(hats, "_currentHat", hatList[0]);
+		player.hats = hats;
+
+		// Wheels.
+		vehicle.wheels.frontLeft = Wheel(car, "WheelFrontLeft", -1, 1.5f);
+		vehicle.wheels.frontRight = Wheel(car, "WheelFrontRight", 1, 1.5f);
+		vehicle.wheels.backLeft = Wheel(car, "WheelBackLeft", -1, -1.5f);
+		vehicle.wheels.backRight = Wheel(car, "WheelBackRight", 1, -1.5f);
+
+		// Effects and the things shown on death.
+		car.GetComponent<EffectStack>().speed.effect = Make.Part<ParticleSystem>(car, "SpeedEffect");
+		bounce.ImpactCurve = Make.Linear();
+		bounce.CollisionParticles = Make.Part<ParticleSystem>(car, "CollisionParticles");
+		bounce.inAirParticles = Make.Part<ParticleSystem>(car, "InAirParticles");
+		drafting.effects = new ParticleSystem[0];
+		vehicle.flashCurve = Make.Linear();
+		vehicle.deathVisuals = Make.Child(car, "DeathVisuals");
+		vehicle.deathLineVisuals = Make.Child(car, "DeathLineVisuals");
+		GameObject deathWheel = Make.Child(prefabs, "DeathWheel");
+		Make.Add<Rigidbody>(deathWheel);
+		vehicle.deathWheelPrefab = deathWheel;
+		DeathEffect death = Make.Add<DeathEffect>(Make.Child(car, "DeathEffect"));
+		death.DeathCubeEffect = Particles(death.gameObject, "DeathCubes");
+		death.subDeathCubeEffect = Particles(death.gameObject, "SubDeathCubes");
+		vehicle.deathEffect = death;
+		speedMode.indicator = Make.Child(car, "SpeedModeIndicator");
+		trailers.towPoint = Make.Child(car, "TowPoint").transform;
+
+		// The minimap marker.
+		GameObject marker = Make.Child(car, "MiniMapIndicator");
+		marker.layer = LayerMask.NameToLayer("MiniMapIndicator");
+		player.miniMapIndicator = Make.Add<MeshRenderer>(marker);
+		player.miniMapIndicator.sharedMaterial = Make.Material();
+
+		player.draftingController = drafting;
+		return car;
+	}
+
+	static Transform Wheel(GameObject car, string name, float x, float z)
+	{
+		GameObject wheel = Make.Child(car, name);
+		wheel.layer = (int)Constants.PhysicsLayers.VehicleWheels;
+		wheel.transform.localPosition = new Vector3(x, 0, z);
+		Make.Add<WheelCollider>(wheel);
+		return wheel.transform;
+	}
+
+	static ParticleSystem Particles(GameObject parent, string name)
+	{
+		ParticleSystem p = Make.Part<ParticleSystem>(parent, name);
+		if (p.GetComponent<Renderer>() == null)
+		{
+			Make.Add<ParticleSystemRenderer>(p.gameObject);
+		}
+		return p;
+	}
+}
