@@ -11,7 +11,11 @@ public static class CarPrefab
 		car.layer = (int)Constants.PhysicsLayers.VehicleBody;
 		Rigidbody rigidbody = Make.Add<Rigidbody>(car);
 		rigidbody.isKinematic = true;
-		Make.Add<BoxCollider>(car).size = new Vector3(2, 1, 4);
+		// The pivot sits on the ground (the grid and respawns place it at the ground plus
+		// VehicleBodyController.wheelOffset, about 0 for wheel size 1), so the body rests above it.
+		BoxCollider box = Make.Add<BoxCollider>(car);
+		box.size = new Vector3(2, 1, 4);
+		box.center = new Vector3(0, 0.5f, 0);
 
 		PlayerObj player = Make.Add<PlayerObj>(car);
 		VehicleController vehicle = Make.Add<VehicleController>(car);
