@@ -14,11 +14,13 @@ namespace Game.Tests
 			return option;
 		}
 
-		[Fact]
-		public void TablePicksTheRowsDefaultOption()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void TablePicksTheRowsDefaultOption(bool firstIsDefaultToo)
 		{
 			EngineHost.Reset();
-			GameModifier second = null;
+			GameModifier first = null, second = null;
 			EngineHost.RegisterScene("Table", () =>
 			{
 				GameObject table = new GameObject("Table");
@@ -26,16 +28,18 @@ namespace Game.Tests
 				GameObject row = new GameObject("Row");
 				row.transform.SetParent(table.transform);
 				row.AddComponent<GameModifierRow>();
-				AddOption(row, "Off", false);
+				first = AddOption(row, "Off", firstIsDefaultToo);
 				second = AddOption(row, "On", true);
 			});
 			UnityEngine.SceneManagement.SceneManager.LoadScene("Table");
 			EngineHost.RunFrames(2);
 
+			// Of two options marked default, the first one stands.
+			GameModifier expected = firstIsDefaultToo ? first : second;
 			GameModifierRow loaded = GameModifierTable.instance.rows[0];
-			Assert.Same(second, loaded.defaultModifier);
-			Assert.Same(second, loaded.selected[0]);
-			Assert.True(second.IsSelectedModifier());
+			Assert.Same(expected, loaded.defaultModifier);
+			Assert.Same(expected, loaded.selected[0]);
+			Assert.True(expected.IsSelectedModifier());
 		}
 	}
 }
