@@ -1,5 +1,3 @@
-using System;
-using System.Diagnostics;
 using System.IO;
 using Xunit;
 
@@ -14,36 +12,11 @@ namespace Game.Tests
 	{
 		const string Match = "show\nReturn\n20\nReturn\n30\nReturn\n3500\nshow\nReturn\n3500\nReturn\n3500\nReturn\n300\nshow\nReturn\n300\nshow\n";
 
-		static string RunStart(string dataDir, string input)
-		{
-			ProcessStartInfo info = new ProcessStartInfo("dotnet")
-			{
-				RedirectStandardInput = true,
-				RedirectStandardOutput = true,
-				RedirectStandardError = true,
-				WorkingDirectory = AppContext.BaseDirectory,
-			};
-			info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Start.dll"));
-			info.ArgumentList.Add("--data");
-			info.ArgumentList.Add(dataDir);
-			using (Process process = Process.Start(info))
-			{
-				process.ErrorDataReceived += (s, e) => { };
-				process.BeginErrorReadLine();
-				process.StandardInput.Write(input);
-				process.StandardInput.Close();
-				string output = process.StandardOutput.ReadToEnd();
-				Assert.True(process.WaitForExit(120000));
-				Assert.Equal(0, process.ExitCode);
-				return output;
-			}
-		}
-
 		[Fact]
 		public void QuickMatchAgainstTheAiEndsWithAWinnerAndIsSaved()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "game-start-" + Path.GetRandomFileName());
-			string first = RunStart(data, Match);
+			string data = StartRunner.NewDataDir();
+			string first = StartRunner.Run(data, Match);
 
 			Assert.Contains("INIT ::::::::::: INIT FINISHED", first);
 			string menu = first.Substring(first.IndexOf("INIT ::::::::::: INIT FINISHED"));
@@ -54,7 +27,7 @@ namespace Game.Tests
 			Assert.Contains("QUICK GAME", menu.Substring(end));
 			Assert.Single(Directory.GetFiles(Path.Combine(data, "persistent"), "*-data.dat"));
 
-			string second = RunStart(data, "quit\n");
+			string second = StartRunner.Run(data, "quit\n");
 			Assert.Contains("READING PASS", second);
 			Assert.Contains("\"matches_played\":", second);
 			Directory.Delete(data, true);

@@ -1,0 +1,44 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Runs the start in its own process (the game's statics live for the process) with the given
+	/// standard input, and returns what it printed.
+	/// </summary>
+	public static class StartRunner
+	{
+		public static string NewDataDir()
+		{
+			return Path.Combine(Path.GetTempPath(), "game-start-" + Path.GetRandomFileName());
+		}
+
+		public static string Run(string dataDir, string input)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("dotnet")
+			{
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				WorkingDirectory = AppContext.BaseDirectory,
+			};
+			info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Start.dll"));
+			info.ArgumentList.Add("--data");
+			info.ArgumentList.Add(dataDir);
+			using (Process process = Process.Start(info))
+			{
+				process.ErrorDataReceived += (s, e) => { };
+				process.BeginErrorReadLine();
+				process.StandardInput.Write(input);
+				process.StandardInput.Close();
+				string output = process.StandardOutput.ReadToEnd();
+				Assert.True(process.WaitForExit(120000));
+				Assert.Equal(0, process.ExitCode);
+				return output;
+			}
+		}
+	}
+}
