@@ -74,17 +74,13 @@ public class TrailerController : MonoBehaviour, IDamagable
 		}
 	}
 
-	/// <summary>
-	/// The parameter rigidbody hides the field, so velocity, angular velocity and centre of mass
-	/// are set on the body being towed from, not on this trailer.
-	/// </summary>
 	public void Attatch(Rigidbody rigidbody, Transform t, VehicleController owner)
 	{
 		base.transform.position = t.position;
 		base.transform.rotation = t.rotation;
-		rigidbody.velocity = Vector3.zero;
-		rigidbody.angularVelocity = Vector3.zero;
-		rigidbody.centerOfMass = centerOfGravity;
+		this.rigidbody.velocity = Vector3.zero;
+		this.rigidbody.angularVelocity = Vector3.zero;
+		this.rigidbody.centerOfMass = centerOfGravity;
 		joint.connectedBody = rigidbody;
 		this.owner = owner;
 	}
