@@ -36,7 +36,7 @@ public static class Program
 	/// that key for one frame (and runs that frame), "hold KEY" and "release KEY" keep a key down or
 	/// let it go, a number runs that many frames, "show" prints the text of every visible UI Text,
 	/// "quit" ends. Nothing runs between commands. The run also ends at the end of the input or when
-	/// the game quits. One start per process: the game's statics live as long as the process.
+	/// the game quits, and ends as the game's quit does (the scene's objects are destroyed). One start per process: the game's statics live as long as the process.
 	/// </summary>
 	public static void Run(TextReader input, TextWriter output, string dataDir)
 	{
@@ -67,6 +67,7 @@ public static class Program
 				break;
 			}
 		}
+		EngineHost.Quit();
 		output.Flush();
 	}
 

@@ -53,11 +53,17 @@ namespace UnityEngine
 			Message("LateUpdate");
 			Lifecycle.RunPendingDestroys();
 			Coroutines.RunEndOfFramePhase();
-			if (QuitRequested && !s_QuitSent)
-			{
-				s_QuitSent = true;
-				foreach (MonoBehaviour b in Lifecycle.s_Behaviours.ToArray()) if (!b.m_Destroyed) Lifecycle.Call(b, "OnApplicationQuit");
-			}
+			if (QuitRequested) Quit();
+		}
+
+		// As Unity on quit: OnApplicationQuit to every behaviour, then every object of the loaded scenes is destroyed (OnDisable, OnDestroy).
+		public static void Quit()
+		{
+			QuitRequested = true;
+			if (s_QuitSent) return;
+			s_QuitSent = true;
+			foreach (MonoBehaviour b in Lifecycle.s_Behaviours.ToArray()) if (!b.m_Destroyed) Lifecycle.Call(b, "OnApplicationQuit");
+			foreach (GameObject go in SceneManager.AllRoots()) Lifecycle.DestroyNow(go);
 		}
 
 		static void RunStarts()
