@@ -183,6 +183,9 @@ public class AudioManager : IListenToMainGameEvents
         musicVolume = (float)UnitySingleton<Settings>.instance.GetInt(Setting.MusicVolume, true) / 100f;
         sfxVolume = (float)UnitySingleton<Settings>.instance.GetInt(Setting.SfxVolume, true) / 100f;
         controllerVolume = (float)UnitySingleton<Settings>.instance.GetInt(Setting.ControllerSoundsVolume, true) / 100f;
+        // The music's own volume, apart from the multiplier that ducking fades.
+        if (IntroloopPlayer.Instance.currentAudio != null)
+            IntroloopPlayer.Instance.currentAudio.Volume = MusicVolume;
         for (int i = 0; i < controllerSources.Length; i++)
         {
             // An idle source has its priority reset to 0, so any new sound may take it.

@@ -5,6 +5,22 @@ public class IntroloopAudio : ScriptableObject
 {
 	public AudioClip audioClip;
 
+	float volume = 1f;
+
+	/// <summary>The track's own volume, apart from the player's volumeMultiplier; a change is logged (there is no sound to hear).</summary>
+	public float Volume
+	{
+		get { return volume; }
+		set
+		{
+			if (value != volume)
+			{
+				Debug.Log("Introloop: " + name + " volume " + value);
+			}
+			volume = value;
+		}
+	}
+
 	public float ClipLength
 	{
 		get { return audioClip != null ? audioClip.length : 0f; }
