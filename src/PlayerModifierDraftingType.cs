@@ -21,9 +21,10 @@ public class PlayerModifierDraftingType : GameModifier
     }
 
     /// <summary>
-    /// No body; other code reads the type from this modifier.
+    /// Off stops the player's drafting; any other type lets it run.
     /// </summary>
     private void ApplyModifier(PlayerObj player)
     {
+        player.GetComponent<DraftingController>().enabled = type != Type.Off;
     }
 }

@@ -31,6 +31,7 @@ public static class MainScene
 		controller.defaultPreset.IsDefault = true;
 
 		GameModifierTable table = ModifierTable.Build(Make.Root("GameModifierTable"));
+		WorldModes.Tron(prefabs, table);
 
 		Managers(prefabs, controller);
 		Canvases.Build(prefabs, controller, table);
@@ -71,6 +72,7 @@ public static class MainScene
 		audio.StartClip = Make.Clip("Start");
 		audio.joinClip = Make.Clip("Join");
 		audio.leaveClip = Make.Clip("Leave");
+		WorldModes.Audio(audio);
 
 		Make.Add<MenuSoundHooks>(Make.Root("MenuSoundHooks"));
 		Make.Add<Keyboard>(Make.Root("Keyboard"));
@@ -79,12 +81,13 @@ public static class MainScene
 		Make.Add<ScoreController>(Make.Root("ScoreController"));
 		Make.Add<CameraController>(Make.Root("CameraController")).chasecamCameraPrefab = CameraPrefab(prefabs, "Chase Camera");
 		Make.Add<Peltatia.Cleaner>(Make.Root("Cleaner"));
-		Make.Add<CatchupController>(Make.Root("CatchupController")).catchUpCurve = Make.Linear();
+		Make.Add<CatchupController>(Make.Root("CatchupController")).catchUpCurve = Make.Linear(1, 0);
 		ExplosionUtil explosions = Make.Add<ExplosionUtil>(Make.Root("ExplosionUtil"));
 		explosions.defaultDamageFalloff = Make.Linear(1, 0);
 		explosions.defaultForceFalloff = Make.Linear(1, 0);
 		Make.Add<Peltatia.PickupManager>(Make.Root("PickupManager"));
-		Make.Add<Peltatia.CoinManager>(Make.Root("CoinManager"));
+		Make.Add<Peltatia.CoinManager>(Make.Root("CoinManager")).coin = WorldModes.Coin(prefabs);
+		WorldModes.Skyjunk(prefabs);
 		Make.Add<Peltatia.RespawnManager>(Make.Root("RespawnManager"));
 		Make.Add<SavePreset>(Make.Root("SavePreset"));
 		Make.Add<GameTips>(Make.Root("GameTips"));

@@ -40,6 +40,7 @@ public static class TrackScene
 		generator.minimapPrefab = MeshPrefab(prefabs, "Minimap", false);
 		generator.xrayEdgePrefab = MeshPrefab(prefabs, "TrackEdgeXray", false);
 		generator.buildingPrefabs = new GameObject[0];
+		WorldModes.Track(prefabs, level, generator, manager);
 
 		// A checkpoint holds a grid slot for each player.
 		GameObject checkpoint = Make.Child(prefabs, "Checkpoint");

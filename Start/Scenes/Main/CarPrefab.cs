@@ -102,6 +102,7 @@ public static class CarPrefab
 		player.miniMapIndicator.sharedMaterial = Make.Material();
 
 		player.draftingController = drafting;
+		WorldModes.Car(car);
 		return car;
 	}
 
