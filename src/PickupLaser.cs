@@ -94,6 +94,7 @@ public class PickupLaser : IPickupConsumed
         }
 
         latestCarsHit.Clear();
+        System.Array.Clear(hitCarsInOrder, 0, hitCarsInOrder.Length);
         var lastCarHit = 0;
         for(int i = 0; i < nHits; i++)
         {
@@ -129,9 +130,9 @@ public class PickupLaser : IPickupConsumed
         if(hitCarsInOrder != null && hitCarsInOrder.Length > 0)
         {
             // SphereCastNonAlloc returns hits in no set order, so sort by distance before MaxHits
-            // keeps the nearest. Unfilled slots have distance 0 and sort to the front, skipped by
-            // the null collider check.
-            System.Array.Sort(hitCarsInOrder, CompareDistance);
+            // keeps the nearest. Only the filled slots are sorted; the unfilled ones stay behind
+            // them, skipped by the null collider check.
+            System.Array.Sort(hitCarsInOrder, 0, lastCarHit, Comparer<RaycastHit>.Create(CompareDistance));
         }
 
         if(hitCarsInOrder != null)

@@ -23,11 +23,10 @@ public abstract class PlayerModifierPointsConditionForWholeRace : PlayerModifier
         
         for (int i = 0; i < GameController.instance.playerObjs.Length; i++) {
             PlayerObj player = GameController.instance.playerObjs[i];
-            // A dead player loses the award, and the return skips every later player for this
-            // tick.
+            // A dead player loses the award.
             if (!player.isAlive) {
                 shouldAward[player.playerNumber] = false;
-                return;    //don't bother to check any further 
+                continue;    //don't bother to check any further 
             }
             if (GameController.instance.state == GameController.State.RoundIntro || Globals.adjustedTimeSinceLevelLoad - GameController.instance.roundStartTime < gracePeriod) { return; }
             // Once false it stays false until the next round start, because of the AND.

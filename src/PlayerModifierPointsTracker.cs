@@ -42,16 +42,14 @@ public abstract class PlayerModifierPointsTracker : PlayerModifierPoints
 
         foreach (PlayerObj player in GameController.instance.playerObjs)
         {
-            // This return ends the whole loop, so players after a dead or unselected one are not
-            // checked this tick.
-            if (!player.isAlive) { return; }    //don't bother to check any further 
-            if (!IsSelectedModifier(player.playerNumber)) { return; }
-            if (scores[player.playerNumber] == null) { return;}
+            if (!player.isAlive) { continue; }    //don't bother to check any further 
+            if (!IsSelectedModifier(player.playerNumber)) { continue; }
+            if (scores[player.playerNumber] == null) { continue;}
             // During the intro and the grace period the clock is reset, so the first award comes
             // one full interval after the grace period ends.
             if (GameController.instance.state == GameController.State.RoundIntro || Globals.adjustedTimeSinceLevelLoad - GameController.instance.roundStartTime < gracePeriod) {
                 lastCheck[player.playerNumber] = Time.fixedTime;
-                return;
+                continue;
             }
 
             if (Time.fixedTime - lastCheck[player.playerNumber] > interval) {

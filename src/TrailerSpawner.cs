@@ -104,9 +104,7 @@ public class TrailerSpawner : MonoBehaviour
 		for (int num = Count - 1; num >= c; num--)
 		{
 			TrailerController obj = _trailers[Count - 1];
-			// This destroys only the TrailerController component; the trailer GameObject stays in
-			// the scene.
-			Object.Destroy(obj);
+			Object.Destroy(obj.gameObject);
 			_trailers.RemoveAt(Count - 1);
 		}
 	}
