@@ -19,11 +19,8 @@ public class MSItemNextScreen : ManyScreenItem {
         base.Focus();
         focusImage.enabled = true;
     }
-    /// <summary>
-    /// This calls base.Focus and not base.UnFocus.
-    /// </summary>
     public override void UnFocus() {
-        base.Focus();
+        base.UnFocus();
         focusImage.enabled = false;
     }
     public override string GetInformationBody() {

@@ -867,9 +867,7 @@ public class ModifierColumn : XMBColumn
 				}
 			}
 		}
-		// On first use this overrides everything with the default random mode's index. That index
-		// is 0 or 1, which only matches the random items' real position in the list when they come
-		// first.
+		// On first use this overrides everything with the default random mode's item.
 		if (firstTime)
 		{
 			this.focusItem = this.GetFocusIndexFor(this.row.defaultRandomMode);
@@ -924,8 +922,8 @@ public class ModifierColumn : XMBColumn
 	}
 
 	/// <summary>
-	/// Returns 0 or 1 for the two random modes and -1 otherwise. These are fixed numbers, not
-	/// searched positions in the list.
+	/// Returns the position of the random item for the two random modes (-1 if the row has none)
+	/// and -1 otherwise.
 	/// </summary>
 	private int GetFocusIndexFor(GameModifierRow.RandomMode randomMode)
 	{
@@ -933,14 +931,14 @@ public class ModifierColumn : XMBColumn
 		int result;
 		if (isPerMatch)
 		{
-			result = 0;
+			result = this.itemsModifiers.FindIndex((XMBModifierItem m) => m.randomMode == randomMode);
 		}
 		else
 		{
 			bool isPerRound = randomMode == GameModifierRow.RandomMode.RandomPerRound;
 			if (isPerRound)
 			{
-				result = 1;
+				result = this.itemsModifiers.FindIndex((XMBModifierItem m) => m.randomMode == randomMode);
 			}
 			else
 			{
@@ -1077,14 +1075,12 @@ public class ModifierColumn : XMBColumn
 						}
 						if (this.isSlider)
 						{
-							// Uses player 0's value and flag for every player j, so per-player gap
-							// borders mirror player 0.
-							float value = this.sliderValue[0];
+							float value = this.sliderValue[j];
 							if (this.itemsModifiers[i] is XMBSliderIntermediateItem)
 							{
 								XMBSliderIntermediateItem intermediateItem = this.itemsModifiers[i] as XMBSliderIntermediateItem;
 								bool inRange = intermediateItem.InRange(value);
-								this.itemsModifiers[i].multiSelect.SetPlayer((!isRandom && this.sliderValueUsed[0] && inRange) ? true : false, j);
+								this.itemsModifiers[i].multiSelect.SetPlayer((!isRandom && this.sliderValueUsed[j] && inRange) ? true : false, j);
 							}
 						}
 					}

@@ -298,9 +298,7 @@ public class PerPlayerVehicleSetting : IListenToMainGameEvents, IListenToLanguag
                 if (row == null)
                     continue;
 
-                // This uses player 0's setting to decide if the row is player-chosen, but applies
-                // the value to this panel's player.
-                if (row.IsSetToPlayerChosen(0))
+                if (row.IsSetToPlayerChosen(playerNumber))
                 {
                     int savedPerPlayerSetting = kvp.Value;
 

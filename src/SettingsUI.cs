@@ -628,7 +628,7 @@ public class SettingsUI : IListenToMainGameEventsNetworked, IListenToLanguageCha
                                              screen.AddStandardBackAction();
                                              screen.AddAction(Platform.MenuActionSet.Select, Localization.GetCommonTerm("OK"), delegate (ScreenManager.PGScreen sc)
                                             {
-                                                 sc.Close();
+                                                 ScreenManager.instance.Back();
                                                  // Stored directly and then again through Save, which
                                                  // stores On and fires callbackBool.
                                                  UnitySingleton<Settings>.instance.Set(item.setting, (string)On);
