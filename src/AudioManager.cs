@@ -307,7 +307,7 @@ public class AudioManager : IListenToMainGameEvents
 
     public void PlayLeave(int pad)
     {
-        interfaceAudioSource.PlayOneShot(joinClip, SfxVolume);
+        interfaceAudioSource.PlayOneShot(leaveClip, SfxVolume);
     }
 
     public void PlayFireworks(int audioIndex)
@@ -345,11 +345,11 @@ public class AudioManager : IListenToMainGameEvents
     {
         if (!fast)
         {
-            Play(startBeep2, v, p);
+            Play(endBeepSlow, v, p);
         }
         else
         {
-            Play(startBeep1, v, p);
+            Play(endBeepFast, v, p);
         }
     }
 

@@ -452,9 +452,6 @@ public class MessageInterpreter : IListenToMainGameEvents
         {
             int index = this.index + i;
             if (index >= words.Length) { return false; }
-            // This compares an absolute word position with the part count, so it only passes while
-            // index + i <= otherParts.Length.
-            if (index > otherParts.Length) { return false; }
             bool m = match(words[index], otherParts[i]);
             if (!m)
             {

@@ -58,9 +58,8 @@ public class TrackObstacleGenerator {
             UnitySingleton<TrackGenerator>.instance.AddSubdividedSurface(vertices, uvs, triangles, null, colors, effectPadLength, 4, ptFunc, uvGenFunc, null, null, null, null, null, null, colorfunc, false, false);
 
             GameObject go = MeshHelpers.InstantiatePrefabMesh(itemPrefab, parent, vertices, triangles, uvs, colors, true);
-            // Drops the last 7 characters of the prefab name and adds the loop index. A prefab
-            // name shorter than 7 characters throws here.
-            go.name = itemPrefab.name.Substring(0, itemPrefab.name.Length-7)+i;
+            // Drops the clone's "(Clone)" (7 characters) and adds the loop index.
+            go.name = go.name.Substring(0, go.name.Length-7)+i;
         }
         return;
     }

@@ -81,11 +81,11 @@ public class TwitchCanvas: UnitySingleton<TwitchCanvas>
 		l.time = Time.unscaledTime;
         // The list keeps the newest line at index 0.
         lines.Insert(0, l);
-		// Past maxLines the line at index maxLines is destroyed, though its entry stays in the
-		// list.
+		// Past maxLines the line at index maxLines is destroyed and leaves the list.
 		if (lines.Count > maxLines) {
 			Line lastLine = lines[maxLines];
 			DestroyLine (lastLine);	
+			lines.RemoveAt(maxLines);
 		}
 		return l;
 	}
