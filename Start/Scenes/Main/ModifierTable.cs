@@ -3,11 +3,14 @@
 // none and the game cannot run on zero, the value is the one the code implies (the default of the
 // field the option writes to, 1 for scales and speeds) or the smallest that lets a match run.
 using System;
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 public static class ModifierTable
 {
 	static GameObject table, group, category;
+	static GameModifierRow.Changable changable;
 
 	public static GameModifierTable Build(GameObject root)
 	{
@@ -17,215 +20,232 @@ public static class ModifierTable
 
 		Group("World");
 
-		Category("Track");
+		// The track is built when its scene loads, so its rows are set at the menu.
+		Category("Track", GameModifierRow.Changable.AtMenuOnly);
 		Row("Track Design", Opt<WorldModifierTrackDesign>("Track", m => m.sceneName = Scenes.Track));
-		Row("Track Size", Opt<WorldModifierTrackSize>("Normal", m => m.scale = 1));
+		Slider<WorldModifierTrackSize>("Track Size", 0.5f, 3, 0.25f, "Normal", 1, 1.5f, 2);
 		// TrackGenerator's own width before a row sets it.
-		Row("Track Width", Opt<WorldModifierTrackWidth>("Normal", m => m.width = 20));
-		Row("Track Height", Opt<WorldModifierTrackHeight>("Flat"));
-		Row("Track Surface", Opt<WorldModifierTrackSurface>("Asphalt"));
-		Row("Starting Grids", Opt<WorldModifierTrackStartingGrids>("One", m => m.locationsPerLap = 1));
-		Row("Weapons", Opt<WorldModifierTrackWeapons>("None"));
-		Row("Speed Boost Pads", Opt<WorldModifierTrackSpeedBoostPads>("None"));
-		Row("Slow Down Pads", Opt<WorldModifierTrackSlowDownPads>("None"));
-		Row("Slippy Pads", Opt<WorldModifierTrackSlippyPads>("None"));
-		Row("Grippy Pads", Opt<WorldModifierTrackGrippyPads>("None"));
-		Row("Wiggly Pads", Opt<WorldModifierTrackWigglyPads>("None"));
-		Row("Score Pads", Opt<WorldModifierTrackScorePads>("None"));
-		Row("Clear Mode", Opt<WorldModifierTrackClearMode>("Off"));
-		Row("Clear Delay", Opt<WorldModifierTrackClearDelay>("None"));
-		Row("Clear Effect", Opt<WorldModifierTrackClearEffect>("Vanish"));
+		Slider(Row("Track Width", Values<WorldModifierTrackWidth>("Normal", 20, 30, 40).Append(Opt<WorldModifierTrackWidth>("Variable", m => { m.width = 20; m.isVariable = true; })).ToArray()), 10, 60, 5);
+		Slider<WorldModifierTrackHeight>("Track Height", 0, 20, 1, "Flat", 0, 5, 10);
+		Slider(Row("Track Surface", Each<WorldModifierTrackSurface, WorldModifierTrackSurface.Type>((m, e) => { m.type = e; m.grip = e == WorldModifierTrackSurface.Type.Ice ? 0.5f : 1; })), 0, 2, 0.1f);
+		Slider<WorldModifierTrackStartingGrids>("Starting Grids", 1, 4, 1, "One", 1, 2, 3);
+		Slider<WorldModifierTrackWeapons>("Weapons", 0, 5, 1, "None", 0, 1, 2);
+		Slider<WorldModifierTrackSpeedBoostPads>("Speed Boost Pads", 0, 5, 1, "None", 0, 1, 2);
+		Slider<WorldModifierTrackSlowDownPads>("Slow Down Pads", 0, 5, 1, "None", 0, 1, 2);
+		Slider<WorldModifierTrackSlippyPads>("Slippy Pads", 0, 5, 1, "None", 0, 1, 2);
+		Slider<WorldModifierTrackGrippyPads>("Grippy Pads", 0, 5, 1, "None", 0, 1, 2);
+		Slider<WorldModifierTrackWigglyPads>("Wiggly Pads", 0, 5, 1, "None", 0, 1, 2);
+		Slider<WorldModifierTrackScorePads>("Score Pads", 0, 5, 1, "None", 0, 1, 2);
+		Row("Clear Mode", Switch<WorldModifierTrackClearMode>((m, on) => m.clearAfterRound = on));
+		Row("Clear Delay", Numbers<WorldModifierTrackClearDelay>("None", (m, v) => m.delay = v, 0, 5, 10));
+		Row("Clear Effect", Each<WorldModifierTrackClearEffect, CleanEffect>((m, e) => m.effect = e));
 
-		Category("Walls");
-		Row("Left Walls", Opt<WorldModifierTrackWallsLeft>("None"));
-		Row("Right Walls", Opt<WorldModifierTrackWallsRight>("None"));
-		Row("Middle Walls", Opt<WorldModifierTrackWallsMiddle>("None"));
-		Row("Wall Shape", Opt<WorldModifierTrackWallsShape>("Square"));
-		Row("Wall Height", Opt<WorldModifierTrackWallsHeight>("Normal", m => m.height = 2));
-		Row("Wall Effect", Opt<WorldModifierTrackWallsEffect>("Slippery"));
-		Row("Wall Gaps", Opt<WorldModifierTrackWallsGapEffect>("Cliff"));
-		Row("Wall Damage", Opt<WorldModifierTrackWallsDamage>("None"));
+		Category("Walls", GameModifierRow.Changable.AtMenuOnly);
+		Walls<WorldModifierTrackWallsLeft>("Left Walls");
+		Walls<WorldModifierTrackWallsRight>("Right Walls");
+		Slider(Row("Middle Walls", Opt<WorldModifierTrackWallsMiddle>("None"), Opt<WorldModifierTrackWallsMiddle>("Middle", m => m.likelihoodPercent = 50),
+			Opt<WorldModifierTrackWallsMiddle>("Random", m => { m.likelihoodPercent = 50; m.placement = WorldModifierTrackWallsMiddle.Placement.Random; })), 0, 100, 5);
+		Row("Wall Shape", Each<WorldModifierTrackWallsShape, WorldModifierTrackWallsShape.WallShape>((m, e) => m.wallShape = e));
+		Slider<WorldModifierTrackWallsHeight>("Wall Height", 0.5f, 10, 0.5f, "Normal", 2, 4, 6);
+		Row("Wall Effect", Each<WorldModifierTrackWallsEffect, WorldModifierTrackWallsEffect.Type>((m, e) => m.type = e));
+		Row("Wall Gaps", Each<WorldModifierTrackWallsGapEffect, WorldModifierTrackWallsGapEffect.Type>((m, e) => m.type = e));
+		Slider<WorldModifierTrackWallsDamage>("Wall Damage", 0, 100, 5, "None", 0, 10, 25);
 
-		Category("Obstacles");
-		Row("Ramps", Opt<WorldModifierTrackObstaclesRamps>("None"));
-		Row("Mines", Opt<WorldModifierTrackObstaclesMines>("None"));
-		Row("Bollards", Opt<WorldModifierTrackObstaclesBollards>("None"));
-		Row("Spikes", Opt<WorldModifierTrackObstaclesSpikes>("None"));
-		Row("Spinners", Opt<WorldModifierTrackObstaclesSpinner>("None"));
+		Category("Obstacles", GameModifierRow.Changable.AtMenuOnly);
+		Slider<WorldModifierTrackObstaclesRamps>("Ramps", 0, 20, 1, "None", 0, 5, 10);
+		Slider<WorldModifierTrackObstaclesMines>("Mines", 0, 20, 1, "None", 0, 5, 10);
+		Slider<WorldModifierTrackObstaclesBollards>("Bollards", 0, 20, 1, "None", 0, 5, 10);
+		Slider<WorldModifierTrackObstaclesSpikes>("Spikes", 0, 20, 1, "None", 0, 5, 10);
+		Slider<WorldModifierTrackObstaclesSpinner>("Spinners", 0, 20, 1, "None", 0, 5, 10);
 
-		Category("Arena");
-		Row("Arena Base", Opt<WorldModifierArenaBase>("Default"));
-		Row("Arena Obstacles", Opt<WorldModifierArenaObstacles>("Default"));
+		Category("Arena", GameModifierRow.Changable.AtMenuOnly);
+		Row("Arena Base", Each<WorldModifierArenaBase, ArenaController.BaseType>((m, e) => m.type = e));
+		Row("Arena Obstacles", Each<WorldModifierArenaObstacles, ArenaController.ObstacleType>((m, e) => m.type = e));
 
-		Category("Pickups");
-		Row("Pickup Mode", Opt<WorldModifierPowerupMode>("Fixed"));
-		Row("Pickups Per Point", Opt<WorldModifierPowerupNumber>("None"));
-		Row("Pickup Size", Opt<WorldModifierPowerupSize>("Normal", m => m.size = 1));
-		Row("Pickup Cooldown", Opt<WorldModifierPickupPointCooldown>("None"));
-		Row("Pickup Grouping", Opt<WorldModifierPowerupGrouping>("Off"));
+		// Pickup points are placed with the track; the mode and grouping are read each round.
+		Category("Pickups", GameModifierRow.Changable.AtMenuOnly);
+		Row("Pickup Mode", Each<WorldModifierPowerupMode, PickupMode>((m, e) => m.mode = e));
+		Slider<WorldModifierPowerupNumber>("Pickups Per Point", 0, 5, 1, "None", 0, 1, 2);
+		// The option truncates the size to whole numbers.
+		Slider<WorldModifierPowerupSize>("Pickup Size", 1, 5, 1, "Normal", 1, 2, 3);
+		Slider<WorldModifierPickupPointCooldown>("Pickup Cooldown", 0, 30, 1, "None", 0, 5, 10);
+		Row("Pickup Grouping", Switch<WorldModifierPowerupGrouping>((m, on) => m.groupedPickups = on));
 
-		Category("Coins");
-		Row("Coin Count", Opt<WorldModifierCoinCount>("None"));
-		Row("Coin Respawns", Opt<WorldModifierCoinRespawn>("None"));
-		Row("Coin Collection", Opt<WorldModifierCoinCollection>("First"));
-		Row("Coin Scoring", Opt<WorldModifierCoinScoring>("Equal"));
+		Category("Coins", GameModifierRow.Changable.BetweenRounds);
+		Slider<WorldModifierCoinCount>("Coin Count", 0, 50, 1, "None", 0, 10, 20);
+		Slider<WorldModifierCoinRespawn>("Coin Respawns", 0, 10, 1, "None", 0, 1, 3);
+		Row("Coin Collection", Each<WorldModifierCoinCollection, Peltatia.CoinManager.CollectionMode>((m, e) => m.mode = e));
+		Row("Coin Scoring", Opt<WorldModifierCoinScoring>("Equal"), Opt<WorldModifierCoinScoring>("Halving", m => m.spread = new float[] { 1, 0.5f, 0.25f, 0.125f, 0.0625f, 0.03125f, 0.015625f, 0.0078125f }));
 
-		Category("Skyjunk");
-		Row("Skyjunk", Opt<WorldModifierSkyjunkType>("None"));
-		Row("Skyjunk Frequency", Opt<WorldModifierSkyjunkFrequency>("None"));
-		Row("Skyjunk Disappear", Opt<WorldModifierSkyjunkDisappear>("Never"));
+		Category("Skyjunk", GameModifierRow.Changable.InRound);
+		Row("Skyjunk", Each<WorldModifierSkyjunkType, WorldModifierSkyjunkType.Type>((m, e) => m.type = e));
+		Slider<WorldModifierSkyjunkFrequency>("Skyjunk Frequency", 0, 10, 0.5f, "None", 0, 1, 2);
+		Slider<WorldModifierSkyjunkDisappear>("Skyjunk Disappear", 0, 60, 5, "Never", 0, 10, 30);
 
-		Category("Spawning");
-		Row("Spawn Arrangement", Opt<WorldModifierSpawnArrangement>("Single File"));
-		Row("Spawn Order", Opt<WorldModifierSpawnOrder>("Ranked"));
+		Category("Spawning", GameModifierRow.Changable.BetweenRounds);
+		Row("Spawn Arrangement", Each<WorldModifierSpawnArrangement, SpawnArrangement>((m, e) => m.arrangement = e));
+		Row("Spawn Order", Each<WorldModifierSpawnOrder, SpawnOrder>((m, e) => m.order = e));
 		// The grid spacing divides the road by at least four.
-		Row("Spawn Count In Row", Opt<WorldModifierSpawnCountInRow>("Four", m => m.countInEachRow = 4));
-		Row("Spawn Stagger", Opt<WorldModifierSpawnStaggerAmount>("None"));
-		Row("Respawn Type", Opt<WorldModifierRespawnType>("Next To Leader"));
-		Row("Respawn Speed", Opt<WorldModifierRespawnInitialSpeed>("Standing"));
+		Slider<WorldModifierSpawnCountInRow>("Spawn Count In Row", 1, 8, 1, "Four", 4, 6, 8);
+		Slider<WorldModifierSpawnStaggerAmount>("Spawn Stagger", 0, 10, 0.5f, "None", 0, 2, 5);
+		Row("Respawn Type", Each<WorldModifierRespawnType, RespawnType>((m, e) => m.type = e));
+		// A proportion of top speed is a slider; the other types hold their own speed.
+		Slider(Row("Respawn Speed", Values<WorldModifierRespawnInitialSpeed>("Standing", 0, 0.5f, 1)
+			.Concat(Each<WorldModifierRespawnInitialSpeed, WorldModifierRespawnInitialSpeed.Type>((m, e) => m.type = e).Skip(1)).ToArray()), 0, 1, 0.05f);
 
-		Category("Round End");
-		Row("Lap Limit", Opt<WorldModifierRoundEndsOnLapLimit>("Three", m => m.lapLimit = 3));
-		Row("Time Limit", Opt<WorldModifierRoundEndsOnTimeLimit>("Thirty Seconds", m => m.timeLimit = 30));
-		Row("Coins Remaining", Opt<WorldModifierRoundEndsOnCoinsRemaining>("Off", m => m.coinsNeeded = -1));
-		Row("Players Remaining", Opt<WorldModifierRoundEndsOnPlayersRemaining>("None"));
-		Row("Round End Conditions", Opt<WorldModifierRoundEndConditions>("First Finisher"));
-		Row("Finished Car Action", Opt<WorldModifierRoundEndsCarAction>("Continue Driving"));
+		Category("Round End", GameModifierRow.Changable.BetweenRounds);
+		Slider<WorldModifierRoundEndsOnLapLimit>("Lap Limit", 1, 20, 1, "Three", 3, 5, 10);
+		Slider<WorldModifierRoundEndsOnTimeLimit>("Time Limit", 10, 300, 10, "Thirty Seconds", 30, 60, 120);
+		// Below zero no coin count ends the round.
+		Slider<WorldModifierRoundEndsOnCoinsRemaining>("Coins Remaining", 0, 50, 1, "Off", -1, 0, 5);
+		Slider<WorldModifierRoundEndsOnPlayersRemaining>("Players Remaining", 0, 3, 1, "None", 0, 1, 2);
+		Slider(Row("Round End Conditions", Values<WorldModifierRoundEndConditions>("First Finisher", 0, 10, 30)
+			.Append(Opt<WorldModifierRoundEndConditions>("All Must Finish", m => m.allPlayersMustCompleteLaps = true)).ToArray()), 0, 60, 5);
+		Row("Finished Car Action", Each<WorldModifierRoundEndsCarAction, WorldModifierRoundEndsCarAction.Action>((m, e) => m.action = e));
+		// The base round ender holds no value to slide.
 		Row("Round Ender", Opt<WorldModifierRoundEnder>("Default"));
 
-		Category("Match End");
-		Row("Round Limit", Opt<WorldModifierMatchEndsOnRoundLimit>("Three", m => m.roundLimit = 3));
-		Row("Score Limit", Opt<WorldModifierMatchEndsOnScoreLimit>("Ten", m => m.scoreLimit = 10));
-		Row("Match End Requirements", Opt<WorldModifierMatchEndFurtherRequirements>("None"));
-		Row("Negative Score", Opt<WorldModifierAllowNegativeScore>("Off"));
+		Category("Match End", GameModifierRow.Changable.BetweenRounds);
+		Slider<WorldModifierMatchEndsOnRoundLimit>("Round Limit", 1, 20, 1, "Three", 3, 5, 10);
+		Slider<WorldModifierMatchEndsOnScoreLimit>("Score Limit", 1, 100, 1, "Ten", 10, 20, 50);
+		Row("Match End Requirements", Opt<WorldModifierMatchEndFurtherRequirements>("None"), Opt<WorldModifierMatchEndFurtherRequirements>("Break Ties", m => m.breakTies = true),
+			Opt<WorldModifierMatchEndFurtherRequirements>("Leader Wins Round", m => m.leaderWinsRound = true),
+			Opt<WorldModifierMatchEndFurtherRequirements>("Both", m => { m.breakTies = true; m.leaderWinsRound = true; }));
+		Row("Negative Score", Switch<WorldModifierAllowNegativeScore>((m, on) => m.allowNegativeScore = on));
 
-		Category("Scoring");
-		Row("Round Ranking", Opt<WorldModifierRoundRanking>("Race", m =>
-		{
-			m.rankingPriorityList.Add(new WorldModifierRoundRanking.RankingAccessor { statisticToRank = (DescriptorKey)"PlayerStatistics.totalCheckpoints" });
-			m.rankingPriorityList.Add(new WorldModifierRoundRanking.RankingAccessor { statisticToRank = (DescriptorKey)"PlayerStatistics.distanceTraveled" });
-		}));
+		Category("Scoring", GameModifierRow.Changable.BetweenRounds);
+		// Each ranking's first statistic is the one a live overlay shows.
+		Row("Round Ranking",
+			Ranking("Race", false, Rank("laps"), Rank("lapsCompletedTime", true)),
+			Ranking("Knockout", false, Rank("timeEliminatedAt"), Rank("health")),
+			Ranking("Kills", true, Rank("kills"), Rank("deaths", true)),
+			Ranking("Best Lap", true, Rank("bestLap", true)),
+			Ranking("Coins", true, Rank("coinPoints"), Rank("coinsCollected")));
 		// Placing points for one to four players; CalculateSpread reads one per rank.
-		Row("Score Spread", Opt<WorldModifierScoreSpread>("Standard", m =>
-		{
-			m.pointsPerRank = new int[] { 3, 2, 1, 0 };
-			m.pointsPerRankPerPlayerCount = new WorldModifierScoreSpread.PointsPerRank[]
-			{
-				new WorldModifierScoreSpread.PointsPerRank { values = new int[] { 1 } },
-				new WorldModifierScoreSpread.PointsPerRank { values = new int[] { 1, 0 } },
-				new WorldModifierScoreSpread.PointsPerRank { values = new int[] { 2, 1, 0 } },
-				new WorldModifierScoreSpread.PointsPerRank { values = new int[] { 3, 2, 1, 0 } },
-			};
-		}));
-		Row("Completion Points", Opt<WorldModifierPointsForCompletion>("None"));
+		Row("Score Spread", Spread("Standard", new int[] { 1 }, new int[] { 1, 0 }, new int[] { 2, 1, 0 }, new int[] { 3, 2, 1, 0 }),
+			Spread("Winner Takes All", new int[] { 1 }, new int[] { 1, 0 }, new int[] { 1, 0, 0 }, new int[] { 1, 0, 0, 0 }));
+		Slider(Row("Completion Points", Values<WorldModifierPointsForCompletion>("None", 0, 1, 2)
+			.Append(Opt<WorldModifierPointsForCompletion>("Not Sunk", m => m.pointsForNotSunk = true)).ToArray()), 0, 5, 1);
 
-		Category("Game");
+		Category("Game", GameModifierRow.Changable.InRound);
 		// Time.timeScale is set to this value each round.
-		Row("Game Speed", Opt<WorldModifierSpeed>("Normal", m => m.speed = 1));
-		Row("Collisions", Opt<WorldModifierCollisions>("On", m => m.on = true));
-		Row("Explosions Hit Owner", Opt<WorldModifierExplosionIgnoreMode>("Yes"));
-		Row("Duplicate Colours", Opt<WorldModifierAllowDuplicateColours>("Off"));
-		Row("Death Line", Opt<WorldModifierDeathLine>("Off"));
+		Slider<WorldModifierSpeed>("Game Speed", 0.25f, 2, 0.05f, "Normal", 1, 1.5f, 2);
+		Row("Collisions", Opt<WorldModifierCollisions>("On", m => m.on = true), Opt<WorldModifierCollisions>("Off"));
+		Row("Explosions Hit Owner", Each<WorldModifierExplosionIgnoreMode, IgnoreMode>((m, e) => m.ownerIgnoreMode = e));
+		Row("Duplicate Colours", Switch<WorldModifierAllowDuplicateColours>((m, on) => m.allowed = on));
+		Slider<WorldModifierDeathLine>("Death Line", 0, 200, 10, "Off", 0, 50, 100);
 
-		Category("Camera");
-		GameModifierRow camera = Row("Camera", Opt<WorldModifierCameraType>("Tracking", m => m.type = GameCamera.Type.Tracking));
-		Preset("Tracking", camera.GetComponent<WorldModifierCameraType>());
+		// The camera is placed at the round's start.
+		Category("Camera", GameModifierRow.Changable.BetweenRounds);
+		// CameraController has no case for Overhead.
+		GameModifierRow camera = Row("Camera", Each<WorldModifierCameraType, GameCamera.Type>((m, e) => m.type = e, e => e != GameCamera.Type.Overhead));
+		foreach (WorldModifierCameraType option in camera.GetComponents<WorldModifierCameraType>())
+		{
+			Preset(option.info.name, option);
+		}
 
-		Category("Voting");
-		Row("Voting", Opt<WorldModifierVotingMode>("Off"));
-		Row("Vote Choices", Opt<WorldModifierVotingChoiceCount>("None"));
-		Row("Vote Countdown", Opt<WorldModifierVotingCountdown>("None"));
-		Row("Vote Refreshes", Opt<WorldModifierVotingRefreshCount>("None"));
-		Row("Vote Can Cancel", Opt<WorldModifierVotingCanCancel>("Off"));
-		Row("Vote Can Change", Opt<WorldModifierVotingCanChangeVote>("Off"));
-		Row("Vote Force Choice", Opt<WorldModifierVotingForceChoice>("Off"));
-		Row("Vote Is Additive", Opt<WorldModifierVotingIsAdditive>("Off"));
-		Row("Vote Tie Break", Opt<WorldModifierVotingTieBreakMode>("First"));
-		Row("Vote Before First Round", Opt<WorldModifierVotingVoteBeforeFirstRound>("Off"));
+		Category("Voting", GameModifierRow.Changable.BetweenRounds);
+		Row("Voting", Each<WorldModifierVotingMode, VotingCanvas.VoteMode>((m, e) => m.votingMode = e));
+		Slider<WorldModifierVotingChoiceCount>("Vote Choices", 0, 5, 1, "None", 0, 2, 3);
+		Slider<WorldModifierVotingCountdown>("Vote Countdown", 0, 60, 5, "None", 0, 10, 20);
+		Slider<WorldModifierVotingRefreshCount>("Vote Refreshes", 0, 5, 1, "None", 0, 1, 2);
+		Row("Vote Can Cancel", Switch<WorldModifierVotingCanCancel>((m, on) => m.canCancel = on));
+		Row("Vote Can Change", Switch<WorldModifierVotingCanChangeVote>((m, on) => m.canChangeVote = on));
+		Row("Vote Force Choice", Switch<WorldModifierVotingForceChoice>((m, on) => m.forceChoice = on));
+		Row("Vote Is Additive", Switch<WorldModifierVotingIsAdditive>((m, on) => m.isAdditive = on));
+		Row("Vote Tie Break", Each<WorldModifierVotingTieBreakMode, VotingCanvas.TieBreakMode>((m, e) => m.mode = e));
+		Row("Vote Before First Round", Switch<WorldModifierVotingVoteBeforeFirstRound>((m, on) => m.voteBeforeFirstRound = on));
 
 		Group("Players");
 
-		Category("Handling");
+		// The car's rows are applied at each round start and again when changed mid-round.
+		Category("Handling", GameModifierRow.Changable.InRound);
 		// The VehicleController's own defaults.
-		Row("Acceleration", Opt<PlayerModifierAcceleration>("Normal", m => m.acceleration = 10));
-		Row("Top Speed", Opt<PlayerModifierTopSpeed>("Normal", m => m.topSpeed = 10));
-		Row("Grip", Opt<PlayerModifierGrip>("Normal", m => m.grip = 0.95f));
-		Row("Steering Speed", Opt<PlayerModifierSteeringSpeed>("Normal", m => m.steeringSpeed = 12.34f));
-		Row("Steering Direction", Opt<PlayerModifierSteeringDirection>("Both"));
-		Row("Steering Lock", Opt<PlayerModifierSteeringLock>("Off"));
-		Row("Steering Type", Opt<PlayerModifierSteeringType>("Front"));
-		Row("Reverse Controls", Opt<PlayerModifierReverseControls>("Off"));
-		Row("Constant Acceleration", Opt<PlayerModifierConstantAcceleration>("Off"));
-		Row("Gravity", Opt<PlayerModifierGravityScale>("Normal", m => m.scale = 1));
+		Slider<PlayerModifierAcceleration>("Acceleration", 1, 30, 1, "Normal", 10, 15, 20);
+		Slider<PlayerModifierTopSpeed>("Top Speed", 1, 30, 1, "Normal", 10, 15, 20);
+		Slider<PlayerModifierGrip>("Grip", 0.1f, 1, 0.05f, "Normal", 0.95f, 0.5f);
+		Slider<PlayerModifierSteeringSpeed>("Steering Speed", 1, 30, 0.5f, "Normal", 12.34f, 20);
+		Row("Steering Direction", Each<PlayerModifierSteeringDirection, PlayerModifierSteeringDirection.Direction>((m, e) => m.direction = e));
+		Row("Steering Lock", Each<PlayerModifierSteeringLock, PlayerModifierSteeringLock.SteeringLock>((m, e) => m.steeringLock = e));
+		Row("Steering Type", Each<PlayerModifierSteeringType, PlayerModifierSteeringType.SteeringType>((m, e) => m.steeringType = e));
+		Row("Reverse Controls", Switch<PlayerModifierReverseControls>((m, on) => m.on = on));
+		Row("Constant Acceleration", Each<PlayerModifierConstantAcceleration, PlayerModifierConstantAcceleration.ConstantAcceleration>((m, e) => m.constantAcceleration = e));
+		Slider<PlayerModifierGravityScale>("Gravity", 0.25f, 3, 0.25f, "Normal", 1, 1.5f, 2);
 
-		Category("Car");
-		Row("Health", Opt<PlayerModifierHealth>("Normal", m => m.health = 100));
-		Row("Regeneration", Opt<PlayerModifierHealthRegeneration>("None"));
-		Row("Size", Opt<PlayerModifierSize>("Normal", m => m.size = 1));
-		Row("Wheel Size", Opt<PlayerModifierWheelSize>("Normal", m => m.size = 1));
-		Row("Clearance", Opt<PlayerModifierClearance>("None"));
+		Category("Car", GameModifierRow.Changable.InRound);
+		Slider(Row("Health", Values<PlayerModifierHealth>("Normal", 100, 200)
+			.Append(Opt<PlayerModifierHealth>("Invincible", m => { m.health = 100; m.isInvincible = true; })).ToArray()), 10, 500, 10);
+		// Below zero the health drains.
+		Slider<PlayerModifierHealthRegeneration>("Regeneration", -10, 10, 1, "None", 0, 2, 5);
+		Slider<PlayerModifierSize>("Size", 0.25f, 3, 0.25f, "Normal", 1, 1.5f, 2);
+		Slider<PlayerModifierWheelSize>("Wheel Size", 0.5f, 3, 0.25f, "Normal", 1, 1.5f, 2);
+		Slider<PlayerModifierClearance>("Clearance", 0, 2, 0.1f, "None", 0, 0.5f, 1);
 		// VariableBounce's and CollisionBooster's own defaults.
-		Row("Bounce", Opt<PlayerModifierBounce>("Normal", m => m.bounce = 2));
-		Row("Collision Boost", Opt<PlayerModifierCollisionBoost>("Normal", m => m.boost = 1));
-		Row("Collision Damage", Opt<PlayerModifierCollisionDamage>("Normal", m => m.damageMultiplier = 1));
-		Row("Spawn Direction", Opt<PlayerModifierSpawnDirection>("Forward"));
+		Slider<PlayerModifierBounce>("Bounce", 0, 10, 0.5f, "Normal", 2, 4, 8);
+		Slider<PlayerModifierCollisionBoost>("Collision Boost", 0, 5, 0.5f, "Normal", 1, 2, 3);
+		Slider<PlayerModifierCollisionDamage>("Collision Damage", 0, 5, 0.5f, "Normal", 1, 2, 3);
+		Slider<PlayerModifierSpawnDirection>("Spawn Direction", 0, 360, 15, "Forward", 0, 90, 180);
 
-		Category("Look");
-		Row("Car Body", Opt<PlayerModifierCarBody>("Muscle Car"));
-		Row("Car Colour", Opt<PlayerModifierCarColourFilled>("Auto", m => m.colourMultiplier = 1));
-		Row("Hat", Opt<PlayerModifierHat>("Police Siren"));
-		Row("Horn", Opt<PlayerModifierHorn>("Horn"));
+		Category("Look", GameModifierRow.Changable.InRound);
+		PlayerChosen(Row("Car Body", Each<PlayerModifierCarBody, PlayerModifierCarBody.Type>((m, e) => m.type = e)));
+		PlayerChosen(Row("Car Colour", Each<PlayerModifierCarColourFilled, PlayerModifierCarColourFilled.Type>((m, e) => { m.type = e; m.colourMultiplier = 1; })));
+		Row("Hat", Each<PlayerModifierHat, Hat.Type>((m, e) => m.hat = e));
+		Row("Horn", Opt<PlayerModifierHorn>("Horn", m => m.clip = Make.Clip("Horn")), Opt<PlayerModifierHorn>("Low Horn", m => m.clip = Make.Clip("Low Horn")),
+			Opt<PlayerModifierHorn>("Random", m => { m.clip = Make.Clip("Horn"); m.randomPerPress = true; }));
 
-		Category("Computer Players");
+		Category("Computer Players", GameModifierRow.Changable.InRound);
 		Row("AI Friends", Opt<PlayerModifierAIGeneric>("On"), Opt<PlayerModifierAINone>("Off"));
-		Row("AI Aggression", Opt<PlayerModifierAIAggression>("Normal"));
-		Row("AI Collision Avoidance", Opt<PlayerModifierAICollisionAvoidance>("Normal"));
-		Row("AI Corner Cutting", Opt<PlayerModifierAICornerCutting>("Normal"));
-		Row("AI Drafting", Opt<PlayerModifierAIDrafting>("Normal"));
-		Row("AI Impatience", Opt<PlayerModifierAIImpatience>("Normal"));
-		Row("AI Look Ahead", Opt<PlayerModifierAILookAhead>("Normal"));
-		Row("AI Speed Handicap", Opt<PlayerModifierAISpeedHandycap>("None"));
+		// The options' own defaults first.
+		Slider<PlayerModifierAIAggression>("AI Aggression", 0, 1, 0.05f, "Normal", 0.25f, 0.5f, 1);
+		Slider<PlayerModifierAICollisionAvoidance>("AI Collision Avoidance", 0, 1, 0.05f, "Normal", 0.5f, 1);
+		Slider<PlayerModifierAICornerCutting>("AI Corner Cutting", 0, 1, 0.05f, "Normal", 0.5f, 1);
+		Slider<PlayerModifierAIDrafting>("AI Drafting", 0, 1, 0.05f, "Normal", 0.25f, 0.5f, 1);
+		Slider<PlayerModifierAIImpatience>("AI Impatience", 0, 60, 5, "Normal", 15, 30, 60);
+		Slider<PlayerModifierAILookAhead>("AI Look Ahead", 0, 100, 5, "Normal", 30, 45, 60);
+		Slider<PlayerModifierAISpeedHandycap>("AI Speed Handicap", 0.5f, 2, 0.05f, "None", 1, 1.25f, 1.5f);
 
-		Category("Drafting");
-		Row("Drafting", Opt<PlayerModifierDraftingType>("Off"));
+		Category("Drafting", GameModifierRow.Changable.InRound);
+		Row("Drafting", Each<PlayerModifierDraftingType, PlayerModifierDraftingType.Type>((m, e) => m.type = e));
 		// DraftingController's own defaults.
-		Row("Drafting Boost", Opt<PlayerModifierDraftingBoost>("Normal", m => m.boost = 0.5f));
-		Row("Drafting Distance", Opt<PlayerModifierDraftingDistance>("Normal", m => m.distance = 15));
+		Slider<PlayerModifierDraftingBoost>("Drafting Boost", 0, 2, 0.1f, "Normal", 0.5f, 1);
+		Slider<PlayerModifierDraftingDistance>("Drafting Distance", 0, 50, 5, "Normal", 15, 30);
 
-		Category("Catch Up");
-		Row("Catch Up Boost", Opt<PlayerModifierCatchUpBoost>("None"));
-		Row("Catch Up Distance", Opt<PlayerModifierCatchUpDistance>("None"));
+		Category("Catch Up", GameModifierRow.Changable.InRound);
+		Slider<PlayerModifierCatchUpBoost>("Catch Up Boost", 0, 2, 0.1f, "None", 0, 0.5f, 1);
+		Slider<PlayerModifierCatchUpDistance>("Catch Up Distance", 0, 200, 10, "None", 0, 50, 100);
 
-		Category("Respawning");
-		Row("Respawns", Opt<PlayerModifierRespawnCount>("None"));
-		Row("Respawn Delay", Opt<PlayerModifierRespawnDelay>("None"));
-		Row("Respawn Ghosting", Opt<PlayerModifierRespawnGhostingDuration>("None"));
+		// Read at each death.
+		Category("Respawning", GameModifierRow.Changable.InRound);
+		Slider<PlayerModifierRespawnCount>("Respawns", 0, 99, 1, "None", 0, 3, 99);
+		Slider<PlayerModifierRespawnDelay>("Respawn Delay", 0, 10, 0.5f, "None", 0, 2, 5);
+		Slider<PlayerModifierRespawnGhostingDuration>("Respawn Ghosting", 0, 10, 0.5f, "None", 0, 2, 5);
 
-		Category("Points");
-		Row("Respawn Points", Opt<PlayerModifierRespawnPoints>("None"));
-		Row("Kill Points", Opt<PlayerModifierKillPoints>("None"));
-		Row("Best Lap Points", Opt<PlayerModifierBestLapPoints>("None"));
-		Row("Lead Whole Race Points", Opt<PlayerModifierLeadWholeRacePoints>("None"));
-		Row("Finishing Points", Opt<PlayerModifierPointsForFinishing>("None"));
-		Row("Air Time Points", Opt<PlayerModifierAirTimePoints>("None"));
-		Row("Driving Backwards Points", Opt<PlayerModifierTimeDrivingBackwardsPoints>("None"));
-		Row("Time In Last Points", Opt<PlayerModifierTimeInLastTrackPosition>("None"));
-		Row("Time In Lead Points", Opt<PlayerModifierTimeInLeadPoints>("None"));
-		Row("Score Pad Points", Opt<PlayerModifierScorePadPoints>("None"));
-		Row("Coin Points", Opt<PlayerModifierCoinPoints>("None"));
+		// The points are counted over a round.
+		Category("Points", GameModifierRow.Changable.BetweenRounds);
+		Points<PlayerModifierRespawnPoints>("Respawn Points");
+		Points<PlayerModifierKillPoints>("Kill Points");
+		Points<PlayerModifierBestLapPoints>("Best Lap Points");
+		Points<PlayerModifierLeadWholeRacePoints>("Lead Whole Race Points");
+		Points<PlayerModifierPointsForFinishing>("Finishing Points");
+		Points<PlayerModifierAirTimePoints>("Air Time Points");
+		Points<PlayerModifierTimeDrivingBackwardsPoints>("Driving Backwards Points");
+		Points<PlayerModifierTimeInLastTrackPosition>("Time In Last Points");
+		Points<PlayerModifierTimeInLeadPoints>("Time In Lead Points");
+		Points<PlayerModifierScorePadPoints>("Score Pad Points");
+		Points<PlayerModifierCoinPoints>("Coin Points");
 
-		Category("Powerups");
+		Category("Powerups", GameModifierRow.Changable.InRound);
 		// The first button has no powerup; the others match the first (the tutorial skips both).
 		PowerupRow("Square Powerup", PowerUpAssignment.Square, Opt<PlayerModifierPowerupNone>("None"));
-		PowerupRow("Circle Powerup", PowerUpAssignment.Circle, Opt<PlayerModifierPowerupMatchPowerup1>("Match Square"));
-		PowerupRow("Triangle Powerup", PowerUpAssignment.Triangle, Opt<PlayerModifierPowerupMatchPowerup1>("Match Square"));
-		Row("Powerup Cooldown", Opt<PlayerModifierPowerupCooldown>("None"));
-		Row("Powerup Strength", Opt<PlayerModifierPowerupStrength>("Normal"));
-		Row("Powerup Uses", Opt<PlayerModifierPowerupUsesPerRound>("None"));
-		Row("Favourite Pickup", Opt<PlayerModifierFavouritePowerup>("None"));
-		Row("Pickup Override", Opt<PlayerModifierPowerupOverride>("None"));
+		PowerupRow("Circle Powerup", PowerUpAssignment.Circle, Opt<PlayerModifierPowerupMatchPowerup1>("Match Square"), Opt<PlayerModifierPowerupNone>("None"));
+		PowerupRow("Triangle Powerup", PowerUpAssignment.Triangle, Opt<PlayerModifierPowerupMatchPowerup1>("Match Square"), Opt<PlayerModifierPowerupNone>("None"));
+		Slider<PlayerModifierPowerupCooldown>("Powerup Cooldown", 0, 10, 1, "None", 0, 2, 5);
+		Slider<PlayerModifierPowerupStrength>("Powerup Strength", 0, 5, 1, "Normal", 0, 1, 2);
+		Slider<PlayerModifierPowerupUsesPerRound>("Powerup Uses", 0, 10, 1, "None", 0, 1, 3);
+		PlayerChosen(Row("Favourite Pickup", Opt<PlayerModifierFavouritePowerup>("None")));
+		GameModifierRow pickupOverride = Row("Pickup Override", Opt<PlayerModifierPowerupOverride>("None"));
 
-		Category("Pickup Likelihood");
+		Category("Pickup Likelihood", GameModifierRow.Changable.InRound);
 		Likelihood<PlayerModifierPowerupLikelihoodAddPoints>("Add Points");
 		Likelihood<PlayerModifierPowerupLikelihoodAddTrailer>("Add Trailer");
 		Likelihood<PlayerModifierPowerupLikelihoodBomb>("Bomb");
@@ -248,36 +268,44 @@ public static class ModifierTable
 		Likelihood<PlayerModifierPowerupLikelihoodShockwave>("Shockwave");
 		Likelihood<PlayerModifierPowerupLikelihoodSpeedBoost>("Speed Boost");
 		Likelihood<PlayerModifierPowerupLikelihoodTailgun>("Tailgun");
+		// The override forces one pickup: an option per pickup's likelihood.
+		foreach (PlayerModifierPowerupLikelihood likelihood in category.GetComponentsInChildren<PlayerModifierPowerupLikelihood>())
+		{
+			Opt<PlayerModifierPowerupOverride>(likelihood.name, m => m.powerup = likelihood)(pickupOverride.gameObject);
+		}
 
-		Category("Trailers");
-		Row("Trailers", Opt<PlayerModifierTrailerCount>("None"));
-		Row("Max Trailers", Opt<PlayerModifierTrailerMaxCount>("None"));
-		Row("Trailer Model", Opt<PlayerModifierTrailerModel>("Boat"));
-		Row("Trailer Unlink", Opt<PlayerModifierTrailerUnlink>("On"));
-		Row("Trailer Weight", Opt<PlayerModifierTrailerWeight>("Normal", m => m.weight = 1));
+		Category("Trailers", GameModifierRow.Changable.InRound);
+		Slider<PlayerModifierTrailerCount>("Trailers", 0, 10, 1, "None", 0, 1, 3);
+		// The count is clamped to the max.
+		Slider<PlayerModifierTrailerMaxCount>("Max Trailers", 0, 10, 1, "None", 0, 5, 10);
+		Row("Trailer Model", Each<PlayerModifierTrailerModel, PlayerModifierTrailerModel.Type>((m, e) => m.type = e).Append(Opt<PlayerModifierTrailerModel>("Random Each", m => m.randomForEach = true)).ToArray());
+		Row("Trailer Unlink", Opt<PlayerModifierTrailerUnlink>("On"), Opt<PlayerModifierTrailerUnlink>("Off", m => m.unlink = false));
+		Slider<PlayerModifierTrailerWeight>("Trailer Weight", 0.25f, 5, 0.25f, "Normal", 1, 2, 3);
 
-		Category("Tron Mode");
-		Row("Tron Objects", Opt<PlayerModifierTronModeObjectType>("Off", m => m.off = true));
-		Row("Tron Count", Opt<PlayerModifierTronModeCount>("None"));
-		Row("Tron Spacing", Opt<PlayerModifierTronModeSpacing>("None"));
-		Row("Tron Time", Opt<PlayerModifierTronModeTime>("None"));
-		Row("Tron Clear Between Rounds", Opt<PlayerModifierTronModeClearBetweenRounds>("Off"));
+		Category("Tron Mode", GameModifierRow.Changable.BetweenRounds);
+		Row("Tron Objects", Switch<PlayerModifierTronModeObjectType>((m, on) => m.off = !on));
+		Slider<PlayerModifierTronModeCount>("Tron Count", 0, 20, 1, "None", 0, 5, 10);
+		Slider<PlayerModifierTronModeSpacing>("Tron Spacing", 0, 10, 0.5f, "None", 0, 2, 5);
+		Slider<PlayerModifierTronModeTime>("Tron Time", 0, 30, 1, "None", 0, 5, 10);
+		Row("Tron Clear Between Rounds", Switch<PlayerModifierTronModeClearBetweenRounds>((m, on) => m.clear = on));
 
-		Category("Speed Mode");
-		Row("Speed Mode", Opt<PlayerModifierSpeedModeThreshold>("Off"));
-		Row("Speed Mode Damage", Opt<PlayerModifierSpeedModeDamage>("None"));
-		Row("Speed Mode Frequency", Opt<PlayerModifierSpeedModeFrequency>("None"));
+		Category("Speed Mode", GameModifierRow.Changable.InRound);
+		// A speed threshold of 0 never triggers; the other types hold no threshold.
+		Slider(Row("Speed Mode", Values<PlayerModifierSpeedModeThreshold>("Off", 0, 5, 10)
+			.Concat(Each<PlayerModifierSpeedModeThreshold, PlayerModifierSpeedModeThreshold.Type>((m, e) => m.type = e).Skip(1)).ToArray()), 0, 30, 1);
+		Slider<PlayerModifierSpeedModeDamage>("Speed Mode Damage", 0, 50, 1, "None", 0, 5, 10);
+		Slider<PlayerModifierSpeedModeFrequency>("Speed Mode Frequency", 0, 5, 0.25f, "None", 0, 1, 2);
 
-		Category("Afterdeath");
-		Row("Afterdeath Ability", Opt<PlayerModifierAfterdeathAbility>("None"));
+		Category("Afterdeath", GameModifierRow.Changable.InRound);
+		Row("Afterdeath Ability", Each<PlayerModifierAfterdeathAbility, AfterdeathController.AfterdeathAbility>((m, e) => m.ability = e));
 		// AfterdeathController's own defaults.
-		Row("Afterdeath Charge Speed", Opt<PlayerModifierAfterdeathChargeSpeed>("Normal", m => m.chargeSpeed = 1));
-		Row("Afterdeath Cooldown", Opt<PlayerModifierAfterdeathCooldown>("Normal", m => m.cooldownTime = 5));
-		Row("Afterdeath On Match Point", Opt<PlayerModifierAfterdeathEnabledOnMatchPoint>("Off"));
+		Slider<PlayerModifierAfterdeathChargeSpeed>("Afterdeath Charge Speed", 0.25f, 5, 0.25f, "Normal", 1, 2, 3);
+		Slider<PlayerModifierAfterdeathCooldown>("Afterdeath Cooldown", 0, 30, 1, "Normal", 5, 10);
+		Row("Afterdeath On Match Point", Switch<PlayerModifierAfterdeathEnabledOnMatchPoint>((m, on) => m.isEnabled = on));
 
-		Category("Player Camera");
-		Row("Camera Offset", Opt<PlayerModifierCameraOffset>("Normal"));
-		Row("Camera Rigidity", Opt<PlayerModifierCameraRigidity>("Normal"));
+		Category("Player Camera", GameModifierRow.Changable.InRound);
+		Slider<PlayerModifierCameraOffset>("Camera Offset", -10, 20, 1, "Normal", 0, 5, 10);
+		Slider<PlayerModifierCameraRigidity>("Camera Rigidity", 0, 1, 0.05f, "Normal", 1, 0.5f);
 
 		return t;
 	}
@@ -290,10 +318,13 @@ public static class ModifierTable
 		g.icon = Make.Sprite();
 	}
 
-	static void Category(string name)
+	/// <summary>A category whose rows can be changed up to the given stage.</summary>
+	static void Category(string name, GameModifierRow.Changable changableAt = GameModifierRow.Changable.AtMenuOnly)
 	{
 		category = Make.Child(group, name);
+		changable = changableAt;
 		GameModifierCategory c = Make.Add<GameModifierCategory>(category);
+		c.changableAt = changableAt;
 		c.Name = Make.Term(name);
 		c.categoryDescription = Make.Term(name);
 		c.icon = Make.Sprite();
@@ -319,6 +350,7 @@ public static class ModifierTable
 		GameObject g = Make.Child(category, name);
 		R row = Make.Add<R>(g);
 		row.Name = Make.Term(name);
+		row.changable = changable;
 		row.image = Make.Sprite();
 		foreach (Action<GameObject> add in options)
 		{
@@ -330,14 +362,68 @@ public static class ModifierTable
 		return row;
 	}
 
-	static void PowerupRow(string name, PowerUpAssignment button, Action<GameObject> option)
+	static void PowerupRow(string name, PowerUpAssignment button, params Action<GameObject>[] options)
 	{
-		Row<PlayerModifierRowPowerup>(name, option).buttonAssignment = button;
+		Row<PlayerModifierRowPowerup>(name, options).buttonAssignment = button;
 	}
 
+	/// <summary>Off, Normal (the default) and Only.</summary>
 	static void Likelihood<T>(string name) where T : PlayerModifierPowerupLikelihood
 	{
-		Row(name, Opt<PlayerModifierPowerupLikelhoodOff>("Off"), Opt<T>("Normal", m => m.likelihoodFraction = 1), Opt<PlayerModifierPowerupLikelhoodOnly>("Only"));
+		GameModifierRow row = Slider(Row(name, Opt<PlayerModifierPowerupLikelhoodOff>("Off"), Opt<T>("Normal", m => m.likelihoodFraction = 1), Opt<PlayerModifierPowerupLikelhoodOnly>("Only")), 0, 3, 0.1f);
+		GameModifier[] options = row.GetComponents<GameModifier>();
+		options[0].info.isDefault = false;
+		options[1].info.isDefault = true;
+	}
+
+	static void Walls<T>(string name) where T : WorldModifierTrackWalls
+	{
+		Slider(Row(name, Opt<T>("None"), Opt<T>("Random", m => m.likelihoodPercent = 50), Opt<T>("Predefined", m => m.type = WorldModifierTrackWalls.Type.Predefined)), 0, 100, 5);
+	}
+
+	static void Points<T>(string name) where T : GameModifierSlidable
+	{
+		Slider<T>(name, -5, 10, 1, "None", 0, 1, 3);
+	}
+
+	/// <summary>A ranking by the given statistics in order; overlay shows the first live.</summary>
+	static Action<GameObject> Ranking(string name, bool overlay, params WorldModifierRoundRanking.RankingAccessor[] stats)
+	{
+		return Opt<WorldModifierRoundRanking>(name, m =>
+		{
+			m.rankingPriorityList.AddRange(stats);
+			m.scoreboard.enabled = overlay;
+		});
+	}
+
+	static WorldModifierRoundRanking.RankingAccessor Rank(string statistic, bool lessFirst = false)
+	{
+		return new WorldModifierRoundRanking.RankingAccessor
+		{
+			statisticToRank = (DescriptorKey)("PlayerStatistics." + statistic),
+			statComparator = lessFirst ? WorldModifierRoundRanking.RankingAccessor.ComparisonOperator.LessThan : WorldModifierRoundRanking.RankingAccessor.ComparisonOperator.GreaterThan,
+		};
+	}
+
+	/// <summary>Points per rank for one to four players.</summary>
+	static Action<GameObject> Spread(string name, params int[][] perPlayerCount)
+	{
+		return Opt<WorldModifierScoreSpread>(name, m =>
+		{
+			m.pointsPerRank = perPlayerCount[perPlayerCount.Length - 1];
+			m.pointsPerRankPerPlayerCount = Array.ConvertAll(perPlayerCount, v => new WorldModifierScoreSpread.PointsPerRank { values = v });
+		});
+	}
+
+	/// <summary>
+	/// Lets each player choose the row's option in the vehicle panel: a "Player Chosen" option is the
+	/// default, and the first option is used until a player chooses.
+	/// </summary>
+	static void PlayerChosen(GameModifierRow row)
+	{
+		Opt<GameModifierChosenByPlayers>("Player Chosen")(row.gameObject);
+		row.canBePlayerChosen = true;
+		row.playerChosenIsDefaultOption = true;
 	}
 
 	static Action<GameObject> Opt<T>(string name, Action<T> set = null) where T : GameModifier
@@ -352,5 +438,49 @@ public static class ModifierTable
 				set(m);
 			}
 		};
+	}
+
+	/// <summary>One option per value of the enum (those the filter keeps), named after the value.</summary>
+	static Action<GameObject>[] Each<T, E>(Action<T, E> set, Func<E, bool> keep = null) where T : GameModifier where E : struct, Enum
+	{
+		return ((E[])Enum.GetValues(typeof(E))).Where(e => keep == null || keep(e)).Select(e => Opt<T>(Words(e.ToString()), m => set(m, e))).ToArray();
+	}
+
+	/// <summary>Off and On.</summary>
+	static Action<GameObject>[] Switch<T>(Action<T, bool> set) where T : GameModifier
+	{
+		return new Action<GameObject>[] { Opt<T>("Off", m => set(m, false)), Opt<T>("On", m => set(m, true)) };
+	}
+
+	/// <summary>One option per number, the first named first and the others by their value.</summary>
+	static Action<GameObject>[] Numbers<T>(string first, Action<T, float> set, params float[] values) where T : GameModifier
+	{
+		return values.Select((v, i) => Opt<T>(i == 0 ? first : v.ToString(CultureInfo.InvariantCulture), m => set(m, v))).ToArray();
+	}
+
+	static Action<GameObject>[] Values<T>(string first, params float[] values) where T : GameModifierSlidable
+	{
+		return Numbers<T>(first, (m, v) => m.ApplyValue(v), values);
+	}
+
+	/// <summary>A slider row over min to max in steps, with an option per value.</summary>
+	static GameModifierRow Slider<T>(string name, float min, float max, float step, string first, params float[] values) where T : GameModifierSlidable
+	{
+		return Slider(Row(name, Values<T>(first, values)), min, max, step);
+	}
+
+	static GameModifierRow Slider(GameModifierRow row, float min, float max, float step)
+	{
+		row.isSlider = true;
+		row.minSliderValue = min;
+		row.maxSliderValue = max;
+		row.sliderIntervalSize = step;
+		return row;
+	}
+
+	/// <summary>"MuscleCar" as "Muscle Car".</summary>
+	static string Words(string name)
+	{
+		return System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
 	}
 }
