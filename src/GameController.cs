@@ -312,6 +312,7 @@ public class GameController : MonoBehaviour
                 }
                 else if (!PhotoModeCamera.instance.open && Platform.MenuActionSet.PhotoMode.WasPressed)
                 {
+                    PhotoModeCamera.instance.Open();
                 }
             }
         }

@@ -35,6 +35,7 @@ public static class MainScene
 
 		Managers(prefabs, controller);
 		Canvases.Build(prefabs, controller, table);
+		Cameras.Build(prefabs);
 
 		GameObject spawner = Make.Root("PlayerPrefabSpawner");
 		Make.Add<PlayerPrefabSpawner>(spawner).ballPrefab = CarPrefab.Build(prefabs);

@@ -54,6 +54,7 @@ public static class TrackScene
 		generator.checkpointPrefab = c;
 
 		Make.Add<CheckpointManager>(Make.Child(level, "Checkpoints"));
+		Cameras.Fixed(level);
 	}
 
 	static GameObject MeshPrefab(GameObject prefabs, string name, bool collider)

@@ -103,6 +103,7 @@ public static class CarPrefab
 
 		player.draftingController = drafting;
 		WorldModes.Car(car);
+		Cameras.Car(car, player);
 		return car;
 	}
 
