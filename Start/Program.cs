@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using InControl;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -35,8 +36,11 @@ public static class Program
 	/// Boots the game to the main menu, then runs each command of the input: a KeyCode name presses
 	/// that key for one frame (and runs that frame), "hold KEY" and "release KEY" keep a key down or
 	/// let it go, a number runs that many frames, "show" prints the text of every visible UI Text,
-	/// "quit" ends. Nothing runs between commands. The run also ends at the end of the input or when
-	/// the game quits, and ends as the game's quit does (the scene's objects are destroyed). One start per process: the game's statics live as long as the process.
+	/// "attach" plugs in a new pad, "detach N" unplugs pad N, "pad N CONTROL" presses a control of
+	/// pad N for one frame (and runs that frame), "quit" ends. Nothing runs between commands. The
+	/// run also ends at the end of the input or when the game quits, and ends as the game's quit
+	/// does (the scene's objects are destroyed). One start per process: the game's statics live as
+	/// long as the process.
 	/// </summary>
 	public static void Run(TextReader input, TextWriter output, string dataDir)
 	{
@@ -91,6 +95,8 @@ public static class Program
 		string command = words[0];
 		KeyCode key;
 		int frames;
+		InputDevice pad;
+		InputControlType control;
 		if (command == "quit")
 		{
 			return false;
@@ -112,12 +118,37 @@ public static class Program
 			EngineHost.PressKey(key);
 			EngineHost.RunFrame();
 		}
+		else if (command == "attach" && words.Length == 1)
+		{
+			pads.Add(new InputDevice("Pad " + (pads.Count + 1), InputDeviceStyle.XboxOne));
+			InputManager.AttachDevice(pads[pads.Count - 1]);
+		}
+		else if (command == "detach" && words.Length == 2 && TryPad(words[1], out pad))
+		{
+			InputManager.DetachDevice(pad);
+		}
+		else if (command == "pad" && words.Length == 3 && TryPad(words[1], out pad) && Enum.TryParse(words[2], true, out control) && !char.IsDigit(words[2][0]))
+		{
+			pad.SetControl(control, 1f);
+			EngineHost.RunFrame();
+			pad.SetControl(control, 0f);
+		}
 		else
 		{
 			output.WriteLine("unknown command: " + line);
 		}
 		output.Flush();
 		return !EngineHost.QuitRequested;
+	}
+
+	/// <summary>The pads attached by "attach", numbered from 1 in that order.</summary>
+	static readonly List<InputDevice> pads = new List<InputDevice>();
+
+	static bool TryPad(string number, out InputDevice pad)
+	{
+		int n;
+		pad = int.TryParse(number, out n) && n >= 1 && n <= pads.Count ? pads[n - 1] : null;
+		return pad != null;
 	}
 
 	static bool TryKey(string name, out KeyCode key)

@@ -91,7 +91,7 @@ public static class MainScene
 		WorldModes.Skyjunk(prefabs);
 		Make.Add<Peltatia.RespawnManager>(Make.Root("RespawnManager"));
 		Make.Add<SavePreset>(Make.Root("SavePreset"));
-		Make.Add<GameTips>(Make.Root("GameTips"));
+		Make.Add<GameTips>(Make.Root("GameTips")).genaralTips = new TipAndImage[] { new TipAndImage { tip = "Tip 1" }, new TipAndImage { tip = "Tip 2" }, new TipAndImage { tip = "Tip 3" } };
 		Make.Add<TwitchReader>(Make.Root("TwitchReader"));
 		Make.Add<MessageInterpreter>(Make.Root("MessageInterpreter"));
 

@@ -4,8 +4,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Through the start: a setting changed before EXIT is saved on quit; a pad attached in the menu
-	/// joins as a player.
+	/// Through the start: a setting changed before EXIT is saved on quit; a second pad attached in
+	/// the menus joins as player two.
 	/// </summary>
 	public class QuitAndPadTests
 	{
@@ -23,6 +23,26 @@ namespace Game.Tests
 			string second = StartRunner.Run(data, Audio + "show\n");
 			Assert.Contains("Music Volume: 90%", second);
 			Directory.Delete(data, true);
+		}
+
+		[Fact]
+		public void ASecondPadAttachedAtReadyUpJoinsAsPlayerTwoAndLeavesWhenDetached()
+		{
+			string data = StartRunner.NewDataDir();
+			// Quick Game's ready-up screen shows a car panel per player. The first pad goes to the
+			// launched player (player one); the second joins as player two.
+			string output = StartRunner.Run(data, "Return\n20\nReturn\n30\nattach\n10\nshow\nattach\n10\nshow\ndetach 2\n10\nshow\n");
+
+			string[] screens = output.Substring(output.IndexOf("INIT FINISHED")).Split("--\n");
+			Assert.Equal(1, Panels(screens[0]));
+			Assert.Equal(2, Panels(screens[1]));
+			Assert.Equal(1, Panels(screens[2]));
+			Directory.Delete(data, true);
+		}
+
+		static int Panels(string screen)
+		{
+			return screen.Split("CAR BODY").Length - 1;
 		}
 	}
 }

@@ -13,6 +13,7 @@ public static class Canvases
 		buttons.missingSprite = Make.Sprite();
 
 		GameObject join = PlayerJoin(root, controller);
+		ControllerImages.Build(buttons, controller.playerMenuControl);
 		StatusBarCanvas(root, prefabs);
 		Menus.Build(root, prefabs, controller, join);
 		InGame(root, prefabs, controller, table);
