@@ -49,8 +49,9 @@ public class GamePresets : UnitySingleton<GamePresets>
 
     public void Init ()
     {
-        presetCount = 0;
-        presets = new List<GamePreset>();
+        // The presets are the GamePreset objects held under this one, custom ones included.
+        presets = new List<GamePreset>(GetComponentsInChildren<GamePreset>());
+        presetCount = presets.Count;
 
         ManyScreensCanvas.GetScreen<NewGameModesCanvas> ().Init();
     }

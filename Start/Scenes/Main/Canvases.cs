@@ -306,7 +306,7 @@ public static class Canvases
 		presets.defaultPreset = controller.defaultPreset;
 		presets.customRow = Make.Child(presets.gameObject, "Custom");
 
-		// The styles the first screen lists, each playing the default preset with the camera
+		// The styles the first screen lists, each with its own game modes and the camera
 		// presets of the table's camera category.
 		GameModifierCategory cameraCategory = table.transform.Find("World/Camera").GetComponent<GameModifierCategory>();
 		GameStyles styles = Make.Add<GameStyles>(Make.Child(root, "GameStyles"));
@@ -327,8 +327,9 @@ public static class Canvases
 		track.trackDesign = table.GetComponentInChildren<WorldModifierTrackDesign>(true);
 		controller.defaultPreset.trackTypesAllowed = GameStyle.TrackType.Circuit;
 
-		Make.Add<GameMutators>(Make.Child(root, "GameMutators"));
-		Make.Add<GameMutators>(Make.Child(root, "HandicapMutators")).isHandicapGroups = true;
+		ModifierTable.Modes(presets, styles);
+		ModifierTable.Mutators(Make.Add<GameMutators>(Make.Child(root, "GameMutators")), false);
+		ModifierTable.Mutators(Make.Add<GameMutators>(Make.Child(root, "HandicapMutators")), true);
 		// One entry per trophy, in enum order; the code holds no required values, so none counts
 		// progress (-1).
 		TrophyDetails trophies = Make.Add<TrophyDetails>(Make.Child(root, "TrophyDetails"));

@@ -48,6 +48,7 @@ public static class Menus
 		Xmb.Build(root, prefabs);
 
 		GameObject dialogs = Make.UiChild(root, "ScreenManager");
+		Make.CanvasOn(dialogs);
 		ScreenManager screens = Make.Add<ScreenManager>(dialogs);
 		GameObject dialog = Make.UiChild(prefabs, "DialogScreen");
 		GameObject box = Make.UiChild(dialog, "Dialog");

@@ -117,7 +117,7 @@ public static class ModifierTable
 		// Each ranking's first statistic is the one a live overlay shows.
 		Row("Round Ranking",
 			Ranking("Race", false, Rank("laps"), Rank("lapsCompletedTime", true)),
-			Ranking("Knockout", false, Rank("timeEliminatedAt"), Rank("health")),
+			Ranking("Knockout", false, Rank("timeEliminatedAt"), Rank("health"), Rank("laps")),
 			Ranking("Kills", true, Rank("kills"), Rank("deaths", true)),
 			Ranking("Best Lap", true, Rank("bestLap", true)),
 			Ranking("Coins", true, Rank("coinPoints"), Rank("coinsCollected")));
@@ -141,7 +141,7 @@ public static class ModifierTable
 		GameModifierRow camera = Row("Camera", Each<WorldModifierCameraType, GameCamera.Type>((m, e) => m.type = e, e => e != GameCamera.Type.Overhead));
 		foreach (WorldModifierCameraType option in camera.GetComponents<WorldModifierCameraType>())
 		{
-			Preset(option.info.name, option);
+			Preset(option.info.name.name, option);
 		}
 
 		Category("Voting", GameModifierRow.Changable.BetweenRounds);
@@ -331,13 +331,99 @@ public static class ModifierTable
 		Make.Child(category, "Presets");
 	}
 
-	/// <summary>A category preset that selects the given option.</summary>
-	static void Preset(string name, GameModifier option)
+	/// <summary>A category preset that selects the given options.</summary>
+	static CategoryPreset Preset(string name, params GameModifier[] options)
 	{
 		CategoryPreset p = Make.Add<CategoryPreset>(Make.Child(category.transform.Find("Presets").gameObject, name));
 		p.Name = Make.Term(name);
 		p.icon = Make.Sprite();
-		p.modifiersSettings.Add(new CategoryPreset.Setting { modifier = new CategoryPreset.Setting.ModifierWrapper { modifier = option } });
+		foreach (GameModifier option in options)
+		{
+			p.modifiersSettings.Add(new CategoryPreset.Setting { modifier = new CategoryPreset.Setting.ModifierWrapper { modifier = option } });
+		}
+		return p;
+	}
+
+	/// <summary>
+	/// The mutators, or each player's handicaps: category presets that set a row or two, in a group
+	/// whose mutators are chosen one at a time and a group whose mutators are chosen freely.
+	/// </summary>
+	public static void Mutators(GameMutators mutators, bool handicaps)
+	{
+		mutators.isHandicapGroups = handicaps;
+		if (handicaps)
+		{
+			MutatorGroup(mutators, "Speed", true, Mutator("Players/Handling", "Faster", "Top Speed", "15"), Mutator("Players/Handling", "Quicker", "Acceleration", "15"));
+			MutatorGroup(mutators, "Build", false, Mutator("Players/Car", "Tough", "Health", "200"), Mutator("Players/Car", "Big", "Size", "1.5"));
+		}
+		else
+		{
+			MutatorGroup(mutators, "Pace", true, Mutator("World/Game", "Fast Forward", "Game Speed", "1.5"), Mutator("Players/Handling", "Slippery", "Grip", "0.5"));
+			MutatorGroup(mutators, "Cars", false, Mutator("Players/Car", "Big Cars", "Size", "2", "Wheel Size", "2"), Mutator("Players/Car", "Tough Cars", "Health", "200"));
+		}
+	}
+
+	static void MutatorGroup(GameMutators mutators, string name, bool exclusive, params CategoryPreset[] presets)
+	{
+		GameMutatorGroup g = Make.Add<GameMutatorGroup>(Make.Child(mutators.gameObject, name));
+		g.Name = Make.Term(name);
+		g.isMutuallyExclusive = exclusive;
+		g.mutators.AddRange(presets);
+	}
+
+	/// <summary>
+	/// A preset of the category at the path, after a first "Normal" preset that leaves its rows on
+	/// their defaults (the category's default preset, which a removed mutator goes back to).
+	/// </summary>
+	static CategoryPreset Mutator(string categoryPath, string name, params string[] rowsAndOptions)
+	{
+		category = table.transform.Find(categoryPath).gameObject;
+		if (category.transform.Find("Presets").childCount == 0)
+		{
+			Preset("Normal");
+		}
+		return Preset(name, Options(rowsAndOptions));
+	}
+
+	/// <summary>Each style's game modes, held by GamePresets; the first is the style's default.</summary>
+	public static void Modes(GamePresets presets, GameStyles styles)
+	{
+		Modes(styles.eliminationStyle, Mode(presets, "Elimination", "Round Ranking", "Knockout", "Players Remaining", "1"));
+		Modes(styles.raceStyle, Mode(presets, "Race", "Round Ranking", "Race", "Respawns", "99", "Time Limit", "120"),
+			Mode(presets, "Endurance", "Round Ranking", "Race", "Respawns", "99", "Time Limit", "120", "Lap Limit", "10"));
+		Modes(styles.timeTrialStyle, Mode(presets, "Time Trial", "Round Ranking", "Best Lap", "Collisions", "Off", "Respawns", "99", "Time Limit", "60", "Best Lap Points", "3"));
+		Modes(styles.battleStyle, Mode(presets, "Battle", "Round Ranking", "Kills", "Kill Points", "1", "Respawns", "99", "Time Limit", "60"));
+	}
+
+	static void Modes(GameStyle style, params GamePreset[] modes)
+	{
+		style.defaultPreset = modes[0];
+		style.allowedGameModes = modes;
+	}
+
+	static GamePreset Mode(GamePresets presets, string name, params string[] rowsAndOptions)
+	{
+		GamePreset p = Make.Add<GamePreset>(Make.Child(presets.gameObject, name));
+		p.name = Make.Term(name);
+		p.thumb = Make.Sprite();
+		p.trackTypesAllowed = GameStyle.TrackType.Circuit;
+		foreach (GameModifier option in Options(rowsAndOptions))
+		{
+			p.modifiersSettings.Add(new GamePreset.Setting { modifier = new GamePreset.Setting.ModifierWrapper { modifier = option } });
+		}
+		return p;
+	}
+
+	/// <summary>The options named by row and option name pairs.</summary>
+	static GameModifier[] Options(string[] rowsAndOptions)
+	{
+		GameModifier[] options = new GameModifier[rowsAndOptions.Length / 2];
+		for (int i = 0; i < options.Length; i++)
+		{
+			GameModifierRow row = table.GetComponentsInChildren<GameModifierRow>(true).First(r => r.name == rowsAndOptions[2 * i]);
+			options[i] = row.GetComponents<GameModifier>().First(m => m.info.name.name == rowsAndOptions[2 * i + 1]);
+		}
+		return options;
 	}
 
 	static GameModifierRow Row(string name, params Action<GameObject>[] options)

@@ -14,6 +14,8 @@ public static class Screens
 		NewGameModesCanvas mode = Screen<NewGameModesCanvas, MSItemGameMode>(root, prefabs, "Game Mode");
 		MutatorsCanvas mutators = Screen<MutatorsCanvas, MSItemMutator>(root, prefabs, "Mutators");
 		Mutators(mutators.gameObject, prefabs, -1);
+		// Its next-screen item goes on by itself.
+		mutators.selectGoesToNextScreen = false;
 		TrackSelectCanvas track = Screen<TrackSelectCanvas, MSItemTrack>(root, prefabs, "Track");
 		CameraTypeCanvas camera = Screen<CameraTypeCanvas, MSItemCameraType>(root, prefabs, "Camera");
 		VehicleSelectCanvas vehicle = Screen<VehicleSelectCanvas, MSItemMutator>(root, prefabs, "Vehicle");

@@ -36,7 +36,7 @@ public static class Xmb
 		row.goDeeperImage = Make.Image(x, "GoDeeper");
 		row.goDeeperFocus = Make.Image(x, "GoDeeperFocus");
 		row.goDeeperIcon = row.goDeeperIconHighlight = Make.Sprite();
-		row.goDeeperButtonAnimation = new Sprite[0];
+		row.goDeeperButtonAnimation = new Sprite[] { row.goDeeperIcon };
 		row.perPlayerButton = Make.UiChild(x, "PerPlayerButton");
 		row.blackBehindVideo = Make.UiChild(x, "BlackBehindVideo");
 		row.customVisual = Make.Add<MultiplePlayerSelect>(Make.UiChild(x, "CustomVisual"));
@@ -50,8 +50,8 @@ public static class Xmb
 		row.sliderLineTransform = row.sliderLineImage.rectTransform;
 		row.emptyImage = row.customImage = row.randomImage = row.sliderIcon = row.lockedIcon = row.playerColourIcon = Make.Sprite();
 		row.allImagesRandomIHateDorveren = new Sprite[0];
-		row.warningMessages = new LocalizedTerm[0];
-		row.warningSliderMessages = new LocalizedTerm[0];
+		row.warningMessages = new LocalizedTerm[] { Make.Term("Warning Customize") };
+		row.warningSliderMessages = new LocalizedTerm[] { Make.Term("Warning Slider") };
 		row.warningDialogTitle = Make.Term("Warning");
 		row.warningDialogOkButton = Make.Term("OK");
 		row.warningDialogGoBackButton = Make.Term("Go Back");
