@@ -8,6 +8,7 @@ public static class Scenes
 	public const string Online = "Online";
 	public const string MainGameplay = "MainGameplay";
 	public const string Track = "Track";
+	public const string Arena = "Arena";
 
 	/// <summary>
 	/// Boot comes first (it starts the game). LevelManager loads build index 3 as the main gameplay
@@ -22,6 +23,7 @@ public static class Scenes
 		EngineHost.RegisterScene(Online, OnlineScene.Build);
 		EngineHost.RegisterScene(MainGameplay, MainScene.Build);
 		EngineHost.RegisterScene(Track, TrackScene.Build);
+		EngineHost.RegisterScene(Arena, ArenaScene.Build);
 	}
 
 	/// <summary>

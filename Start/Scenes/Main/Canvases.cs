@@ -326,6 +326,7 @@ public static class Canvases
 		track.trackType = GameStyle.TrackType.Circuit;
 		track.trackDesign = table.GetComponentInChildren<WorldModifierTrackDesign>(true);
 		controller.defaultPreset.trackTypesAllowed = GameStyle.TrackType.Circuit;
+		ArenaScene.Track(root, controller, table);
 
 		ModifierTable.Modes(presets, styles);
 		ModifierTable.Mutators(Make.Add<GameMutators>(Make.Child(root, "GameMutators")), false);

@@ -22,7 +22,7 @@ public static class ModifierTable
 
 		// The track is built when its scene loads, so its rows are set at the menu.
 		Category("Track", GameModifierRow.Changable.AtMenuOnly);
-		Row("Track Design", Opt<WorldModifierTrackDesign>("Track", m => m.sceneName = Scenes.Track));
+		Row("Track Design", Opt<WorldModifierTrackDesign>("Track", m => m.sceneName = Scenes.Track), Opt<WorldModifierTrackDesign>("Arena", m => m.sceneName = Scenes.Arena));
 		Slider<WorldModifierTrackSize>("Track Size", 0.5f, 3, 0.25f, "Normal", 1, 1.5f, 2);
 		// TrackGenerator's own width before a row sets it.
 		Slider(Row("Track Width", Values<WorldModifierTrackWidth>("Normal", 20, 30, 40).Append(Opt<WorldModifierTrackWidth>("Variable", m => { m.width = 20; m.isVariable = true; })).ToArray()), 10, 60, 5);

@@ -1,0 +1,161 @@
+// Builds the arena scene the arena track design loads: a square floor, the ArenaController with a
+// wall rail, a base and its start checkpoint for each base type, the obstacles and the outer walls,
+// a kill zone below, and the track generator that lays the walls along the selected base's rail.
+using UnityEngine;
+
+public static class ArenaScene
+{
+	/// <summary>Picked: a 100 by 100 floor, the rails a ring of 8 nodes of radius 45.</summary>
+	const float SIZE = 100, RAIL_RADIUS = 45;
+	const int RAIL_NODES = 8;
+
+	public static void Build()
+	{
+		GameObject prefabs = Make.Prefabs("Arena Prefabs");
+
+		GameObject level = Make.Root("Level Root");
+		Peltatia.LevelManager manager = Make.Add<Peltatia.LevelManager>(level);
+		manager.isArena = true;
+		Make.Child(level, "Pickups");
+
+		GameObject floor = Make.Child(level, "Floor");
+		floor.layer = (int)Constants.PhysicsLayers.GroundPlane;
+		BoxCollider floorBox = Make.Add<BoxCollider>(floor);
+		floorBox.size = new Vector3(SIZE, 1, SIZE);
+		floorBox.center = new Vector3(0, -0.5f, 0);
+		manager.trackCollider = floorBox;
+
+		// Cars that leave the floor fall into this.
+		GameObject below = Make.Child(level, "KillZone");
+		below.transform.localPosition = new Vector3(0, -20, 0);
+		BoxCollider belowBox = Make.Add<BoxCollider>(below);
+		belowBox.isTrigger = true;
+		belowBox.size = new Vector3(SIZE * 10, 2, SIZE * 10);
+		Make.Add<KillZone>(below);
+
+		GameObject arenaObject = Make.Child(level, "Arena");
+		ArenaController arena = Make.Add<ArenaController>(arenaObject);
+		manager.arenaController = arena;
+		int baseCount = System.Enum.GetValues(typeof(ArenaController.BaseType)).Length;
+		arena.wallRails = new Rail[baseCount];
+		arena.bases = new ArenaController.BaseReference[baseCount];
+		for (int i = 0; i < baseCount; i++)
+		{
+			ArenaController.BaseType type = (ArenaController.BaseType)i;
+			arena.wallRails[i] = Ring(arenaObject, type + " Rail");
+			GameObject b = Make.Child(arenaObject, type + " Base");
+			Start(b);
+			arena.bases[i] = new ArenaController.BaseReference { type = type, gameObject = b };
+		}
+		manager.trackRail = arena.wallRails[0];
+		// The train base runs a block to and fro; the circle base closes in on the cars.
+		GameObject train = WorldModes.Box(arena.bases[(int)ArenaController.BaseType.Train].gameObject, "Train", new Vector3(0, 1, 20), new Vector3(4, 2, 12), true);
+		Make.Add<TrainOscillation>(train).directionAndMagnitude = new Vector3(35, 0, 0);
+		CircleChasingWallShrink circle = Make.Add<CircleChasingWallShrink>(arena.bases[(int)ArenaController.BaseType.Circle].gameObject);
+		circle.colliderObject = WorldModes.Box(circle.gameObject, "Circle", Vector3.zero, Vector3.one, false);
+		circle.particleSystems = new ParticleSystem[0];
+		circle.startRadius = RAIL_RADIUS;
+
+		// One object for each obstacle type but None.
+		GameObject obstacles = Make.Child(arenaObject, "Obstacles");
+		System.Array types = System.Enum.GetValues(typeof(ArenaController.ObstacleType));
+		arena.obstacles = new ArenaController.ObstacleReference[types.Length - 1];
+		for (int i = 1; i < types.Length; i++)
+		{
+			ArenaController.ObstacleType type = (ArenaController.ObstacleType)types.GetValue(i);
+			GameObject o = Make.Child(obstacles, type.ToString());
+			arena.obstacles[i - 1] = new ArenaController.ObstacleReference { type = type, gameObject = o };
+		}
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject cube = WorldModes.Box(arena.obstacles[0].gameObject, "Cube" + i, new Vector3(-30 + i * 15, 1, -25), new Vector3(4, 2, 4), true);
+			Make.Add<TrainOscillation>(cube).directionAndMagnitude = Vector3.up;
+			cube.GetComponent<TrainOscillation>().startTimeOffsetPercentage = i / 5f;
+		}
+		Make.Add<TrainOscillation>(WorldModes.Box(arena.obstacles[1].gameObject, "Mesh", new Vector3(0, 1, -25), new Vector3(60, 2, 2), true)).directionAndMagnitude = Vector3.up;
+		for (int i = 0; i < 4; i++)
+		{
+			WorldModes.Box(arena.obstacles[2].gameObject, "Cube" + i, new Vector3(i % 2 == 0 ? -40 : 40, 2, i < 2 ? -40 : 40), new Vector3(8, 4, 8), true);
+		}
+		WorldModes.Box(arena.obstacles[3].gameObject, "Cube", new Vector3(0, 2, 0), new Vector3(8, 4, 8), true);
+		WorldModes.Spinner(arena.obstacles[4].gameObject, "Beam", 60);
+
+		// The outer walls, on while the track walls row gives them a likelihood.
+		arena.walls = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+		{
+			Vector3 side = Quaternion.Euler(0, 90 * i, 0) * Vector3.forward * (SIZE / 2);
+			Vector3 size = i % 2 == 0 ? new Vector3(SIZE, 4, 1) : new Vector3(1, 4, SIZE);
+			arena.walls[i] = WorldModes.Box(arenaObject, "Wall" + i, side + Vector3.up * 2, size, true);
+			arena.walls[i].layer = (int)Constants.PhysicsLayers.Wall;
+		}
+
+		GameObject walls = Make.Child(level, "Walls");
+		Make.Add<MeshFilter>(walls);
+		Make.Add<MeshRenderer>(walls);
+		Make.Add<MeshCollider>(walls);
+		TrackGenerator generator = Make.Add<TrackGenerator>(walls);
+		generator.arenaController = arena;
+		generator.trackMat = Make.Material();
+		generator.trackEdgeMaterial = Make.Material();
+		generator.wallPrefab = WorldModes.Box(prefabs, "Wall", Vector3.zero, Vector3.one, false);
+		generator.wallPrefab.AddComponent<MeshCollider>();
+		generator.buildingPrefabs = new GameObject[0];
+
+		Make.Add<CheckpointManager>(Make.Child(level, "Checkpoints"));
+	}
+
+	/// <summary>
+	/// The track screen's arena, which selects the track design that loads this scene; the default
+	/// mode allows arenas.
+	/// </summary>
+	public static void Track(GameObject root, GameController controller, GameModifierTable table)
+	{
+		GameTrackGroup arenas = Make.Add<GameTrackGroup>(Make.Child(root, "Arenas"));
+		arenas.trackType = GameStyle.TrackType.Arena;
+		GameTrack track = Make.Add<GameTrack>(Make.Child(arenas.gameObject, Scenes.Arena));
+		track.title = Make.Term(Scenes.Arena);
+		track.menuDescription = Make.Term(Scenes.Arena);
+		track.icon = Make.Sprite();
+		track.trackType = GameStyle.TrackType.Arena;
+		foreach (WorldModifierTrackDesign design in table.GetComponentsInChildren<WorldModifierTrackDesign>(true))
+		{
+			if (design.sceneName == Scenes.Arena)
+			{
+				track.trackDesign = design;
+			}
+		}
+		controller.defaultPreset.trackTypesAllowed |= GameStyle.TrackType.Arena;
+	}
+
+	/// <summary>A looped ring rail around the centre.</summary>
+	static Rail Ring(GameObject parent, string name)
+	{
+		GameObject railObject = Make.Child(parent, name);
+		Rail rail = Make.Add<Rail>(railObject);
+		for (int i = 0; i < RAIL_NODES; i++)
+		{
+			GameObject node = Make.Child(railObject, "Node" + i);
+			node.transform.localPosition = Quaternion.Euler(0, 360f / RAIL_NODES * i, 0) * Vector3.forward * RAIL_RADIUS;
+			RailNode n = Make.Add<RailNode>(node);
+			n.controlPointA = Make.Child(node, "ControlPointA");
+			n.controlPointB = Make.Child(node, "ControlPointB");
+		}
+		return rail;
+	}
+
+	/// <summary>The base's start: a checkpoint with a grid slot for each player, facing the centre.</summary>
+	static void Start(GameObject b)
+	{
+		GameObject checkpoint = Make.Child(b, "Checkpoint");
+		Checkpoint c = Make.Add<Checkpoint>(checkpoint);
+		GameObject grid = Make.Child(checkpoint, "SingleFile");
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject slot = Make.Child(grid, "Slot" + i);
+			slot.transform.localPosition = Quaternion.Euler(0, 90 * i, 0) * Vector3.back * 20;
+			slot.transform.localRotation = Quaternion.Euler(0, 90 * i, 0);
+		}
+		c.singleFileSpawnLocationsParent = grid.transform;
+	}
+}
