@@ -13,6 +13,9 @@ public class RailFollowingObjectTracker : IListenToMainGameEvents
 	[Tooltip("How many rail nodes behind the focus point this object stays.")]
 	public float followOffsetT = 0f;
 
+	[Tooltip("How high above its rail point the object sits; it looks down at the focus point.")]
+	public float height = 0f;
+
 	[Tooltip("How fast the object turns towards where it looks, per second.")]
 	public float LookLerpSpeed = 5f;
 	[Tooltip("How fast the object moves to its rail point, per second.")]
@@ -102,7 +105,7 @@ public class RailFollowingObjectTracker : IListenToMainGameEvents
 		_focusPoint = focusPoint;
 		currentClosestRailNodeIndex.Update(focusPoint);
 
-		Vector3 targetPosition = currentClosestRailNodeIndex.GetWorldPosition(-followOffsetT);
+		Vector3 targetPosition = currentClosestRailNodeIndex.GetWorldPosition(-followOffsetT) + Vector3.up * height;
 		Vector3 lookDirection = WhereToLook() - targetPosition;
 		Quaternion targetRotation = lookDirection.sqrMagnitude > 0.0001f ? Quaternion.LookRotation(lookDirection) : transform.rotation;
 

@@ -86,7 +86,7 @@ public static class MainScene
 		ExplosionUtil explosions = Make.Add<ExplosionUtil>(Make.Root("ExplosionUtil"));
 		explosions.defaultDamageFalloff = Make.Linear(1, 0);
 		explosions.defaultForceFalloff = Make.Linear(1, 0);
-		Make.Add<Peltatia.PickupManager>(Make.Root("PickupManager"));
+		Pickups.Build(prefabs, explosions, Make.Add<Peltatia.PickupManager>(Make.Root("PickupManager")));
 		Make.Add<Peltatia.CoinManager>(Make.Root("CoinManager")).coin = WorldModes.Coin(prefabs);
 		WorldModes.Skyjunk(prefabs);
 		Make.Add<Peltatia.RespawnManager>(Make.Root("RespawnManager"));
@@ -99,6 +99,7 @@ public static class MainScene
 		GameObject camera = Make.Root("Tracking Camera");
 		TrackingCamera tracking = Make.Add<TrackingCamera>(camera);
 		tracking.tracker = Make.Add<RailFollowingCamera>(camera);
+		Pickups.Overhead(tracking.tracker);
 	}
 
 	static GameObject CameraPrefab(GameObject prefabs, string name)

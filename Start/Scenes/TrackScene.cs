@@ -41,6 +41,7 @@ public static class TrackScene
 		generator.xrayEdgePrefab = MeshPrefab(prefabs, "TrackEdgeXray", false);
 		generator.buildingPrefabs = new GameObject[0];
 		WorldModes.Track(prefabs, level, generator, manager);
+		Pickups.Track(level, generator);
 
 		// A checkpoint holds a grid slot for each player.
 		GameObject checkpoint = Make.Child(prefabs, "Checkpoint");

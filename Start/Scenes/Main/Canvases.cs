@@ -151,6 +151,7 @@ public static class Canvases
 			c.abilitySkyBananas = Make.Add<AfterdeathSkyjunk>(crosshair);
 			c.abilitySkyBricks = Make.Add<AfterdeathSkyjunk>(crosshair);
 			c.abilitySkyRamps = Make.Add<AfterdeathSkyjunk>(crosshair);
+			Pickups.Afterdeath(c);
 		}
 		controller.afterdeathCanvas = afterdeath;
 	}

@@ -19,6 +19,7 @@ public static class CarPrefab
 
 		PlayerObj player = Make.Add<PlayerObj>(car);
 		VehicleController vehicle = Make.Add<VehicleController>(car);
+		vehicle.collisionDamageConst = 1;
 		VehicleBodyController bodies = Make.Add<VehicleBodyController>(car);
 		Make.Add<CollisionBooster>(car);
 		VariableBounce bounce = Make.Add<VariableBounce>(car);
@@ -88,12 +89,15 @@ public static class CarPrefab
 		GameObject deathWheel = Make.Child(prefabs, "DeathWheel");
 		Make.Add<Rigidbody>(deathWheel);
 		vehicle.deathWheelPrefab = deathWheel;
-		DeathEffect death = Make.Add<DeathEffect>(Make.Child(car, "DeathEffect"));
-		death.DeathCubeEffect = Particles(death.gameObject, "DeathCubes");
-		death.subDeathCubeEffect = Particles(death.gameObject, "SubDeathCubes");
+		DeathEffect death = Make.Add<DeathEffect>(car);
+		death.DeathCubeEffect = Particles(car, "DeathCubes");
+		death.subDeathCubeEffect = Particles(car, "SubDeathCubes");
 		vehicle.deathEffect = death;
+		vehicle.deathExplosion = Pickups.Blast();
 		speedMode.indicator = Make.Child(car, "SpeedModeIndicator");
 		trailers.towPoint = Make.Child(car, "TowPoint").transform;
+		trailers.towPoint.localPosition = new Vector3(0, 0, -2.5f);
+		trailers.trailerPrefab = Pickups.Trailer(prefabs);
 
 		// The minimap marker.
 		GameObject marker = Make.Child(car, "MiniMapIndicator");
