@@ -1,0 +1,32 @@
+using System.IO;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The custom game, driven by keys through the start: a row changed on the customise screen
+	/// reaches the match.
+	/// </summary>
+	public class CustomGameTests
+	{
+		// GAME MODES (knockout, whose mode ranks by elimination time), the customise screen, down
+		// to Scoring, its rows (past the first-time warning), the ranking row's next option (Kills),
+		// back to the ready-up screen, ready, start, one round.
+		const string ChangeRankingAndPlay = "20\nDownArrow\n5\nReturn\n30\nC\n30\n"
+			+ "DownArrow\n3\nDownArrow\n3\nDownArrow\n3\nDownArrow\n3\nDownArrow\n3\nDownArrow\n3\nDownArrow\n3\nDownArrow\n3\nDownArrow\n3\nDownArrow\n3\n"
+			+ "C\n10\nReturn\n10\nRightArrow\n5\nReturn\n5\nEscape\n10\nEscape\n10\nReturn\n30\nReturn\n3500\nshow\n";
+
+		[Fact]
+		public void ARowChangedOnTheCustomiseScreenReachesTheMatch()
+		{
+			string data = StartRunner.NewDataDir();
+			string output = StartRunner.Run(data, ChangeRankingAndPlay);
+
+			string match = output.Substring(output.IndexOf("START GAME"));
+			Assert.Contains("ROUND SCORES", match);
+			Assert.Contains("KILLS\nDEATHS\n", match);
+			Assert.DoesNotContain("TIME ELIMINATED", match);
+			Directory.Delete(data, true);
+		}
+	}
+}
