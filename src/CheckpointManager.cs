@@ -96,6 +96,7 @@ public class CheckpointManager : UnitySingleton<CheckpointManager> {
 
             int sectorsThisUpdate = currentSectors - prevNumSectors;
             if(sectorsThisUpdate > 0) {
+                p.statistics.totalCheckpoints += sectorsThisUpdate;
                 // Measured from lap start, so each sector time is cumulative within the lap and
                 // can be compared to the best lap's same sector.
                 float sectorTime = Globals.adjustedTimeSinceLevelLoad - p.lapStartTime;

@@ -15,7 +15,7 @@ public class CrownController : IListenToMainGameEvents
         base.OnRoundStart();
 
         // Shown only from the second round on, for the player ranked first by total score.
-        bool show = GameController.instance.round > 1 && player == GameController.instance.playerObjs[ScoreController.instance.GetTotalScoreRanks()[0]];
+        bool show = GameController.instance.round > 1 && player == GameController.instance.playersEnabled[ScoreController.instance.GetTotalScoreRanks()[0]];
 
         this.player.hats.SetState(show);
     }

@@ -1145,28 +1145,17 @@ public class GameController : MonoBehaviour
     IEnumerator StartNewRoundOrEndMatchIn()
     {
         bool matchOver = IsMatchOver();
-        if (matchOver)
+        // Every round adds to roundCount, the match end to matchCount, and each round is pushed to
+        // the global stats once, here, for players with a User.
+        for (int i = 0; i < playersEnabled.Length; i++)
         {
-            // Every round adds to roundCount. matchCount and the push to global stats happen only
-            // when the match ends, and only for players with a User.
-            for (int i = 0; i < playersEnabled.Length; i++)
-            {
-                playersEnabled[i].statistics.roundCount += 1;
+            playersEnabled[i].statistics.roundCount += 1;
+            if (matchOver)
                 playersEnabled[i].statistics.matchCount += 1;
-                if (playersEnabled[i].User != null)
-                {
-                    playersEnabled[i].statistics.ApplyToGlobal(playersEnabled[i].User);
-                }
-
-            }
-        }
-        else
-        {
-            for (int i = 0; i < playersEnabled.Length; i++)
+            if (playersEnabled[i].User != null)
             {
-                playersEnabled[i].statistics.roundCount += 1;
+                playersEnabled[i].statistics.ApplyToGlobal(playersEnabled[i].User);
             }
-
         }
 
 

@@ -52,13 +52,10 @@ public struct NodeTraversalTracker
 
 	private static float ProperModMinDistance(float x, float y, float m)
 	{
-		x = x % m;
-		y = y % m;
-
-		float dist1 = (y - (x + m)) % m;
-		float dist2 = (y + m - x) % m;
-		// Signed step from x to y the short way round; for example, 9 to 1 with m 10 gives +2.
-		return Mathf.Abs(dist1) < Mathf.Abs(dist2) ? dist1 : dist2;
+		// Signed step from x to y the short way round, in (-m/2, m/2]; for example, 9 to 1 with m
+		// 10 gives +2.
+		float dist = ProperMod(y - x, m);
+		return dist > m / 2 ? dist - m : dist;
 	}
 
 	private float currentNodeIndex => rail != null ? ProperMod(startingNodeIndex + currentTotalNodeIndexOffset, rail.totalNodes) : 0;

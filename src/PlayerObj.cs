@@ -526,7 +526,6 @@ public class PlayerObj : IListenToMainGameEventsNetworked
 		{
 			collisionBooster.RestCollision();
 		}
-		statistics.ApplyToGlobal(User);
 		statistics.RestoreRoundDefaults();
 		nearestRailIndex = 0;
 		// Trailers are set up at the end of the frame so the trailer count modifier and spawner
@@ -643,10 +642,10 @@ public class PlayerObj : IListenToMainGameEventsNetworked
 		int n = GameController.instance.numPlayers;
 		//don't actually need to get all scores. Could just loop once, track min and max player obj
 		ScoreController.instance.GetTotalScoreRanksNonAlloc(currentPlayerRankings);
-		PlayerObj first = GameController.instance.playerObjs[currentPlayerRankings[0]];
+		PlayerObj first = GameController.instance.playersEnabled[currentPlayerRankings[0]];
 		// Worst rank is found at index numPlayers - 1, so the ranking list must hold at least
 		// numPlayers entries.
-		PlayerObj last = GameController.instance.playerObjs[currentPlayerRankings[n - 1]];
+		PlayerObj last = GameController.instance.playersEnabled[currentPlayerRankings[n - 1]];
 		if (wonRound)
 		{
 			if (statistics.damageCaused == 0 && statistics.kills == 0)

@@ -178,6 +178,8 @@ public class PlayerStatistics
 		timeEliminatedAt = float.PositiveInfinity;
 		distanceTraveled = 0;
 		postmortemDistanceTraveled = 0;
+		roundCount = 0;
+		matchCount = 0;
 		damageCaused = 0;
 		damageReceived = 0;
 		kills = 0;

@@ -236,9 +236,7 @@ public class StatisticManager : UnitySingleton<StatisticManager>
                     }
                     else
                     {
-                        // j is an index but best is turned into a player number first, so
-                        // Compare's second argument is read as a player number.
-                        int comparator = Compare(j, PlayerObj.IndexToNumber(best), statistic, comparitor);
+                        int comparator = Compare(j, best, statistic, comparitor);
 
                         if (comparator < 0)
                         {

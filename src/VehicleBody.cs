@@ -51,7 +51,7 @@ public class VehicleBody : MonoBehaviour
                     Debug.Break();
                     return null;
                 }
-                _filledRow = new TypedGameModifierRow<PlayerModifierCarColourFilled>(0);
+                _filledRow = new TypedGameModifierRow<PlayerModifierCarColourFilled>(obj.playerNumber);
             }
             return _filledRow;
         }

@@ -284,10 +284,7 @@ public class VehicleController : IListenToMainGameEvents, IDamagable
         {
             if (other != player && other.vehicleController.flashTime > 0f)
             {
-                // Takes the flashTime of the last matching vehicle in the loop order, not the
-                // largest one. The inner Max with 0 never changes the value, because the condition
-                // already requires a positive flashTime.
-                maxTime = Mathf.Max(0f, other.vehicleController.flashTime);
+                maxTime = Mathf.Max(maxTime, other.vehicleController.flashTime);
             }
         }
 
@@ -387,7 +384,11 @@ public class VehicleController : IListenToMainGameEvents, IDamagable
         currentAcceleration = 0;
         if (GameController.instance.state != GameController.State.Round
             && GameController.instance.state != GameController.State.RoundScores)
+        {
+            // Outside the round the car is placed on the grid; that jump is not distance driven.
+            _prevLocation = this.transform.position;
             return;
+        }
 
         // While respawning, the wall cannot kill the vehicle again. Otherwise a vehicle that was
         // just placed behind the wall would die every physics step.
@@ -398,9 +399,7 @@ public class VehicleController : IListenToMainGameEvents, IDamagable
 
         UpdateVehicleController();
 
-        // This is distance multiplied by the fixed timestep, so the statistics hold a scaled
-        // value, not metres.
-        float displacement = Vector3.Distance(_prevLocation, this.transform.position) * Time.fixedDeltaTime;
+        float displacement = Vector3.Distance(_prevLocation, this.transform.position);
         if (isAlive)
         {
             player.statistics.distanceTraveled += displacement;
@@ -512,6 +511,7 @@ public class VehicleController : IListenToMainGameEvents, IDamagable
         ClearDeathVisuals();
 
         transform.SetPositionAndRotation( position, rotation );
+        _prevLocation = position;
     }
 
     public void PostRespawn( float initialSpeed, float ghostTime )

@@ -220,7 +220,7 @@ public class WorldModifierRoundRanking : GameModifier
 						// decides.
 						foreach( var stat in rankingStats())
 						{
-							result = stat.Compare(other, PlayerObj.IndexToNumber(bestRank));
+							result = stat.Compare(other, bestRank);
 							
 							if( result != 0 )
 							{
