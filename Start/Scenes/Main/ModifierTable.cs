@@ -406,7 +406,8 @@ public static class ModifierTable
 		GamePreset p = Make.Add<GamePreset>(Make.Child(presets.gameObject, name));
 		p.name = Make.Term(name);
 		p.thumb = Make.Sprite();
-		p.trackTypesAllowed = GameStyle.TrackType.Circuit;
+		// The tracks the default mode allows.
+		p.trackTypesAllowed = presets.defaultPreset.trackTypesAllowed;
 		foreach (GameModifier option in Options(rowsAndOptions))
 		{
 			p.modifiersSettings.Add(new GamePreset.Setting { modifier = new GamePreset.Setting.ModifierWrapper { modifier = option } });
