@@ -189,6 +189,8 @@ public class CategoryPresetsColumn : XMBColumn {
 			items.Add(XMBCategoryPresetItem.CreateCategoryPreset<XMBCategoryPresetItem>(XMBRow.instance.randomPerMatch, parent, this, false, GameModifierRow.RandomMode.RandomPerMatch, categoryObj));
 			items.Add(XMBCategoryPresetItem.CreateCategoryPreset<XMBCategoryPresetItem>(XMBRow.instance.randomPerRound, parent, this, false, GameModifierRow.RandomMode.RandomPerRound, categoryObj));
 		}
+		// Last, the save-custom item: no preset, so it stands for the custom (null) slots.
+		items.Add(XMBCategoryPresetItem.Create<XMBCategoryPresetItem>("Save Custom Preset", XMBRow.Instance.customImage, parent, this, true));
 
 		// Without a preset marked default, every slot starts null, which displays as custom.
 		current = new CategoryPreset[4];
@@ -256,7 +258,7 @@ public class CategoryPresetsColumn : XMBColumn {
 				return i;
 			}
 		}
-		// An unmatched preset, including null for custom, falls back to the first item.
+		// An unmatched preset falls back to the first item; null (custom) matches the save-custom item.
 		return 0;
 	}
 

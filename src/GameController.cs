@@ -280,6 +280,10 @@ public class GameController : MonoBehaviour
         {
             if (state == State.Menu && !VotingCanvas.instance.visible && XMBRow.instance.open)
             {
+                if (XMBRow.Save())
+                {
+                    SavePreset.instance.Save();
+                }
             }
             if (!justRestartedGame && TutorialScreen.instance != null && !TutorialScreen.instance.open)
             {

@@ -90,6 +90,11 @@ public class GamePresets : UnitySingleton<GamePresets>
     {
         if (preset.isCustom)
         {
+            // Destroyed at once, so Init no longer finds it among the children.
+            presets.Remove(preset);
+            DestroyImmediate(preset.gameObject);
+            if (updateUI)
+                Init();
         }
     }
     /// <summary>

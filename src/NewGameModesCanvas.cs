@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -56,7 +57,8 @@ public class NewGameModesCanvas : ManyScreensCanvas {
         if (GameStyle.currentStyle == null) {
             return;
         }
-        var allowedModes = GameStyle.currentStyle.allowedGameModes;
+        // The style's modes, then the custom modes saved from the customise screen.
+        var allowedModes = GameStyle.currentStyle.allowedGameModes.Concat(UnitySingleton<GamePresets>.instance.presets.Where(p => p.isCustom)).ToArray();
         for (int i = 0; i < allowedModes.Length; i++) {
             var mode = allowedModes[i];
             ManyScreenItem itemY = CreateAndAddItem(null);

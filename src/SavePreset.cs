@@ -344,6 +344,7 @@ public class SavePreset : UnitySingleton<SavePreset>
 			gameObject.name = title;
 			gameObject.transform.name = title;
 			CategoryPreset categoryPreset = gameObject.AddComponent<CategoryPreset>();
+			categoryPreset.Name = (LocalizedTerm)title;
 			categoryPreset.isCustom = true;
 			categoryPreset.info = new ModifierVideoAndImage.Data();
 			categoryPreset.modifiersSettings = settings;
@@ -423,15 +424,56 @@ public class SavePreset : UnitySingleton<SavePreset>
 
 	public SavedPreset debug;
 
+	/// <summary>
+	/// Asks for a name and saves the current settings under it as a custom game mode, replacing a
+	/// custom mode of the same name. The mode keeps the track types of the mode it was made from.
+	/// </summary>
 	public void Save()
 	{
 		if (Globals.enableSaving)
 		{
+			AskName(GetPresetNames(), delegate (string title)
+			{
+				GamePreset preset = SavedPreset.CreateFromCurrentSettings(title).GenerateGamePreset();
+				preset.trackTypesAllowed = GamePreset.currentPreset.trackTypesAllowed;
+				UnitySingleton<GamePresets>.instance.AddCustomPreset(preset);
+			});
 		}
 	}
 
+	/// <summary>
+	/// Asks for a name and saves the highlighted category's settings under it as a custom preset of
+	/// that category. Nothing is saved when players differ in a row.
+	/// </summary>
 	public void SaveCategoryPreset()
 	{
+		CategoryPresetsColumn column = CategoryHighlighted();
+		AskName(GetPresetNames(column.categoryObj), delegate (string title)
+		{
+			SavedCategoryPreset saved = SavedCategoryPreset.CreateFromCurrentSettings(title, column);
+			if (saved != null)
+			{
+				column.categoryObj.AddCustomPreset(saved.GenerateCategoryPreset(), true);
+			}
+		});
+	}
+
+	/// <summary>
+	/// Opens the name dialog, refusing the given names. The game is in a dialog while it is open, so
+	/// the keys typed do not drive the menus; cancelling saves nothing.
+	/// </summary>
+	private void AskName(string[] notAllowedInputs, System.Action<string> save)
+	{
+		GameController.State state = GameController.instance.state;
+		GameController.instance.state = GameController.State.InDialog;
+		UnitySingleton<PCInputDialog>.instance.Open(delegate (string txt, bool cancelled)
+		{
+			GameController.instance.state = state;
+			if (!cancelled)
+			{
+				save(txt);
+			}
+		}, string.Empty, Platform.MenuActionSet.SavePreset.Title, notAllowedInputs: notAllowedInputs);
 	}
 
 	/// <summary>

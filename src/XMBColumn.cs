@@ -56,6 +56,10 @@ public class XMBColumn : MonoBehaviour {
 	public void Init(bool reset = false) {
         previousEightPlayerMode = Globals.instance.eightPlayerMode;
 		if (items != null) {
+			// A rebuild (Reset) makes new items, so the old ones' objects go.
+			foreach (XMBItem item in items) {
+				Destroy(item.obj.gameObject);
+			}
 			items.Clear();
 		}
 		items = new List<XMBItem>();

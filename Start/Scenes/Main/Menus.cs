@@ -62,6 +62,7 @@ public static class Menus
 		pc.title = Make.Text(input.gameObject, "Title");
 		pc.text = Make.Add<InputField>(Make.UiChild(input.gameObject, "Input"));
 		pc.text.placeholder = Make.Text(pc.text.gameObject, "Placeholder");
+		pc.text.textComponent = Make.Text(pc.text.gameObject, "Text");
 		pc.cancelButton = Make.Add<Button>(Make.UiChild(input.gameObject, "Cancel"));
 		pc.nameCanvas = input;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's selectable UI controls (Selectable, Button, Toggle, Slider, Scrollbar, ScrollRect, InputField): keep values, raise their UnityEvents; no pointer input.
+// Stand-in for Unity's selectable UI controls (Selectable, Button, Toggle, Slider, Scrollbar, ScrollRect, InputField): keep values, raise their UnityEvents; a focused InputField takes the keys typed; no pointer input.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -318,5 +318,18 @@ namespace UnityEngine.UI
 		public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
 		public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
 		public virtual void OnSubmit(BaseEventData eventData) { if (!m_Focused) ActivateInputField(); else DeactivateInputField(); }
+		// Typing: while focused, each printable key pressed this frame (Shift for capitals) replaces the selection or goes in at the caret.
+		void LateUpdate()
+		{
+			if (!m_Focused || m_ReadOnly) return;
+			bool shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+			for (KeyCode k = KeyCode.Space; k < KeyCode.Delete; k++)
+			{
+				if (!Input.GetKeyDown(k)) continue;
+				int from = Mathf.Min(m_AnchorPos, m_FocusPos), to = Mathf.Max(m_AnchorPos, m_FocusPos);
+				text = m_Text.Substring(0, from) + (shift ? char.ToUpperInvariant((char)k) : (char)k) + m_Text.Substring(to);
+				m_AnchorPos = m_FocusPos = Mathf.Min(from + 1, m_Text.Length);
+			}
+		}
 	}
 }
