@@ -359,8 +359,8 @@ public class SavePreset : UnitySingleton<SavePreset>
 		}
 
 		/// <summary>
-		/// Returns null when there is no column, the category has no id, or any row differs between
-		/// players. Per-player choices cannot be stored in a category preset.
+		/// Returns null when there is no column, the category has no id, or any of the category's rows
+		/// differs between players. Per-player choices cannot be stored in a category preset.
 		/// </summary>
 		public static SavedCategoryPreset CreateFromCurrentSettings(string title, CategoryPresetsColumn column)
 		{
@@ -382,7 +382,7 @@ public class SavePreset : UnitySingleton<SavePreset>
 				return null;
 			}
 			savedCategoryPreset.settings = new List<CategoryPreset.Setting>();
-			foreach (GameModifierRow row in GameModifierTable.instance.rows)
+			foreach (GameModifierRow row in column.categoryObj.modifiers)
 			{
 				CategoryPreset.Setting setting = new CategoryPreset.Setting();
 				setting.modifier = new CategoryPreset.Setting.ModifierWrapper();
