@@ -1,7 +1,6 @@
 // Builds the arena scene the arena track design loads: a square floor, the ArenaController with a
 // wall rail, a base and its start checkpoint for each base type, the obstacles and the outer walls,
 // a kill zone below, and the track generator that lays the walls along the selected base's rail.
-using System.Linq;
 using UnityEngine;
 
 public static class ArenaScene
@@ -107,10 +106,10 @@ public static class ArenaScene
 	}
 
 	/// <summary>
-	/// The track screen's arena, which selects the track design that loads this scene. The knockout
-	/// and battle modes allow arenas (picked).
+	/// The track screen's arena, which selects the track design that loads this scene; the default
+	/// mode allows arenas.
 	/// </summary>
-	public static void Track(GameObject root, GameStyles styles, GameModifierTable table)
+	public static void Track(GameObject root, GameController controller, GameModifierTable table)
 	{
 		GameTrackGroup arenas = Make.Add<GameTrackGroup>(Make.Child(root, "Arenas"));
 		arenas.trackType = GameStyle.TrackType.Arena;
@@ -126,10 +125,7 @@ public static class ArenaScene
 				track.trackDesign = design;
 			}
 		}
-		foreach (GamePreset mode in styles.eliminationStyle.allowedGameModes.Concat(styles.battleStyle.allowedGameModes))
-		{
-			mode.trackTypesAllowed |= GameStyle.TrackType.Arena;
-		}
+		controller.defaultPreset.trackTypesAllowed |= GameStyle.TrackType.Arena;
 	}
 
 	/// <summary>A looped ring rail around the centre.</summary>

@@ -327,9 +327,9 @@ public static class Canvases
 		track.trackType = GameStyle.TrackType.Circuit;
 		track.trackDesign = table.GetComponentInChildren<WorldModifierTrackDesign>(true);
 		controller.defaultPreset.trackTypesAllowed = GameStyle.TrackType.Circuit;
+		ArenaScene.Track(root, controller, table);
 
 		ModifierTable.Modes(presets, styles);
-		ArenaScene.Track(root, styles, table);
 		ModifierTable.Mutators(Make.Add<GameMutators>(Make.Child(root, "GameMutators")), false);
 		ModifierTable.Mutators(Make.Add<GameMutators>(Make.Child(root, "HandicapMutators")), true);
 		// One entry per trophy, in enum order; the code holds no required values, so none counts
