@@ -711,6 +711,10 @@ public class GameController : MonoBehaviour
         }
         blackCanvas.SetActive(false);
 
+        if (IsGoingToStartNewMatch())
+        {
+            yield return StartCoroutine(VotingCanvas.instance.Display(true));
+        }
         yield return StartCoroutine(StartRound());
         // The flag is reset only after StartRound finishes, so StartRound still sees the mid-match
         // mode and resumes instead of restarting.
@@ -1211,6 +1215,7 @@ public class GameController : MonoBehaviour
         }
         xButtonMashedCount = 0;
         yield return StartCoroutine(GenerateScoreboard.instance.Hide());
+        yield return StartCoroutine(VotingCanvas.instance.Display());
 
         // If options were opened during the scores, BetweenRounds is set, and the round start is
         // left to the menu's resume path.

@@ -52,6 +52,10 @@ public class MessageInterpreter : IListenToMainGameEvents
 
     private string mostRecentVote;
     private string mostRecentUserToVote;
+    /// <summary>
+    /// Each viewer's last voted command, which another viewer can second by name.
+    /// </summary>
+    private Dictionary<string, string> lastVotes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
     private bool skyJunkDropEnabled = true;
     private bool swapEnabled = true;
@@ -279,6 +283,7 @@ public class MessageInterpreter : IListenToMainGameEvents
             if (!seconded)
             {
                 mostRecentUserToVote = user;
+                lastVotes[user] = command;
                 // The progress line is printed only when a single vote would not apply the command
                 // at once.
                 if (minimumVotesRequired > 1 || applicationTime != ApplicationTime.Instant)
@@ -292,14 +297,38 @@ public class MessageInterpreter : IListenToMainGameEvents
         return false;
     }
 
+    /// <summary>
+    /// Runs the named viewer's last voted command again as the user's own, or the most recent vote
+    /// when no viewer is named.
+    /// </summary>
     private InterpreterState Seconded(string user, string playerToSecond)
     {
-        return InterpreterState.FAIL;
+        string command = mostRecentVote;
+        if (playerToSecond != null && !lastVotes.TryGetValue(playerToSecond.TrimStart('@'), out command))
+        {
+            command = null;
+        }
+        if (command == null)
+        {
+            return Error("Nothing To Second", InterpreterState.FAIL);
+        }
+        lastMessage = command;
+        index = -1;
+        return Parse(command.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), InterpreterState.CHECK_PREFIX, false);
     }
 
+    /// <summary>
+    /// Counts the user's vote in the running between-round vote. Choices are numbered from 1, left
+    /// to right.
+    /// </summary>
     private InterpreterState VoteFor(string user, int value)
     {
-        return InterpreterState.END;
+        if (!UnitySingleton<VotingCanvas>.instance.ViewerVote(user, value - 1))
+        {
+            return Error("No Choice " + value + " To Vote For", InterpreterState.FAIL);
+        }
+        AddVote(lastMessage, user, false);
+        return Success();
     }
 
     private string HumanReadableCommand(string command)
@@ -535,6 +564,10 @@ public class MessageInterpreter : IListenToMainGameEvents
                 if (word == null)
                 {
                     return InterpreterState.FAIL;
+                }
+                else if (GetHelp(word))
+                {
+                    return Help();
                 }
                 else if (match(word, SECONDED))
                 {
@@ -826,6 +859,9 @@ public class MessageInterpreter : IListenToMainGameEvents
                 return VoteFor(user, (int)vote);
             case InterpreterState.SECONDED:
                 return Seconded(user, word);
+            case InterpreterState.SKY_JUNK:
+                number = GetCurrentNumber(words);
+                return SkyJunk(float.IsNegativeInfinity(number) ? 1 : (int)number);
 
             case InterpreterState.SWAP_PLAYERS_FIRST_PLAYER:
                 number = GetCurrentNumber(words);
@@ -1241,6 +1277,7 @@ public class MessageInterpreter : IListenToMainGameEvents
 
     private void Whisper(string message)
     {
+        UnitySingleton<TwitchReader>.instance.Whisper(message, user);
     }
 
     private Macro GetMacro (string macro)
@@ -1440,6 +1477,26 @@ public class MessageInterpreter : IListenToMainGameEvents
     public string GenerateCommand(GameModifier modifier)
     {
         return PREFIX + " " + modifier.row.name + " " + (string)modifier.info.name;
+    }
+
+    /// <summary>
+    /// Drops up to MAX_SKY_JUNK pieces of sky junk near the track leader during a round, each picked
+    /// by the sky junk rows as the timed drops are.
+    /// </summary>
+    private InterpreterState SkyJunk(int count)
+    {
+        SkyjunkController skyjunk = FindObjectOfType<SkyjunkController>();
+        if (skyjunk == null || !skyjunk.spawn || GameController.instance.state != GameController.State.Round)
+        {
+            return Error("Cannot drop sky junk right now", InterpreterState.FAIL);
+        }
+        count = Mathf.Min(count, MAX_SKY_JUNK);
+        for (int i = 0; i < count; i++)
+        {
+            skyjunk.SpawnSkyjunk(LevelManager.instance.FindRandomLocationNearCar(GameController.instance.TrackPositionLeader, UnityEngine.Random.Range(80, 120), 1f));
+        }
+        UnitySingleton<TwitchCanvas>.instance.AddLine("Sky junk dropped!");
+        return InterpreterState.END;
     }
 
     private int swapPlayer1 = -1;

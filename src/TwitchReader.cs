@@ -94,6 +94,7 @@ public class TwitchReader : UnitySingleton<TwitchReader>
     {
         if (useBot)
         {
+            TwitchIrc.Instance.Message(message);
         }
     }
 
@@ -101,6 +102,7 @@ public class TwitchReader : UnitySingleton<TwitchReader>
     {
         if (useBot)
         {
+            TwitchIrc.Instance.Whisper(user, message);
         }
     }
     

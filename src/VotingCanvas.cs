@@ -95,6 +95,10 @@ public class VotingCanvas : UnitySingleton<VotingCanvas>
 	/// Each entry holds the item index a player voted for, or -1 for no vote yet.
 	/// </summary>
 	int[] votes;
+	/// <summary>
+	/// The item index each chat viewer voted for in the running vote.
+	/// </summary>
+	Dictionary<string, int> viewerVotes = new Dictionary<string, int>();
 
 	/// <summary>
 	/// Holds the number of winning items. Items read it to decide whether a single winner moves to
@@ -359,7 +363,17 @@ public class VotingCanvas : UnitySingleton<VotingCanvas>
 	// Use this for initialization
 	void Start () 
 	{
-
+		canvas = GetComponent<Canvas>();
+		group = GetComponent<CanvasGroup>();
+		canCancelRow = new TypedGameModifierRow<WorldModifierVotingCanCancel>();
+		canChangeVoteRow = new TypedGameModifierRow<WorldModifierVotingCanChangeVote>();
+		choiceCountRow = new TypedGameModifierRow<WorldModifierVotingChoiceCount>();
+		countdownRow = new TypedGameModifierRow<WorldModifierVotingCountdown>();
+		forceChoiceRow = new TypedGameModifierRow<WorldModifierVotingForceChoice>();
+		votingModeRow = new TypedGameModifierRow<WorldModifierVotingMode>();
+		refreshCountRow = new TypedGameModifierRow<WorldModifierVotingRefreshCount>();
+		tieBreakModeRow = new TypedGameModifierRow<WorldModifierVotingTieBreakMode>();
+		voteBeforefirstRoundRow = new TypedGameModifierRow<WorldModifierVotingVoteBeforeFirstRound>();
 	}
 
 	bool acceptInput = false;
@@ -415,13 +429,12 @@ public class VotingCanvas : UnitySingleton<VotingCanvas>
 	/// </summary>
 	public IEnumerator Display(bool startOfGame = false, bool refresh = false)
 	{        
-        canCancel = false;
-        canChangeVote = false;
-        pickAtRandomIfNoneVotedFor = false;
-        voteBeforeFirstRound = false;
-        numberOfItems = 3;
-
         // Values read from the modifier rows override the fields set in the inspector.
+        canCancel = canCancelRow.selected.canCancel;
+        canChangeVote = canChangeVoteRow.selected.canChangeVote;
+        pickAtRandomIfNoneVotedFor = forceChoiceRow.selected.forceChoice;
+        voteBeforeFirstRound = voteBeforefirstRoundRow.selected.voteBeforeFirstRound;
+        numberOfItems = choiceCountRow.selected.choiceCount;
         countdownLength = countdownRow.selected.countdown;
         voteMode = votingModeRow.selected.votingMode;
         allowedNumberOfRefreshes = refreshCountRow.selected.refreshCount;
@@ -481,6 +494,7 @@ public class VotingCanvas : UnitySingleton<VotingCanvas>
 			Destroy(items[i].createdObject);
 		}
 		items.Clear();
+		viewerVotes.Clear();
 		GenerateItems();
 
 
@@ -761,6 +775,30 @@ public class VotingCanvas : UnitySingleton<VotingCanvas>
 
 		if(confirmVote)
 			confirmVoted [player] = true;
+	}
+
+	/// <summary>
+	/// Counts a chat viewer's vote for the item at index (from 0) in the running vote. A viewer
+	/// holds one vote, which moves to a later choice only when votes can be changed.
+	/// </summary>
+	public bool ViewerVote(string viewer, int index)
+	{
+		if (!acceptInput || index < 0 || index >= items.Count)
+			return false;
+		int previous;
+		if (viewerVotes.TryGetValue(viewer, out previous))
+		{
+			if (!canChangeVote)
+				return false;
+			items[previous].votes--;
+		}
+		viewerVotes[viewer] = index;
+		Item item = items[index];
+		if (item.timeVoted == -1)
+			item.timeVoted = Time.realtimeSinceStartup;
+		item.lastVotedTime = Time.realtimeSinceStartup;
+		item.votes++;
+		return true;
 	}
 
 	/// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for Twitch chat: a small IRC server on 127.0.0.1 (port from the first argument, default 6667); each stdin line "viewer: text" is sent as a PRIVMSG from that viewer to every joined channel.
+// Stand-in for Twitch chat: a small IRC server on 127.0.0.1 (port from the first argument, default 6667); each stdin line "viewer: text" is sent as a PRIVMSG from that viewer to every joined channel, and each PRIVMSG a client sends is printed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -127,6 +127,9 @@ static class Program
 						{
 							client.channels.Remove(argument.Split(' ')[0].ToLowerInvariant());
 						}
+						break;
+					case "PRIVMSG":
+						Console.WriteLine(client.nick + " to " + argument);
 						break;
 					case "PING":
 						Send(client, ":" + Host + " PONG " + Host + " " + (argument.StartsWith(":") ? argument : ":" + argument));

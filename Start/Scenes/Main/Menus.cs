@@ -73,6 +73,7 @@ public static class Menus
 		v.txtDescription = Make.Text(voting.gameObject, "Description");
 		v.txtCountdown = Make.Text(voting.gameObject, "Countdown");
 		v.refreshText = Make.Term("Refresh");
+		Voting.Build(v, prefabs);
 
 		Canvas twitch = Make.CanvasOn(Make.UiChild(root, "TwitchCanvas"));
 		TwitchCanvas t = Make.Add<TwitchCanvas>(twitch.gameObject);

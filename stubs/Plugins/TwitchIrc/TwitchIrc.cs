@@ -123,6 +123,34 @@ public class TwitchIrc : MonoBehaviour
 		session = null;
 	}
 
+	/// <summary>Says text in the channel, a PRIVMSG a line (an IRC line holds no line break).</summary>
+	public void Message(string text)
+	{
+		Say(string.Empty, text);
+	}
+
+	/// <summary>Whispers text to one user through the chat's "/w user" command, a line at a time.</summary>
+	public void Whisper(string user, string text)
+	{
+		Say("/w " + user + " ", text);
+	}
+
+	void Say(string prefix, string text)
+	{
+		var s = session;
+		if (s == null || !s.open)
+		{
+			return;
+		}
+		foreach (var line in text.Split('\n'))
+		{
+			if (line.Trim().Length > 0)
+			{
+				Send(s, "PRIVMSG " + ChannelName + " :" + prefix + line);
+			}
+		}
+	}
+
 	static void Close(Session s)
 	{
 		s.open = false;
