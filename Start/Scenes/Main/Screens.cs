@@ -19,6 +19,8 @@ public static class Screens
 		TrackSelectCanvas track = Screen<TrackSelectCanvas, MSItemTrack>(root, prefabs, "Track");
 		CameraTypeCanvas camera = Screen<CameraTypeCanvas, MSItemCameraType>(root, prefabs, "Camera");
 		VehicleSelectCanvas vehicle = Screen<VehicleSelectCanvas, MSItemMutator>(root, prefabs, "Vehicle");
+		// The ready-up screen goes on by itself; its items are the handicaps.
+		vehicle.selectGoesToNextScreen = false;
 		style.nextScreen = mode;
 		mode.nextScreen = mutators;
 		mutators.nextScreen = track;
