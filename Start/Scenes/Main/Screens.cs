@@ -14,13 +14,15 @@ public static class Screens
 		NewGameModesCanvas mode = Screen<NewGameModesCanvas, MSItemGameMode>(root, prefabs, "Game Mode");
 		MutatorsCanvas mutators = Screen<MutatorsCanvas, MSItemMutator>(root, prefabs, "Mutators");
 		Mutators(mutators.gameObject, prefabs, -1);
-		// Its next-screen item goes on by itself.
+		// Its next-screen item goes on by itself; its groups say which mutators exclude each other.
 		mutators.selectGoesToNextScreen = false;
+		mutators.allItemsMutuallyExclusive = false;
 		TrackSelectCanvas track = Screen<TrackSelectCanvas, MSItemTrack>(root, prefabs, "Track");
 		CameraTypeCanvas camera = Screen<CameraTypeCanvas, MSItemCameraType>(root, prefabs, "Camera");
 		VehicleSelectCanvas vehicle = Screen<VehicleSelectCanvas, MSItemMutator>(root, prefabs, "Vehicle");
 		// The ready-up screen goes on by itself; its items are the handicaps.
 		vehicle.selectGoesToNextScreen = false;
+		vehicle.allItemsMutuallyExclusive = false;
 		style.nextScreen = mode;
 		mode.nextScreen = mutators;
 		mutators.nextScreen = track;
