@@ -106,6 +106,7 @@ public static class CarPrefab
 		player.miniMapIndicator.sharedMaterial = Make.Material();
 
 		player.draftingController = drafting;
+		CarSounds.Build(car);
 		WorldModes.Car(car);
 		Cameras.Car(car, player);
 		return car;
