@@ -9,6 +9,26 @@ namespace Game.Tests
 		const string QuickMatch = "Return\n20\nReturn\n30\nReturn\n600\n";
 
 		/// <summary>
+		/// Game Modes through style, mode, mutators and track to the camera screen, the fourth camera
+		/// (split screen), then ready up and start: the one human player gets the whole screen from a
+		/// camera of their own, the AI players none, and the round plays to its scores.
+		/// </summary>
+		[Fact]
+		public void SplitScreenGivesTheHumanPlayerTheirOwnCamera()
+		{
+			string data = StartRunner.NewDataDir();
+			string output = StartRunner.Run(data, "DownArrow\n5\nReturn\n20\nReturn\n20\nReturn\n20\nReturn\n20\nReturn\n20\n"
+				+ "DownArrow\n5\nDownArrow\n5\nDownArrow\n5\nshow\nReturn\n30\nReturn\n3500\nshow\n");
+
+			Assert.Contains("SPLIT SCREEN", output);
+			Assert.Contains("idx:0 viewports.length:1", output);
+			Assert.Contains("ss0 isLeft=True", output);
+			Assert.DoesNotContain("ss1 ", output);
+			Assert.Contains("ROUND SCORES", output);
+			Directory.Delete(data, true);
+		}
+
+		/// <summary>
 		/// In a paused round P opens photo mode, keypad Enter takes a photo into the data folder and
 		/// Backspace leaves it, back to the paused round: its time stands until Escape resumes it.
 		/// </summary>
