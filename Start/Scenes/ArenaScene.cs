@@ -103,6 +103,7 @@ public static class ArenaScene
 		generator.buildingPrefabs = new GameObject[0];
 
 		Make.Add<CheckpointManager>(Make.Child(level, "Checkpoints"));
+		Cameras.Fixed(level);
 	}
 
 	/// <summary>

@@ -59,7 +59,7 @@ public static class Cameras
 	}
 
 	/// <summary>
-	/// A track's fixed cameras around its centre (the rail's origin): Fixed straight above it,
+	/// A level's fixed cameras around its centre (the level's origin): Fixed straight above it,
 	/// FixedAngled above and behind it, looking at it.
 	/// </summary>
 	public static void Fixed(GameObject level)
