@@ -10,6 +10,35 @@ namespace Game.Tests
 		const string TrackScreen = "DownArrow\n5\nReturn\n20\nReturn\n20\nReturn\n20\nReturn\n20\n";
 
 		[Fact]
+		public void ACoinRoundIsRankedOnCoinsAndEndsOnCoinsRemaining()
+		{
+			string data = StartRunner.NewDataDir();
+			// Knockout's customise screen: Coin Count 10; Round End's Lap Limit 10, Time Limit 120,
+			// Coins Remaining 5, Players Remaining None; the Coins ranking. Then ready and start.
+			string output = StartRunner.Run(data, "20\nDownArrow\n5\nReturn\n30\nC\n30\n" + Down(5) + "C\n10\nReturn\n10\n" + Right(1) + Select
+				+ "Escape\n10\n" + Down(3) + "C\n10\n" + Right(2) + Select + Down(1) + Right(2) + Select + Down(1) + Right(2) + Select
+				+ Down(1) + "LeftArrow\n5\n" + Select + "Escape\n10\n" + Down(2) + "C\n10\n" + Right(3) + Select
+				+ "Escape\n10\nEscape\n10\nReturn\n30\nReturn\n6500\nshow\n");
+
+			// Over 100 s into a round of 120 s its scores are up: five of the ten coins are taken.
+			string match = output.Substring(output.IndexOf("START GAME"));
+			Assert.Contains("COIN POINTS\nCOINS COLLECTED\nROUND SCORES\n", match);
+			Directory.Delete(data, true);
+		}
+
+		const string Select = "Return\n5\n";
+
+		static string Down(int n)
+		{
+			return string.Concat(System.Linq.Enumerable.Repeat("DownArrow\n3\n", n));
+		}
+
+		static string Right(int n)
+		{
+			return string.Concat(System.Linq.Enumerable.Repeat("RightArrow\n5\n", n));
+		}
+
+		[Fact]
 		public void AnArenaPickedOnTheTrackScreenPlaysARound()
 		{
 			string data = StartRunner.NewDataDir();
