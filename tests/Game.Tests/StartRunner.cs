@@ -16,7 +16,8 @@ namespace Game.Tests
 			return Path.Combine(Path.GetTempPath(), "game-start-" + Path.GetRandomFileName());
 		}
 
-		public static string Run(string dataDir, string input)
+		/// <summary>With script, the start also takes the lines of StartupHook's script.</summary>
+		public static string Run(string dataDir, string input, bool script = false)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("dotnet")
 			{
@@ -28,6 +29,10 @@ namespace Game.Tests
 			info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Start.dll"));
 			info.ArgumentList.Add("--data");
 			info.ArgumentList.Add(dataDir);
+			if (script)
+			{
+				info.Environment["DOTNET_STARTUP_HOOKS"] = typeof(StartRunner).Assembly.Location;
+			}
 			using (Process process = Process.Start(info))
 			{
 				process.ErrorDataReceived += (s, e) => { };

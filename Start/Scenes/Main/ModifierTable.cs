@@ -146,7 +146,7 @@ public static class ModifierTable
 
 		Category("Voting", GameModifierRow.Changable.BetweenRounds);
 		Row("Voting", Each<WorldModifierVotingMode, VotingCanvas.VoteMode>((m, e) => m.votingMode = e));
-		Slider<WorldModifierVotingChoiceCount>("Vote Choices", 0, 5, 1, "None", 0, 2, 3);
+		Slider<WorldModifierVotingChoiceCount>("Vote Choices", 1, 5, 1, "3", 3, 2, 4);
 		Slider<WorldModifierVotingCountdown>("Vote Countdown", 0, 60, 5, "None", 0, 10, 20);
 		Slider<WorldModifierVotingRefreshCount>("Vote Refreshes", 0, 5, 1, "None", 0, 1, 2);
 		Row("Vote Can Cancel", Switch<WorldModifierVotingCanCancel>((m, on) => m.canCancel = on));
