@@ -10,20 +10,23 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Game Modes through style, mode, mutators and track to the camera screen, the fourth camera
-		/// (split screen), then ready up and start: the one human player gets the whole screen from a
-		/// camera of their own, the AI players none, and the round plays to its scores.
+		/// (split screen), then at ready-up two pads (the second joins as player two) and start: each
+		/// human player gets a half of the screen from a camera of their own, the AI players none, and
+		/// the round plays to its scores.
 		/// </summary>
 		[Fact]
-		public void SplitScreenGivesTheHumanPlayerTheirOwnCamera()
+		public void SplitScreenGivesEachHumanPlayerACameraOfTheirOwn()
 		{
 			string data = StartRunner.NewDataDir();
 			string output = StartRunner.Run(data, "DownArrow\n5\nReturn\n20\nReturn\n20\nReturn\n20\nReturn\n20\nReturn\n20\n"
-				+ "DownArrow\n5\nDownArrow\n5\nDownArrow\n5\nshow\nReturn\n30\nReturn\n3500\nshow\n");
+				+ "DownArrow\n5\nDownArrow\n5\nDownArrow\n5\nshow\nReturn\n30\nattach\n10\nattach\n10\nReturn\n3500\nshow\n");
 
 			Assert.Contains("SPLIT SCREEN", output);
-			Assert.Contains("idx:0 viewports.length:1", output);
+			Assert.Contains("idx:0 viewports.length:2", output);
+			Assert.Contains("idx:1 viewports.length:2", output);
 			Assert.Contains("ss0 isLeft=True", output);
-			Assert.DoesNotContain("ss1 ", output);
+			Assert.Contains("ss1 isLeft=False", output);
+			Assert.DoesNotContain("ss2 ", output);
 			Assert.Contains("ROUND SCORES", output);
 			Directory.Delete(data, true);
 		}
