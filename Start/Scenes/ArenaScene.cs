@@ -49,7 +49,7 @@ public static class ArenaScene
 		}
 		manager.trackRail = arena.wallRails[0];
 		// The train base runs a block to and fro; the circle base closes in on the cars.
-		GameObject train = WorldModes.Box(arena.bases[(int)ArenaController.BaseType.Train].gameObject, "Train", new Vector3(0, 1, 20), new Vector3(4, 2, 12), true);
+		GameObject train = WorldModes.Box(arena.bases[(int)ArenaController.BaseType.Train].gameObject, "Train", new Vector3(0, 1, 35), new Vector3(4, 2, 12), true);
 		Make.Add<TrainOscillation>(train).directionAndMagnitude = new Vector3(35, 0, 0);
 		CircleChasingWallShrink circle = Make.Add<CircleChasingWallShrink>(arena.bases[(int)ArenaController.BaseType.Circle].gameObject);
 		circle.colliderObject = WorldModes.Box(circle.gameObject, "Circle", Vector3.zero, Vector3.one, false);
@@ -78,7 +78,7 @@ public static class ArenaScene
 			WorldModes.Box(arena.obstacles[2].gameObject, "Cube" + i, new Vector3(i % 2 == 0 ? -40 : 40, 2, i < 2 ? -40 : 40), new Vector3(8, 4, 8), true);
 		}
 		WorldModes.Box(arena.obstacles[3].gameObject, "Cube", new Vector3(0, 2, 0), new Vector3(8, 4, 8), true);
-		WorldModes.Spinner(arena.obstacles[4].gameObject, "Beam", 60);
+		WorldModes.Spinner(arena.obstacles[4].gameObject, "Beam", 30);
 
 		// The outer walls, on while the track walls row gives them a likelihood.
 		arena.walls = new GameObject[4];
