@@ -52,7 +52,7 @@ public class PhotoModeCamera : UnitySingleton<PhotoModeCamera> {
             cam.transform.localScale = Vector3.one;
         }
 
-        mouseLook = GetComponentInChildren<MouseLook>();
+        mouseLook = GetComponentInChildren<MouseLook>(true);
         singleDisplayMode = true;
 
     }

@@ -33,16 +33,18 @@ namespace Game.Tests
 
 		/// <summary>
 		/// In a paused round P opens photo mode, keypad Enter takes a photo into the data folder and
-		/// Backspace leaves it, back to the paused round: its time stands until Escape resumes it.
+		/// Backspace leaves it, back to the paused round: its time stands until Escape resumes it. A
+		/// second opening takes a photo too.
 		/// </summary>
 		[Fact]
 		public void PhotoModeOpensInThePauseTakesAPhotoAndLeavesToThePause()
 		{
 			string data = StartRunner.NewDataDir();
-			string output = StartRunner.Run(data, QuickMatch + "Escape\n5\nP\n10\nKeypadEnter\n10\nBackspace\n10\nKeypadEnter\n2500\nshow\nEscape\n2500\nshow\n");
+			string output = StartRunner.Run(data, QuickMatch + "Escape\n5\nP\n10\nKeypadEnter\n10\nBackspace\n10\nP\n10\nKeypadEnter\n10\nBackspace\n10\nKeypadEnter\n2500\nshow\nEscape\n2500\nshow\n");
 
-			Assert.Single(Directory.GetFiles(Path.Combine(data, "persistent"), "*.png"));
-			string left = output.Substring(output.IndexOf("took screenshot"));
+			Assert.NotEmpty(Directory.GetFiles(Path.Combine(data, "persistent"), "*.png"));
+			string left = output.Substring(output.LastIndexOf("took screenshot"));
+			Assert.NotEqual(output.IndexOf("took screenshot"), output.LastIndexOf("took screenshot"));
 			int resumed = left.IndexOf("Toggling Game Pause");
 			Assert.True(resumed > 0, "Escape resumes the round");
 			Assert.DoesNotContain("ROUND SCORES", left.Substring(0, resumed));
