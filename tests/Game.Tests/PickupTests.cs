@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -6,6 +8,60 @@ namespace Game.Tests
 	/// <summary>Pickups, damage, death and trailers.</summary>
 	public class PickupTests
 	{
+		/// <summary>Game Modes, the first style, the customise screen.</summary>
+		const string Customise = "20\nDownArrow\n5\nReturn\n30\nC\n30\n";
+
+		static string Press(string key, int times)
+		{
+			return string.Concat(Enumerable.Repeat(key + "\n3\n", times));
+		}
+
+		/// <summary>Holds the slider button and presses the key (the first time past the slider warning).</summary>
+		static string Slide(string key, int times, bool first = false)
+		{
+			return (first ? "hold LeftShift\n10\nrelease LeftShift\n10\nReturn\n10\n" : "") + "hold LeftShift\n10\n" + Press(key, times) + "release LeftShift\n10\nReturn\n5\n";
+		}
+
+		/// <summary>
+		/// Five pickup points a lap (Track, Weapons), two a point as wide as the road (Pickups), so the
+		/// human player, driving straight on, collects the first point's rockets; held past the fan
+		/// charge and let go, they fire.
+		/// </summary>
+		[Fact]
+		public void APickupCollectedInAMatchIsUsed()
+		{
+			string data = StartRunner.NewDataDir();
+			string input = Customise + "C\n10\nReturn\n10\n" + Press("DownArrow", 6) + Slide("RightArrow", 5, true) + "Escape\n10\n"
+				+ Press("DownArrow", 4) + "C\n10\n" + Press("DownArrow", 1) + Press("RightArrow", 2) + "Return\n5\n" + Press("DownArrow", 1) + Slide("RightArrow", 4)
+				+ "Escape\n10\nEscape\n10\nReturn\n30\nReturn\nhold W\n" + string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 15)) + "quit\n";
+			string output = StartRunner.Run(data, input);
+
+			string match = output.Substring(output.IndexOf("START GAME"));
+			Assert.Contains("Firing rockets in fan", match);
+			Directory.Delete(data, true);
+		}
+
+		/// <summary>
+		/// Every car's health drains by 5 a second (Car, Regeneration) from the countdown, so each
+		/// dies within the round; with three respawns (Respawning) the cars come back and live on.
+		/// </summary>
+		[Fact]
+		public void DeadCarsRespawn()
+		{
+			string data = StartRunner.NewDataDir();
+			string input = Customise + "P\n10\n" + Press("DownArrow", 1) + "C\n10\nReturn\n10\n" + Press("DownArrow", 1) + Slide("LeftArrow", 5, true) + "Escape\n10\n"
+				+ Press("DownArrow", 5) + "C\n10\n" + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\nReturn\n2400\nshow\n";
+			string output = StartRunner.Run(data, input);
+
+			Assert.Contains("HOLD TO SKIP", output);
+			string scores = output.Substring(output.IndexOf("HOLD TO SKIP"));
+			scores = scores.Substring(0, scores.IndexOf("\n--"));
+			Assert.Contains("TIME ELIMINATED", scores);
+			Assert.Contains("Alive", scores);
+			Assert.Matches("Dead|Alive\n[1-9]?[0-9]%", scores);
+			Directory.Delete(data, true);
+		}
+
 		[Fact]
 		public void HitchingATrailerLeavesTheTowingCarsVelocity()
 		{

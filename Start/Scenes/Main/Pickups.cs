@@ -56,6 +56,19 @@ public static class Pickups
 		{
 			manager.pickups[i] = new PickupRarity { pickup = all[i] };
 		}
+		// The favourite-pickup row gets an option for each pickup but the favourite itself.
+		GameObject favourites = GameObject.Find("GameModifierTable").transform.Find("Players/Powerups/Favourite Pickup").gameObject;
+		foreach (IPickup pickup in all)
+		{
+			if (pickup is PickupFavourite)
+			{
+				continue;
+			}
+			PlayerModifierFavouritePowerup option = Make.Add<PlayerModifierFavouritePowerup>(favourites);
+			option.info.name = Make.Term(pickup.displayName);
+			option.info.icon = Make.Sprite();
+			option.powerup = pickup;
+		}
 		manager.missingTexture = new Texture2D(1, 1);
 		manager.randomTexture = new Texture2D(1, 1);
 		manager.randomColor = Color.white;
