@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 public class PlayerObj : IListenToMainGameEventsNetworked
 {
 	public int playerNumber;
-	[SerializeField]
 	private User _user;
 	private bool _playerisai;
 	private bool _forceai;

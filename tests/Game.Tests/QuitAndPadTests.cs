@@ -4,8 +4,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Through the start: a setting changed before EXIT is saved on quit; a second pad attached in
-	/// the menus joins as player two.
+	/// Through the start: a setting changed before EXIT is saved on quit, and so is a car body
+	/// chosen on the vehicle panel; a second pad attached in the menus joins as player two.
 	/// </summary>
 	public class QuitAndPadTests
 	{
@@ -22,6 +22,19 @@ namespace Game.Tests
 
 			string second = StartRunner.Run(data, Audio + "show\n");
 			Assert.Contains("Music Volume: 90%", second);
+			Directory.Delete(data, true);
+		}
+
+		[Fact]
+		public void ACarBodyChosenOnTheVehiclePanelIsThereAtTheNextStart()
+		{
+			string data = StartRunner.NewDataDir();
+			// Quick Game's ready-up screen: player one's panel opens on the car body row; the next
+			// body, then past the first 15 s so the save on quit is taken.
+			StartRunner.Run(data, "Return\n20\nReturn\n30\nRightArrow\n5\n900\nquit\n");
+
+			string second = StartRunner.Run(data, "Return\n20\nReturn\n30\nshow\n");
+			Assert.Contains("CAR BODY\nTRUCK\n", second);
 			Directory.Delete(data, true);
 		}
 
