@@ -250,6 +250,7 @@ public class MenuActionSet : ActionSet
         Skip.AddDefaultBinding(Key.Q);
         // Restart is bound to R twice; both bindings point to the same key.
         Restart.AddDefaultBinding(Key.R);
+        Reset.AddDefaultBinding(Key.R);
         PhotoMode.AddDefaultBinding(Key.P);
         SavePreset.AddDefaultBinding(Key.F4);
         Next.AddDefaultBinding(Key.E);
