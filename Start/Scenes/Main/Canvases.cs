@@ -187,7 +187,7 @@ public static class Canvases
 		s.rankMedalSprites = new Sprite[] { Make.Sprite(), Make.Sprite(), Make.Sprite() };
 		s.coin10 = s.coin100 = s.coin1000 = Make.Sprite();
 		s.badCoin10 = s.badCoin100 = s.badCoin1000 = Make.Sprite();
-		s.pointsSprites = new PointTypeSprite[0];
+		s.pointsSprites = new PointTypeSprite[] { new PointTypeSprite { type = PointsType.Generic, sprites = new PointTypeSprite.PointsSpritePair { bonus = Make.Sprite(), penalty = Make.Sprite() } } };
 
 		// A player row: its colour image, place and ordinal, the stat cells and the particles.
 		GameObject player = Make.UiChild(prefabs, "ScoreboardPlayer");
