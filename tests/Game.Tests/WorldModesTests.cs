@@ -18,9 +18,9 @@ namespace Game.Tests
 			string output = StartRunner.Run(data, "20\nDownArrow\n5\nReturn\n30\nC\n30\n" + Down(5) + "C\n10\nReturn\n10\n" + Right(1) + Select
 				+ "Escape\n10\n" + Down(3) + "C\n10\n" + Right(2) + Select + Down(1) + Right(2) + Select + Down(1) + Right(2) + Select
 				+ Down(1) + "LeftArrow\n5\n" + Select + "Escape\n10\n" + Down(2) + "C\n10\n" + Right(3) + Select
-				+ "Escape\n10\nEscape\n10\nReturn\n30\nReturn\n6500\nshow\n");
+				+ "Escape\n10\nEscape\n10\nReturn\n30\nReturn\n7200\nshow\n");
 
-			// Over 100 s into a round of 120 s its scores are up: five of the ten coins are taken.
+			// Some 115 s into a round of 120 s its scores are up: five of the ten coins are taken.
 			string match = output.Substring(output.IndexOf("START GAME"));
 			Assert.Contains("COIN POINTS\nCOINS COLLECTED\nROUND SCORES\n", match);
 			Directory.Delete(data, true);

@@ -28,7 +28,7 @@ public static class WorldModes
 		Coin c = Make.Add<Coin>(coin);
 		SphereCollider trigger = Make.Add<SphereCollider>(coin);
 		trigger.isTrigger = true;
-		trigger.radius = 3;
+		trigger.radius = 5;
 		c.coinModel = Box(coin, "Model", Vector3.up, Vector3.one, false).transform;
 		MultiplePlayerSelect ring = Make.Add<MultiplePlayerSelect>(Make.UiChild(coin, "Players"));
 		ring.isCoin = true;
