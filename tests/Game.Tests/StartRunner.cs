@@ -16,8 +16,11 @@ namespace Game.Tests
 			return Path.Combine(Path.GetTempPath(), "game-start-" + Path.GetRandomFileName());
 		}
 
-		/// <summary>With script, the start also takes the lines of StartupHook's script.</summary>
-		public static string Run(string dataDir, string input, bool script = false)
+		/// <summary>
+		/// The start runs with StartupHook: the game's random numbers seeded alike in every run, and
+		/// the lines of its script taken besides the start's commands.
+		/// </summary>
+		public static string Run(string dataDir, string input)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("dotnet")
 			{
@@ -29,10 +32,7 @@ namespace Game.Tests
 			info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Start.dll"));
 			info.ArgumentList.Add("--data");
 			info.ArgumentList.Add(dataDir);
-			if (script)
-			{
-				info.Environment["DOTNET_STARTUP_HOOKS"] = typeof(StartRunner).Assembly.Location;
-			}
+			info.Environment["DOTNET_STARTUP_HOOKS"] = typeof(StartRunner).Assembly.Location;
 			using (Process process = Process.Start(info))
 			{
 				process.ErrorDataReceived += (s, e) => { };

@@ -10,7 +10,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Test code run inside a start that StartRunner launches with a script (as a .NET startup hook):
+/// Test code run inside each start that StartRunner launches (as a .NET startup hook): it seeds the
+/// game's random numbers alike in every run, so a run's track and drivers are the same each time, and
 /// it reads the start's standard input and acts on a few lines of its own between the start's
 /// commands, on the game's thread, passing every other line on to the start.
 ///   chat CHANNEL          starts the local chat server, switches chat on and joins CHANNEL
@@ -25,6 +26,7 @@ internal class StartupHook
 {
 	public static void Initialize()
 	{
+		UnityEngine.Random.InitState(1);
 		Console.SetIn(new StartScript(Console.In));
 	}
 

@@ -34,7 +34,7 @@ namespace Game.Tests
 		{
 			string data = StartRunner.NewDataDir();
 			// After the scores the vote opens; the player moves off the first choice and confirms.
-			string output = StartRunner.Run(data, VotingOnAndPlay + "Return\n100\n" + Choices + "show\nRightArrow\n5\nReturn\n300\n" + Results, script: true);
+			string output = StartRunner.Run(data, VotingOnAndPlay + "Return\n100\n" + Choices + "show\nRightArrow\n5\nReturn\n300\n" + Results);
 
 			string vote = output.Substring(output.IndexOf("choice 1:"));
 			Assert.Matches("\n[1-9]\\.[0-9]\n", vote);
@@ -55,7 +55,7 @@ namespace Game.Tests
 			string output = StartRunner.Run(data, "chat arena\nsay alice: !PC help\nexpect /w alice --- PARTY GOLF BOT HELP\n"
 				+ "Return\n20\nReturn\n30\nReturn\n400\nset Voting = Majority\nset Vote Countdown = 10\nset Skyjunk = All\n"
 				+ "say dave: !PC junk 3\nshow\n3100\nReturn\n100\n" + Choices
-				+ "say bob: !PC vote 3\nsay carol: !PC second bob\n700\n" + Results, script: true);
+				+ "say bob: !PC vote 3\nsay carol: !PC second bob\n700\n" + Results);
 
 			Assert.Contains("examplechatbot to #arena :/w alice --- PARTY GOLF BOT HELP---", output);
 			Assert.Contains("Sky junk dropped!", output);
