@@ -62,6 +62,25 @@ namespace Game.Tests
 			Directory.Delete(data, true);
 		}
 
+		/// <summary>
+		/// The human player waits on the grid with a death line (Game) and no respawns, so is
+		/// eliminated; their afterdeath shockwave (Afterdeath), fired with Return at the middle of the
+		/// screen, takes health from a car the tracking camera looks down on.
+		/// </summary>
+		[Fact]
+		public void AnEliminatedPlayersAfterdeathAbilityFires()
+		{
+			string data = StartRunner.NewDataDir();
+			string input = Customise + Press("DownArrow", 11) + "C\n10\nReturn\n10\n" + Press("DownArrow", 4) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nP\n10\n"
+				+ Press("DownArrow", 13) + "C\n10\n" + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\nReturn\n600\nReturn\n1400\nshow\n";
+			string output = StartRunner.Run(data, input);
+
+			string scores = output.Substring(output.LastIndexOf("TOGGLE SCOREBOARD"));
+			Assert.Contains("Dead", scores);
+			Assert.Matches("Alive\n[1-9]?[0-9]%", scores);
+			Directory.Delete(data, true);
+		}
+
 		[Fact]
 		public void HitchingATrailerLeavesTheTowingCarsVelocity()
 		{
