@@ -28,5 +28,24 @@ namespace Game.Tests
 			Assert.DoesNotContain("TIME ELIMINATED", match);
 			Directory.Delete(data, true);
 		}
+
+		// Settings, Gameplay, Unlock Everything and its OK; back to GAME MODES, the third style
+		// (Time Trial), its mode, mutators, track, camera, start, into the round.
+		const string UnlockAndPlayTimeTrial = "5\nDownArrow\n5\nDownArrow\n5\nDownArrow\n5\nReturn\n30\nDownArrow\n5\nDownArrow\n5\nDownArrow\n5\n"
+			+ "Return\n30\nReturn\n30\nReturn\n30\nEscape\n30\nEscape\n30\nUpArrow\n5\nUpArrow\n5\nReturn\n30\nDownArrow\n10\nDownArrow\n10\n"
+			+ "Return\n30\nReturn\n30\nReturn\n30\nReturn\n30\nReturn\n30\nReturn\n900\nshow\n";
+
+		[Fact]
+		public void AnUnlockedStylePlaysWithItsOwnModesRows()
+		{
+			string data = StartRunner.NewDataDir();
+			// A quick match's first round, saved on quit: the statistics now lock the styles past Knockout.
+			StartRunner.Run(data, "Return\n20\nReturn\n30\nReturn\n3500\nquit\n");
+			string output = StartRunner.Run(data, UnlockAndPlayTimeTrial);
+
+			// The time trial ranks by best lap, whose live overlay is on the screen in the round.
+			Assert.Contains("BEST LAP TIME\n", output.Substring(output.IndexOf("START GAME")));
+			Directory.Delete(data, true);
+		}
 	}
 }
