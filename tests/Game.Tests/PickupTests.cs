@@ -42,6 +42,25 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// Pickups on as above but drawn at random (Pickup Mode), only the Favourite pickup among them
+		/// (Pickup Likelihood); the favourite picked on the vehicle panel, six back from None, is the
+		/// rockets, and the pickup collected fires them.
+		/// </summary>
+		[Fact]
+		public void TheFavouritePickupChosenOnTheVehiclePanelIsTheOneCollected()
+		{
+			string data = StartRunner.NewDataDir();
+			string input = Customise + "C\n10\nReturn\n10\n" + Press("DownArrow", 6) + Slide("RightArrow", 5, true) + "Escape\n10\n" + Press("DownArrow", 4) + "C\n10\n"
+				+ Press("RightArrow", 1) + "Return\n5\n" + Press("DownArrow", 1) + Press("RightArrow", 2) + "Return\n5\n" + Press("DownArrow", 1) + Slide("RightArrow", 4) + "Escape\n10\n"
+				+ "P\n10\n" + Press("DownArrow", 9) + "C\n10\n" + Press("DownArrow", 6) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
+				+ Press("DownArrow", 2) + Press("LeftArrow", 6) + "Return\nhold W\n" + string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 15)) + "quit\n";
+			string output = StartRunner.Run(data, input);
+
+			Assert.Contains("Firing rockets in fan", output.Substring(output.IndexOf("START GAME")));
+			Directory.Delete(data, true);
+		}
+
+		/// <summary>
 		/// Every car's health drains by 5 a second (Car, Regeneration) from the countdown, so each
 		/// dies within the round; with three respawns (Respawning) the cars come back and live on.
 		/// </summary>
