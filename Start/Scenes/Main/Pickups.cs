@@ -76,7 +76,7 @@ public static class Pickups
 
 		_blast = Make.Add<AfterdeathEffectExplosion>(Make.Child(holder, "Afterdeath Explosion"));
 		Make.Part<ParticleSystem>(_blast.gameObject, "Particles");
-		_junk = new GameObject[] { Junk(holder, "Junk"), Junk(holder, "Banana"), Junk(holder, "Brick"), Junk(holder, "Ramp") };
+		_junk = new GameObject[] { WorldModes.Junk(holder, "Junk"), WorldModes.Junk(holder, "Banana"), WorldModes.Junk(holder, "Brick"), WorldModes.Junk(holder, "Ramp") };
 	}
 
 	/// <summary>The prefabs of an afterdeath crosshair's abilities.</summary>
@@ -349,17 +349,6 @@ public static class Pickups
 		mine.groundingLayers = 1 << (int)Constants.PhysicsLayers.GroundPlane;
 		mine.explosion.layerMask = -1;
 		return mine;
-	}
-
-	/// <summary>Sky junk: a falling block, cleared away after a while.</summary>
-	static GameObject Junk(GameObject holder, string name)
-	{
-		GameObject junk = Make.Child(holder, name);
-		Make.Add<Rigidbody>(junk);
-		Make.Add<BoxCollider>(junk);
-		Renderer(junk, "Graphics");
-		Make.Add<Clean>(junk).enableTimedDestruction = true;
-		return junk;
 	}
 
 	/// <summary>The land mine's own explosion, hitting every layer.</summary>

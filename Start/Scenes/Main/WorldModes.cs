@@ -48,10 +48,16 @@ public static class WorldModes
 	/// <summary>Sky junk: falling boxes that the cleaner removes.</summary>
 	public static void Skyjunk(GameObject prefabs)
 	{
-		GameObject junk = Box(prefabs, "Junk", Vector3.zero, Vector3.one * 2, true);
+		Make.Add<SkyjunkController>(Make.Root("SkyjunkController")).junkPrefabs = new GameObject[] { Junk(prefabs, "Junk") };
+	}
+
+	/// <summary>A piece of sky junk: a falling box, cleared away after a while.</summary>
+	public static GameObject Junk(GameObject prefabs, string name)
+	{
+		GameObject junk = Box(prefabs, name, Vector3.zero, Vector3.one * 2, true);
 		Make.Add<Rigidbody>(junk);
 		Make.Add<Clean>(junk).enableTimedDestruction = true;
-		Make.Add<SkyjunkController>(Make.Root("SkyjunkController")).junkPrefabs = new GameObject[] { junk };
+		return junk;
 	}
 
 	/// <summary>The block the Tron rows lay behind a car, on options that name none.</summary>
