@@ -26,12 +26,7 @@ public static class ArenaScene
 		manager.trackCollider = floorBox;
 
 		// Cars that leave the floor fall into this.
-		GameObject below = Make.Child(level, "KillZone");
-		below.transform.localPosition = new Vector3(0, -20, 0);
-		BoxCollider belowBox = Make.Add<BoxCollider>(below);
-		belowBox.isTrigger = true;
-		belowBox.size = new Vector3(SIZE * 10, 2, SIZE * 10);
-		Make.Add<KillZone>(below);
+		Pickups.KillZone(level, 20);
 
 		GameObject arenaObject = Make.Child(level, "Arena");
 		ArenaController arena = Make.Add<ArenaController>(arenaObject);
@@ -107,30 +102,10 @@ public static class ArenaScene
 	}
 
 	/// <summary>
-	/// The track screen's arena, which selects the track design that loads this scene; the default
-	/// mode allows arenas.
+	/// A looped ring rail around the centre (the track scene's too, until its generator lays the
+	/// circuit).
 	/// </summary>
-	public static void Track(GameObject root, GameController controller, GameModifierTable table)
-	{
-		GameTrackGroup arenas = Make.Add<GameTrackGroup>(Make.Child(root, "Arenas"));
-		arenas.trackType = GameStyle.TrackType.Arena;
-		GameTrack track = Make.Add<GameTrack>(Make.Child(arenas.gameObject, Scenes.Arena));
-		track.title = Make.Term(Scenes.Arena);
-		track.menuDescription = Make.Term(Scenes.Arena);
-		track.icon = Make.Sprite();
-		track.trackType = GameStyle.TrackType.Arena;
-		foreach (WorldModifierTrackDesign design in table.GetComponentsInChildren<WorldModifierTrackDesign>(true))
-		{
-			if (design.sceneName == Scenes.Arena)
-			{
-				track.trackDesign = design;
-			}
-		}
-		controller.defaultPreset.trackTypesAllowed |= GameStyle.TrackType.Arena;
-	}
-
-	/// <summary>A looped ring rail around the centre.</summary>
-	static Rail Ring(GameObject parent, string name)
+	public static Rail Ring(GameObject parent, string name)
 	{
 		GameObject railObject = Make.Child(parent, name);
 		Rail rail = Make.Add<Rail>(railObject);
@@ -145,8 +120,11 @@ public static class ArenaScene
 		return rail;
 	}
 
-	/// <summary>The base's start: a checkpoint with a grid slot for each player, facing the centre.</summary>
-	static void Start(GameObject b)
+	/// <summary>
+	/// The base's start: a checkpoint with a grid slot for each player, facing the centre (the track
+	/// scene's checkpoint prefab too, whose slots its generator places).
+	/// </summary>
+	public static Checkpoint Start(GameObject b)
 	{
 		GameObject checkpoint = Make.Child(b, "Checkpoint");
 		Checkpoint c = Make.Add<Checkpoint>(checkpoint);
@@ -158,5 +136,6 @@ public static class ArenaScene
 			slot.transform.localRotation = Quaternion.Euler(0, 90 * i, 0);
 		}
 		c.singleFileSpawnLocationsParent = grid.transform;
+		return c;
 	}
 }

@@ -80,7 +80,7 @@ public static class MainScene
 		Make.Add<RigidbodyFreezer>(Make.Root("RigidbodyFreezer"));
 		Make.Add<StatisticManager>(Make.Root("StatisticManager"));
 		Make.Add<ScoreController>(Make.Root("ScoreController"));
-		Make.Add<CameraController>(Make.Root("CameraController")).chasecamCameraPrefab = CameraPrefab(prefabs, "Chase Camera");
+		Make.Add<CameraController>(Make.Root("CameraController")).chasecamCameraPrefab = Cameras.CameraPrefab(prefabs, "Chase Camera");
 		Make.Add<Peltatia.Cleaner>(Make.Root("Cleaner"));
 		Make.Add<CatchupController>(Make.Root("CatchupController")).catchUpCurve = Make.Linear(1, 0);
 		ExplosionUtil explosions = Make.Add<ExplosionUtil>(Make.Root("ExplosionUtil"));
@@ -94,19 +94,7 @@ public static class MainScene
 		Make.Add<GameTips>(Make.Root("GameTips")).genaralTips = new TipAndImage[] { new TipAndImage { tip = "Tip 1" }, new TipAndImage { tip = "Tip 2" }, new TipAndImage { tip = "Tip 3" } };
 		Make.Add<TwitchReader>(Make.Root("TwitchReader"));
 		Make.Add<MessageInterpreter>(Make.Root("MessageInterpreter"));
-
-		// The game camera: tracking is the camera type the table's camera row selects.
-		GameObject camera = Make.Root("Tracking Camera");
-		TrackingCamera tracking = Make.Add<TrackingCamera>(camera);
-		tracking.tracker = Make.Add<RailFollowingCamera>(camera);
-		Pickups.Overhead(tracking.tracker);
-	}
-
-	static GameObject CameraPrefab(GameObject prefabs, string name)
-	{
-		GameObject camera = Make.Child(prefabs, name);
-		Make.Add<Camera>(camera);
-		return camera;
+		Cameras.Tracking();
 	}
 
 	static IntroloopAudio Track(string name)

@@ -4,8 +4,6 @@ using UnityEngine;
 
 public static class TrackScene
 {
-	const int RAIL_NODES = 8;
-
 	public static void Build()
 	{
 		GameObject prefabs = Make.Prefabs("Track Prefabs");
@@ -14,16 +12,7 @@ public static class TrackScene
 		Peltatia.LevelManager manager = Make.Add<Peltatia.LevelManager>(level);
 		Make.Child(level, "Pickups");
 
-		GameObject railObject = Make.Child(level, "Rail");
-		Rail rail = Make.Add<Rail>(railObject);
-		for (int i = 0; i < RAIL_NODES; i++)
-		{
-			GameObject node = Make.Child(railObject, "Node" + i);
-			RailNode n = Make.Add<RailNode>(node);
-			n.controlPointA = Make.Child(node, "ControlPointA");
-			n.controlPointB = Make.Child(node, "ControlPointB");
-		}
-		manager.trackRail = rail;
+		manager.trackRail = ArenaScene.Ring(level, "Rail");
 
 		GameObject track = Make.Child(level, "Track");
 		track.layer = (int)Constants.PhysicsLayers.GroundPlane;
@@ -44,15 +33,7 @@ public static class TrackScene
 		Pickups.Track(level, generator);
 
 		// A checkpoint holds a grid slot for each player.
-		GameObject checkpoint = Make.Child(prefabs, "Checkpoint");
-		Checkpoint c = Make.Add<Checkpoint>(checkpoint);
-		GameObject grid = Make.Child(checkpoint, "SingleFile");
-		for (int i = 0; i < 4; i++)
-		{
-			Make.Child(grid, "Slot" + i);
-		}
-		c.singleFileSpawnLocationsParent = grid.transform;
-		generator.checkpointPrefab = c;
+		generator.checkpointPrefab = ArenaScene.Start(prefabs);
 
 		Make.Add<CheckpointManager>(Make.Child(level, "Checkpoints"));
 		Cameras.Fixed(level);

@@ -1,4 +1,4 @@
-// Builds the cameras of each camera type beside the tracking one: the fixed and fixed-angled cameras
+// Builds the cameras of each camera type: the tracking camera, the fixed and fixed-angled cameras
 // of a track, the split-screen controller with a camera on each car, the minimap with its car
 // markers, and the photo mode camera the pause menu opens.
 using UnityEngine;
@@ -59,6 +59,20 @@ public static class Cameras
 	}
 
 	/// <summary>
+	/// The game camera: tracking is the camera type the table's camera row selects. It sits over the
+	/// cars, behind them on the rail, and looks down at them, so the afterdeath aim ray from the
+	/// screen meets the ground.
+	/// </summary>
+	public static void Tracking()
+	{
+		GameObject camera = Make.Root("Tracking Camera");
+		TrackingCamera tracking = Make.Add<TrackingCamera>(camera);
+		tracking.tracker = Make.Add<RailFollowingCamera>(camera);
+		tracking.tracker.height = 30;
+		tracking.tracker.followOffsetT = 3;
+	}
+
+	/// <summary>
 	/// A level's fixed cameras around its centre (the level's origin): Fixed straight above it,
 	/// FixedAngled above and behind it, looking at it.
 	/// </summary>
@@ -104,7 +118,7 @@ public static class Cameras
 		return curve;
 	}
 
-	static GameObject CameraPrefab(GameObject prefabs, string name)
+	public static GameObject CameraPrefab(GameObject prefabs, string name)
 	{
 		GameObject camera = Make.Child(prefabs, name);
 		Make.Add<Camera>(camera);

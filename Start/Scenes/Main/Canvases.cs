@@ -300,6 +300,29 @@ public static class Canvases
 		return style;
 	}
 
+	/// <summary>
+	/// A track screen entry in a group of its type, selecting the track design that loads its
+	/// scene; the default mode allows its type.
+	/// </summary>
+	static void Track(GameObject root, GameController controller, GameModifierTable table, GameStyle.TrackType type, string scene)
+	{
+		GameTrackGroup group = Make.Add<GameTrackGroup>(Make.Child(root, type + "s"));
+		group.trackType = type;
+		GameTrack track = Make.Add<GameTrack>(Make.Child(group.gameObject, scene));
+		track.title = Make.Term(scene);
+		track.menuDescription = Make.Term(scene);
+		track.icon = Make.Sprite();
+		track.trackType = type;
+		foreach (WorldModifierTrackDesign design in table.GetComponentsInChildren<WorldModifierTrackDesign>(true))
+		{
+			if (design.sceneName == scene)
+			{
+				track.trackDesign = design;
+			}
+		}
+		controller.defaultPreset.trackTypesAllowed |= type;
+	}
+
 	/// <summary>The data objects the menus and the match read: presets, styles, trophies, mutators.</summary>
 	static void Data(GameObject root, GameController controller, GameModifierTable table)
 	{
@@ -317,17 +340,9 @@ public static class Canvases
 		styles.timeTrialStyle = Style(styles.gameObject, GameStyle.Style.TimeTrial, controller.defaultPreset, cameraCategory);
 		styles.battleStyle = Style(styles.gameObject, GameStyle.Style.Battle, controller.defaultPreset, cameraCategory);
 
-		// The track screen's one track, which selects the table's track design.
-		GameTrackGroup circuits = Make.Add<GameTrackGroup>(Make.Child(root, "Circuits"));
-		circuits.trackType = GameStyle.TrackType.Circuit;
-		GameTrack track = Make.Add<GameTrack>(Make.Child(circuits.gameObject, Scenes.Track));
-		track.title = Make.Term(Scenes.Track);
-		track.menuDescription = Make.Term(Scenes.Track);
-		track.icon = Make.Sprite();
-		track.trackType = GameStyle.TrackType.Circuit;
-		track.trackDesign = table.GetComponentInChildren<WorldModifierTrackDesign>(true);
-		controller.defaultPreset.trackTypesAllowed = GameStyle.TrackType.Circuit;
-		ArenaScene.Track(root, controller, table);
+		// The track screen's track and arena, each selecting the table's track design of its scene.
+		Track(root, controller, table, GameStyle.TrackType.Circuit, Scenes.Track);
+		Track(root, controller, table, GameStyle.TrackType.Arena, Scenes.Arena);
 
 		ModifierTable.Modes(presets, styles);
 		ModifierTable.Mutators(Make.Add<GameMutators>(Make.Child(root, "GameMutators")), false);

@@ -23,7 +23,7 @@ public static class Pickups
 		effect.soundToPlay = Make.Clip("Explosion");
 		explosions.defaultEffectPrefab = effect;
 
-		_mine = Mine(holder);
+		_mine = WorldModes.Mine(holder).GetComponent<LandMine>();
 		PickupRockets rockets = Add<PickupRockets>(holder, "Rockets");
 		rockets.rocket = Rocket<RocketController>(holder, "Rocket").gameObject;
 		IPickup[] all =
@@ -93,22 +93,18 @@ public static class Pickups
 		((AfterdeathSkyjunk)c.abilitySkyRamps).junkPrefabs = new GameObject[] { _junk[3] };
 	}
 
-	/// <summary>
-	/// The tracking camera sits over the cars, behind them on the rail, and looks down at them, so
-	/// the afterdeath aim ray from the screen meets the ground.
-	/// </summary>
-	public static void Overhead(RailFollowingCamera tracker)
-	{
-		tracker.height = 30;
-		tracker.followOffsetT = 3;
-	}
-
 	/// <summary>The pickup point prefab and a kill zone below the track for the track scene.</summary>
 	public static void Track(GameObject level, TrackGenerator generator)
 	{
 		generator.pickupPointPrefab = point;
+		KillZone(level, 50);
+	}
+
+	/// <summary>A kill zone, a wide trigger that far below the level.</summary>
+	public static void KillZone(GameObject level, float depth)
+	{
 		GameObject zone = Make.Child(level, "KillZone");
-		zone.transform.localPosition = new Vector3(0, -50, 0);
+		zone.transform.localPosition = new Vector3(0, -depth, 0);
 		BoxCollider box = Make.Add<BoxCollider>(zone);
 		box.isTrigger = true;
 		box.size = new Vector3(10000, 10, 10000);
@@ -335,20 +331,6 @@ public static class Pickups
 		sphere.radius = 0.5f;
 		Renderer(rocket, "Graphics");
 		return Make.Add<T>(rocket);
-	}
-
-	/// <summary>A land mine: a trigger, its graphics, an explosion that hits every layer, grounded on the track.</summary>
-	static LandMine Mine(GameObject holder)
-	{
-		GameObject g = Make.Child(holder, "LandMine");
-		SphereCollider sphere = Make.Add<SphereCollider>(g);
-		sphere.isTrigger = true;
-		sphere.radius = 2;
-		LandMine mine = Make.Add<LandMine>(g);
-		Make.Set(mine, "_graphics", Renderer(g, "Graphics"));
-		mine.groundingLayers = 1 << (int)Constants.PhysicsLayers.GroundPlane;
-		mine.explosion.layerMask = -1;
-		return mine;
 	}
 
 	/// <summary>The land mine's own explosion, hitting every layer.</summary>
