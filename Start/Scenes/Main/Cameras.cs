@@ -99,6 +99,9 @@ public static class Cameras
 		GameObject g = Make.Child(car, "Split Screen Camera");
 		SplitScreenCamera camera = Make.Add<SplitScreenCamera>(g);
 		camera.railcam = Make.Add<RailFollowingCamera>(g);
+		// Above and behind the car, as the offset curve's far end; rail points lie about 1 apart.
+		camera.railcam.height = 6;
+		camera.railcam.followOffsetT = 12;
 		camera.offsetCurve = Curve(g, "OffsetCurve", new Vector3(0, 2, -6), new Vector3(0, 6, -12));
 		camera.targetCurve = Curve(g, "TargetCurve", new Vector3(0, 1, 0), new Vector3(0, 1, 0));
 		camera.leftCanvas = Make.CanvasOn(Make.UiChild(g, "Left Canvas"));
