@@ -123,7 +123,7 @@ public static class WorldModes
 		manager.chasingWall = wall.transform;
 	}
 
-	/// <summary>A wedge the wheels drive up: a sloped mesh on the ground layer.</summary>
+	/// <summary>A ramp the cars drive up: a solid slope on the ground layer (a wedge's back and sides would catch a car at its top).</summary>
 	static GameObject Ramp(GameObject prefabs)
 	{
 		GameObject ramp = Make.Child(prefabs, "Ramp");
@@ -131,15 +131,14 @@ public static class WorldModes
 		Mesh mesh = new Mesh();
 		mesh.vertices = new Vector3[]
 		{
-			new Vector3(-3, 0, -4), new Vector3(3, 0, -4), new Vector3(-3, 2, 4), new Vector3(3, 2, 4), new Vector3(-3, 0, 4), new Vector3(3, 0, 4),
+			new Vector3(-3, 0, -4), new Vector3(3, 0, -4), new Vector3(-3, 2, 4), new Vector3(3, 2, 4),
 		};
-		mesh.triangles = new int[] { 0, 2, 1, 1, 2, 3, 2, 4, 3, 3, 4, 5, 0, 4, 2, 1, 3, 5 };
+		mesh.triangles = new int[] { 0, 2, 1, 1, 2, 3 };
 		mesh.RecalculateBounds();
 		Make.Add<MeshFilter>(ramp).sharedMesh = mesh;
 		Make.Add<MeshRenderer>(ramp).sharedMaterial = Make.Material();
 		MeshCollider collider = Make.Add<MeshCollider>(ramp);
 		collider.sharedMesh = mesh;
-		collider.isTrigger = true;
 		return ramp;
 	}
 
