@@ -39,6 +39,13 @@ public class Credits : UnitySingleton<Credits> {
         }
     }
 
+    /// <summary>
+    /// Closing the credits screen hands control back to the game (open stops GameController).
+    /// </summary>
+    private void OnDisable() {
+        open = false;
+    }
+
     [System.Serializable]
     public class Credit {
         public string[] names;

@@ -36,12 +36,24 @@ public static class Menus
 		settings.loading = Make.Term("Loading");
 		main.settingsUI = settings;
 
-		Canvas credits = Canvases.Canvas(root, "CreditsCanvas");
+		Canvas credits = Canvases.Canvas(root, "CreditsCanvas", true);
 		credits.enabled = false;
 		CreditsCanvas c = Make.Add<CreditsCanvas>(credits.gameObject);
 		c.container = Make.UiChild(credits.gameObject, "Container").GetComponent<RectTransform>();
 		c.pivot = Make.UiChild(c.container.gameObject, "Pivot").GetComponent<RectTransform>();
 		main.creditsCanvas = credits;
+		// The name roll starts when the canvas is first shown (it is off until opened).
+		Credits roll = Make.Add<Credits>(Make.UiChild(c.pivot.gameObject, "Credits"));
+		roll.txtRole = Make.Text(roll.gameObject, "Role");
+		roll.credits = new Credits.Credit[] { new Credits.Credit { role = "Role", names = new string[] { "Name" } } };
+		roll.space = Letter(prefabs, "Space");
+		roll.letters = new GameObject[26];
+		for (int i = 0; i < roll.letters.Length; i++)
+		{
+			roll.letters[i] = Letter(prefabs, ((char)('A' + i)).ToString());
+		}
+		// CreditsCanvas sets no instance of its own: found now, while its canvas is still on.
+		_ = UnitySingleton<CreditsCanvas>.available;
 
 		BreadCrumbs(root, prefabs);
 		main.newMenuSequence = Screens.Build(root, prefabs);
@@ -86,6 +98,15 @@ public static class Menus
 		Make.Text(line, "Text");
 		t.linePrefab = line;
 		Object.FindObjectOfType<TwitchReader>(true).twitchCanvas = t;
+	}
+
+	/// <summary>A blank letter of the credits; its child marks where the next letter starts.</summary>
+	static GameObject Letter(GameObject prefabs, string name)
+	{
+		GameObject letter = Make.Child(prefabs, "Letter " + name);
+		Make.Add<SpriteRenderer>(letter).sprite = Make.Sprite();
+		Make.Child(letter, "Next").transform.localPosition = Vector3.right;
+		return letter;
 	}
 
 	static void BreadCrumbs(GameObject root, GameObject prefabs)
