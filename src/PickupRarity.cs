@@ -76,6 +76,10 @@ public class PickupRarity
     }
     public bool IsSetToOnly(int player)
     {
+        // A Pickup Override entry makes its pickup the only one, whatever the likelihood rows say.
+        PlayerModifierPowerupLikelihood forced = overrideRow.GetSelectedForPlayer(player).powerup;
+        if (forced != null)
+            return forced.row == likelihoodRow;
         var modifiers = likelihoodRow.selected;
         return modifiers[player] is PlayerModifierPowerupLikelhoodOnly;
     }

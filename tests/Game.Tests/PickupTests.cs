@@ -120,5 +120,23 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(0, 0, -2), body.centerOfMass);
 			Assert.Equal(Vector3.zero, car.centerOfMass);
 		}
+
+		/// <summary>
+		/// Pickups on and drawn at random as above, every pickup as likely; Pickup Override (Powerups),
+		/// seventeen past None, is the rockets, and the pickup collected fires them.
+		/// </summary>
+		[Fact]
+		public void PickupOverrideGivesItsPickup()
+		{
+			string data = StartRunner.NewDataDir();
+			string input = Customise + "C\n10\nReturn\n10\n" + Press("DownArrow", 6) + Slide("RightArrow", 5, true) + "Escape\n10\n" + Press("DownArrow", 4) + "C\n10\n"
+				+ Press("RightArrow", 1) + "Return\n5\n" + Press("DownArrow", 1) + Press("RightArrow", 2) + "Return\n5\n" + Press("DownArrow", 1) + Slide("RightArrow", 4) + "Escape\n10\n"
+				+ "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", 17) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
+				+ "Return\nhold W\n" + string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 15)) + "quit\n";
+			string output = StartRunner.Run(data, input);
+
+			Assert.Contains("Firing rockets in fan", output.Substring(output.IndexOf("START GAME")));
+			Directory.Delete(data, true);
+		}
 	}
 }
