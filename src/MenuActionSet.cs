@@ -248,8 +248,6 @@ public class MenuActionSet : ActionSet
         Pause.AddDefaultBinding(Key.Escape);
         Quit.AddDefaultBinding(Key.Q);
         Skip.AddDefaultBinding(Key.Q);
-        // Restart is bound to R twice; both bindings point to the same key.
-        Restart.AddDefaultBinding(Key.R);
         Reset.AddDefaultBinding(Key.R);
         PhotoMode.AddDefaultBinding(Key.P);
         SavePreset.AddDefaultBinding(Key.F4);
