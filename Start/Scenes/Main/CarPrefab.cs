@@ -53,7 +53,16 @@ public static class CarPrefab
 		paint.sharedMaterial = Make.Material();
 		body.renderers.emissiveRenderer = new Renderer[] { paint };
 		body.renderers.baseRenderer = new Renderer[0];
-		bodies.bodies = new VehicleBodyController.VehicleBodyMap[] { new VehicleBodyController.VehicleBodyMap { type = PlayerModifierCarBody.Type.MuscleCar, body = body } };
+		// A body for each body type: the first (MuscleCar) is this one, the others blank copies of it, off.
+		PlayerModifierCarBody.Type[] types = (PlayerModifierCarBody.Type[])System.Enum.GetValues(typeof(PlayerModifierCarBody.Type));
+		bodies.bodies = new VehicleBodyController.VehicleBodyMap[types.Length];
+		for (int i = 0; i < types.Length; i++)
+		{
+			VehicleBody typeBody = i == 0 ? body : Object.Instantiate(body, car.transform);
+			typeBody.name = types[i].ToString();
+			typeBody.gameObject.SetActive(i == 0);
+			bodies.bodies[i] = new VehicleBodyController.VehicleBodyMap { type = types[i], body = typeBody };
+		}
 		bodies.baseTrailMaterial = Make.Material();
 		Make.Set(bodies, "_current", body);
 		player.vehicleBodies = bodies;

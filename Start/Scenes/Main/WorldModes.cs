@@ -82,8 +82,11 @@ public static class WorldModes
 		{
 			listener.tags[i] = new BoostPadListener.PadTag { tag = Pads[i].tag, effect = Pads[i].effect, value = Pads[i].value };
 		}
-		// The back anchor, where the Tron blocks are laid, sits behind the body.
-		car.GetComponentInChildren<VehicleBody>(true).anchorBack.localPosition = new Vector3(0, 0, -3);
+		// The back anchor, where the Tron blocks are laid, sits behind each body.
+		foreach (VehicleBody body in car.GetComponentsInChildren<VehicleBody>(true))
+		{
+			body.anchorBack.localPosition = new Vector3(0, 0, -3);
+		}
 		EffectStack effects = car.GetComponent<EffectStack>();
 		effects.score.mode = Stacker.Mode.Max;
 		effects.score.baseValue = 0;
