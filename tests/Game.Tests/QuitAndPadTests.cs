@@ -1,11 +1,13 @@
 using System.IO;
+using System.Text;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
 	/// Through the start: a setting changed before EXIT is saved on quit, and so is a car body
-	/// chosen on the vehicle panel; a second pad attached in the menus joins as player two.
+	/// chosen on the vehicle panel, which plays a round; a second pad attached in the menus joins as
+	/// player two.
 	/// </summary>
 	public class QuitAndPadTests
 	{
@@ -35,6 +37,19 @@ namespace Game.Tests
 
 			string second = StartRunner.Run(data, "Return\n20\nReturn\n30\nshow\n");
 			Assert.Contains("CAR BODY\nTRUCK\n", second);
+			Directory.Delete(data, true);
+		}
+
+		[Fact]
+		public void ACarBodyChosenOnTheVehiclePanelPlaysARound()
+		{
+			string data = StartRunner.NewDataDir();
+			StringBuilder errors = new StringBuilder();
+			// Player one's panel: the next body (Truck), then the match and its first round.
+			string output = StartRunner.Run(data, "Return\n20\nReturn\n30\nRightArrow\n5\nReturn\n3500\nshow\n", errors);
+			Assert.Contains("ROUND SCORES", output);
+			Assert.DoesNotContain("No body was assigned", errors.ToString());
+			Assert.DoesNotContain("NullReferenceException", errors.ToString());
 			Directory.Delete(data, true);
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using Xunit;
 
 namespace Game.Tests
@@ -18,9 +19,10 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The start runs with StartupHook: the game's random numbers seeded alike in every run, and
-		/// the lines of its script taken besides the start's commands.
+		/// the lines of its script taken besides the start's commands. What it printed as errors goes
+		/// to errors, when given.
 		/// </summary>
-		public static string Run(string dataDir, string input)
+		public static string Run(string dataDir, string input, StringBuilder errors = null)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("dotnet")
 			{
@@ -35,12 +37,13 @@ namespace Game.Tests
 			info.Environment["DOTNET_STARTUP_HOOKS"] = typeof(StartRunner).Assembly.Location;
 			using (Process process = Process.Start(info))
 			{
-				process.ErrorDataReceived += (s, e) => { };
+				process.ErrorDataReceived += (s, e) => { if (errors != null && e.Data != null) errors.AppendLine(e.Data); };
 				process.BeginErrorReadLine();
 				process.StandardInput.Write(input);
 				process.StandardInput.Close();
 				string output = process.StandardOutput.ReadToEnd();
 				Assert.True(process.WaitForExit(120000));
+				process.WaitForExit();
 				Assert.Equal(0, process.ExitCode);
 				return output;
 			}
