@@ -332,14 +332,24 @@ public static class Canvases
 		ModifierTable.Modes(presets, styles);
 		ModifierTable.Mutators(Make.Add<GameMutators>(Make.Child(root, "GameMutators")), false);
 		ModifierTable.Mutators(Make.Add<GameMutators>(Make.Child(root, "HandicapMutators")), true);
-		// One entry per trophy, in enum order; the code holds no required values, so none counts
-		// progress (-1).
+		// One entry per trophy, in enum order. Those the code awards by a count get a plain goal
+		// (the mode trophies: every mode of their style); the others count no progress (-1), and
+		// the code sets BlinkyApproved's, Thorough's and AllRounder's goals itself.
+		System.Collections.Generic.Dictionary<Constants.Trophies, int> goals = new System.Collections.Generic.Dictionary<Constants.Trophies, int>
+		{
+			{ Constants.Trophies.DontChoke, 3 }, { Constants.Trophies.GoodTimes, 10 }, { Constants.Trophies.GreatTimes, 10 },
+			{ Constants.Trophies.OnARoll, 3 }, { Constants.Trophies.MassMurder, 5 }, { Constants.Trophies.OuttaMyWay, 10 },
+			{ Constants.Trophies.ChickenMarengo, 3 }, { Constants.Trophies.ThreeBirdsOneStone, 3 },
+			{ Constants.Trophies.StayingAlive, styles.eliminationStyle.allowedGameModes.Length }, { Constants.Trophies.Schweetz, styles.raceStyle.allowedGameModes.Length },
+			{ Constants.Trophies.TickTick, styles.timeTrialStyle.allowedGameModes.Length }, { Constants.Trophies.MasterBlaster, styles.battleStyle.allowedGameModes.Length },
+		};
 		TrophyDetails trophies = Make.Add<TrophyDetails>(Make.Child(root, "TrophyDetails"));
 		string[] names = System.Enum.GetNames(typeof(Constants.Trophies));
 		trophies.trophyDetails = new TrophyDetail[names.Length];
 		for (int i = 0; i < names.Length; i++)
 		{
-			trophies.trophyDetails[i] = new TrophyDetail { name = names[i], description = string.Empty, requiredValue = -1, debugString = string.Empty, icon = Make.Sprite() };
+			int goal;
+			trophies.trophyDetails[i] = new TrophyDetail { name = names[i], description = string.Empty, requiredValue = goals.TryGetValue((Constants.Trophies)i, out goal) ? goal : -1, debugString = string.Empty, icon = Make.Sprite() };
 		}
 	}
 }
