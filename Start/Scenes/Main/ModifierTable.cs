@@ -37,7 +37,7 @@ public static class ModifierTable
 		Slider<WorldModifierTrackWigglyPads>("Wiggly Pads", 0, 5, 1, "None", 0, 1, 2);
 		Slider<WorldModifierTrackScorePads>("Score Pads", 0, 5, 1, "None", 0, 1, 2);
 		Row("Clear Mode", Switch<WorldModifierTrackClearMode>((m, on) => m.clearAfterRound = on));
-		Row("Clear Delay", Numbers<WorldModifierTrackClearDelay>("None", (m, v) => m.delay = v, 0, 5, 10));
+		Row("Clear Delay", Numbers<WorldModifierTrackClearDelay>("Normal", (m, v) => m.delay = v, 5, 10, 20));
 		Row("Clear Effect", Each<WorldModifierTrackClearEffect, CleanEffect>((m, e) => m.effect = e));
 
 		Category("Walls", GameModifierRow.Changable.AtMenuOnly);
@@ -80,7 +80,7 @@ public static class ModifierTable
 		Category("Skyjunk", GameModifierRow.Changable.InRound);
 		Row("Skyjunk", Each<WorldModifierSkyjunkType, WorldModifierSkyjunkType.Type>((m, e) => m.type = e));
 		Slider<WorldModifierSkyjunkFrequency>("Skyjunk Frequency", 0, 10, 0.5f, "None", 0, 1, 2);
-		Slider<WorldModifierSkyjunkDisappear>("Skyjunk Disappear", 0, 60, 5, "Never", 0, 10, 30);
+		Slider<WorldModifierSkyjunkDisappear>("Skyjunk Disappear", 0, 60, 5, "Clear Delay", -1, 10, 30);
 
 		Category("Spawning", GameModifierRow.Changable.BetweenRounds);
 		Row("Spawn Arrangement", Each<WorldModifierSpawnArrangement, SpawnArrangement>((m, e) => m.arrangement = e));
