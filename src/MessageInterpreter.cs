@@ -52,10 +52,6 @@ public class MessageInterpreter : IListenToMainGameEvents
 
     private string mostRecentVote;
     private string mostRecentUserToVote;
-    /// <summary>
-    /// Each viewer's last voted command, which another viewer can second by name.
-    /// </summary>
-    private Dictionary<string, string> lastVotes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
     private bool skyJunkDropEnabled = true;
     private bool swapEnabled = true;
@@ -283,7 +279,6 @@ public class MessageInterpreter : IListenToMainGameEvents
             if (!seconded)
             {
                 mostRecentUserToVote = user;
-                lastVotes[user] = command;
                 // The progress line is printed only when a single vote would not apply the command
                 // at once.
                 if (minimumVotesRequired > 1 || applicationTime != ApplicationTime.Instant)
@@ -298,23 +293,19 @@ public class MessageInterpreter : IListenToMainGameEvents
     }
 
     /// <summary>
-    /// Runs the named viewer's last voted command again as the user's own, or the most recent vote
-    /// when no viewer is named.
+    /// Adds the user's vote to the most recent vote, or to the named viewer's while theirs is the
+    /// most recent. The command is then parsed as the user's own, so a vote between rounds counts
+    /// them on the voting screen too (their vote here is already counted).
     /// </summary>
     private InterpreterState Seconded(string user, string playerToSecond)
     {
-        string command = mostRecentVote;
-        if (playerToSecond != null && !lastVotes.TryGetValue(playerToSecond.TrimStart('@'), out command))
+        if (mostRecentVote == null || (playerToSecond != null && !match(playerToSecond.TrimStart('@'), mostRecentUserToVote)) || !AddVote(mostRecentVote, user, true))
         {
-            command = null;
+            return InterpreterState.FAIL;
         }
-        if (command == null)
-        {
-            return Error("Nothing To Second", InterpreterState.FAIL);
-        }
-        lastMessage = command;
+        lastMessage = mostRecentVote;
         index = -1;
-        return Parse(command.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), InterpreterState.CHECK_PREFIX, false);
+        return Parse(lastMessage.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), InterpreterState.CHECK_PREFIX, false);
     }
 
     /// <summary>
