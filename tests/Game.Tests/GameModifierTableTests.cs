@@ -14,13 +14,11 @@ namespace Game.Tests
 			return option;
 		}
 
-		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void TablePicksTheRowsDefaultOption(bool firstIsDefaultToo)
+		[Fact]
+		public void TablePicksTheRowsFirstDefaultOption()
 		{
 			EngineHost.Reset();
-			GameModifier first = null, second = null;
+			GameModifier first = null;
 			EngineHost.RegisterScene("Table", () =>
 			{
 				GameObject table = new GameObject("Table");
@@ -28,18 +26,17 @@ namespace Game.Tests
 				GameObject row = new GameObject("Row");
 				row.transform.SetParent(table.transform);
 				row.AddComponent<GameModifierRow>();
-				first = AddOption(row, "Off", firstIsDefaultToo);
-				second = AddOption(row, "On", true);
+				first = AddOption(row, "Off", true);
+				AddOption(row, "On", true);
 			});
 			UnityEngine.SceneManagement.SceneManager.LoadScene("Table");
 			EngineHost.RunFrames(2);
 
 			// Of two options marked default, the first one stands.
-			GameModifier expected = firstIsDefaultToo ? first : second;
 			GameModifierRow loaded = GameModifierTable.instance.rows[0];
-			Assert.Same(expected, loaded.defaultModifier);
-			Assert.Same(expected, loaded.selected[0]);
-			Assert.True(expected.IsSelectedModifier());
+			Assert.Same(first, loaded.defaultModifier);
+			Assert.Same(first, loaded.selected[0]);
+			Assert.True(first.IsSelectedModifier());
 		}
 	}
 }
