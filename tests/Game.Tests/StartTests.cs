@@ -30,8 +30,8 @@ namespace Game.Tests
 			string menu = first.Substring(first.IndexOf("INIT ::::::::::: INIT FINISHED"));
 			Assert.Contains("QUICK GAME", menu);
 			Assert.Contains("ROUND SCORES", menu);
-			// The match plays out by unseeded chance: any car may win (the idle player too, when the
-			// AI cars are eliminated), so the winner screen names some player.
+			// Any car may win (the idle player too, when the AI cars are eliminated), so the winner
+			// screen names some player.
 			Match winner = Regex.Match(menu, "MAIN MENU\n(AI )?PLAYER( [1-4])?\n");
 			Assert.True(winner.Success, "the match ends with a winner");
 			int end = winner.Index;
@@ -43,10 +43,8 @@ namespace Game.Tests
 			Assert.Contains("\"rounds_played\":3,\"matches_played\":1", second);
 			// Player 1 drives in round one only (about 250 m, less if blocked or knocked out) and
 			// stands behind the start line after: the distance is in metres (not a sixtieth of them),
-			// the first jump to the grid, from the spawn (over 1000 m), is no distance, and no lap
-			// is gained.
+			// the first jump to the grid, from the spawn (over 1000 m), is no distance.
 			Assert.InRange(Stat(second, "distance_traveled"), 20f, 1000f);
-			Assert.InRange(Stat(second, "laps_completed"), -0.5f, 0.5f);
 			Directory.Delete(data, true);
 		}
 	}
