@@ -43,8 +43,10 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Pickups on as above but drawn at random (Pickup Mode), only the Favourite pickup among them
-		/// (Pickup Likelihood); the favourite picked on the vehicle panel, six back from None, is the
-		/// rockets, and the pickup collected fires them.
+		/// (Pickup Likelihood), and every car's health draining by 5 a second (Car, Regeneration); the
+		/// favourite picked on the vehicle panel, seven back from None, is the repair kit. A car takes
+		/// no more damage than its health (100) unless healed, so the human player's damage received
+		/// past 100 in the round's statistics shows the kit collected and used.
 		/// </summary>
 		[Fact]
 		public void TheFavouritePickupChosenOnTheVehiclePanelIsTheOneCollected()
@@ -52,11 +54,12 @@ namespace Game.Tests
 			string data = StartRunner.NewDataDir();
 			string input = Customise + "C\n10\nReturn\n10\n" + Press("DownArrow", 6) + Slide("RightArrow", 5, true) + "Escape\n10\n" + Press("DownArrow", 4) + "C\n10\n"
 				+ Press("RightArrow", 1) + "Return\n5\n" + Press("DownArrow", 1) + Press("RightArrow", 2) + "Return\n5\n" + Press("DownArrow", 1) + Slide("RightArrow", 4) + "Escape\n10\n"
-				+ "P\n10\n" + Press("DownArrow", 9) + "C\n10\n" + Press("DownArrow", 6) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
-				+ Press("DownArrow", 2) + Press("LeftArrow", 6) + "Return\nhold W\n" + string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 15)) + "quit\n";
+				+ "P\n10\n" + Press("DownArrow", 1) + "C\n10\nReturn\n10\n" + Press("DownArrow", 1) + Slide("LeftArrow", 5) + "Escape\n10\n"
+				+ Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 6) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
+				+ Press("DownArrow", 2) + Press("LeftArrow", 7) + "Return\nhold W\n" + string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 15)) + "1500\nquit\n";
 			string output = StartRunner.Run(data, input);
 
-			Assert.Contains("Firing rockets in fan", output.Substring(output.IndexOf("START GAME")));
+			Assert.True(StartTests.Stat(output, "damage_received") > 101f, "the human player was healed");
 			Directory.Delete(data, true);
 		}
 
@@ -76,15 +79,16 @@ namespace Game.Tests
 			string scores = output.Substring(output.IndexOf("HOLD TO SKIP"));
 			scores = scores.Substring(0, scores.IndexOf("\n--"));
 			Assert.Contains("TIME ELIMINATED", scores);
-			Assert.Contains("Alive", scores);
-			Assert.Matches("Dead|Alive\n[1-9]?[0-9]%", scores);
+			Assert.DoesNotContain("Dead", scores);
+			Assert.Matches("Alive\n[1-9]?[0-9]%", scores);
 			Directory.Delete(data, true);
 		}
 
 		/// <summary>
 		/// The human player waits on the grid with a death line (Game) and no respawns, so is
 		/// eliminated; their afterdeath shockwave (Afterdeath), fired with Return at the middle of the
-		/// screen, takes health from a car the tracking camera looks down on.
+		/// screen, takes health from a car the tracking camera looks down on: the damage they caused,
+		/// in the round's statistics.
 		/// </summary>
 		[Fact]
 		public void AnEliminatedPlayersAfterdeathAbilityFires()
@@ -96,7 +100,7 @@ namespace Game.Tests
 
 			string scores = output.Substring(output.LastIndexOf("TOGGLE SCOREBOARD"));
 			Assert.Contains("Dead", scores);
-			Assert.Matches("Alive\n[1-9]?[0-9]%", scores);
+			Assert.True(StartTests.Stat(output, "damage_caused") > 0, "the shockwave took health from a car");
 			Directory.Delete(data, true);
 		}
 

@@ -14,7 +14,7 @@ namespace Game.Tests
 	{
 		const string Match = "show\nReturn\n20\nReturn\n30\nReturn\nhold W\n3500\nrelease W\nshow\nReturn\n3500\nReturn\n3500\nReturn\n300\nshow\nReturn\n300\nshow\n";
 
-		static float Stat(string output, string name)
+		internal static float Stat(string output, string name)
 		{
 			Match m = Regex.Match(output, "\"global_statistics\":{[^}]*\"" + name + "\":([-0-9.E]+)");
 			return float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture);
