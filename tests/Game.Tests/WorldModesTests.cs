@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -20,9 +22,14 @@ namespace Game.Tests
 				+ Down(1) + "LeftArrow\n5\n" + Select + "Escape\n10\n" + Down(2) + "C\n10\n" + Right(3) + Select
 				+ "Escape\n10\nEscape\n10\nReturn\n30\nReturn\n7200\nshow\n");
 
-			// Some 115 s into a round of 120 s its scores are up: five of the ten coins are taken.
+			// Some 115 s into a round of 120 s its scores are up: it ended as five of the ten coins
+			// were taken. A row: coin points, coins collected ("-" for none), the place below the
+			// medals, round and match scores.
 			string match = output.Substring(output.IndexOf("START GAME"));
 			Assert.Contains("COIN POINTS\nCOINS COLLECTED\nROUND SCORES\n", match);
+			MatchCollection rows = Regex.Matches(match.Substring(match.IndexOf("TOGGLE SCOREBOARD")), "^[^\n]+\n(-|[0-9]+)\n([0-9]\n)?[-+]?[0-9]+\n[0-9]+$", RegexOptions.Multiline);
+			Assert.Equal(4, rows.Count);
+			Assert.Equal(5, rows.Sum(r => r.Groups[1].Value == "-" ? 0 : int.Parse(r.Groups[1].Value)));
 			Directory.Delete(data, true);
 		}
 
