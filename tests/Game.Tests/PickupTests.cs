@@ -100,25 +100,24 @@ namespace Game.Tests
 			Directory.Delete(data, true);
 		}
 
+		/// <summary>
+		/// Each car tows two trailers (Trailers, Max Trailers) through a round of a minute (Round End,
+		/// Time Limit): the AI cars drive a lap on the road, none dies.
+		/// </summary>
 		[Fact]
-		public void HitchingATrailerLeavesTheTowingCarsVelocity()
+		public void CarsTowingTwoTrailersDriveALapOnTheRoad()
 		{
-			EngineHost.Reset();
-			Rigidbody car = new GameObject("Car").AddComponent<Rigidbody>();
-			car.velocity = new Vector3(0, 0, 13);
-			GameObject trailerObject = new GameObject("Trailer");
-			Rigidbody body = trailerObject.AddComponent<Rigidbody>();
-			body.velocity = Vector3.one;
-			trailerObject.AddComponent<ConfigurableJoint>();
-			TrailerController trailer = trailerObject.AddComponent<TrailerController>();
-			trailer.centerOfGravity = new Vector3(0, 0, -2);
+			string data = StartRunner.NewDataDir();
+			string input = Customise + Press("DownArrow", 8) + "C\n10\nReturn\n10\n" + Press("DownArrow", 1) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nP\n10\n"
+				+ Press("DownArrow", 10) + "C\n10\n" + Slide("RightArrow", 2, true) + Press("DownArrow", 1) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\nReturn\n4300\nshow\n";
+			string output = StartRunner.Run(data, input);
 
-			trailer.Attatch(car, car.transform, null);
-
-			Assert.Equal(13f, car.velocity.z);
-			Assert.Equal(Vector3.zero, body.velocity);
-			Assert.Equal(new Vector3(0, 0, -2), body.centerOfMass);
-			Assert.Equal(Vector3.zero, car.centerOfMass);
+			Assert.Contains("HOLD TO SKIP", output);
+			string scores = output.Substring(output.LastIndexOf("HOLD TO SKIP"));
+			scores = scores.Substring(0, scores.IndexOf("\n--"));
+			Assert.DoesNotContain("Dead", scores);
+			Assert.Matches("Alive\n100%\n[1-9]", scores);
+			Directory.Delete(data, true);
 		}
 	}
 }

@@ -96,6 +96,7 @@ namespace UnityEngine
 			if (ra == null && rb == null) return null;
 			if (ra != null && ReferenceEquals(ra, rb)) return null;
 			if (LayersIgnored(a.gameObject.layer, b.gameObject.layer)) return null;
+			if (s_Joints.Exists(j => j != null && j.Links(ra, rb))) return null;
 			bool trigger = a.isTrigger || b.isTrigger;
 			bool dynA = ra != null && !ra.isKinematic, dynB = rb != null && !rb.isKinematic;
 			if (!trigger && !dynA && !dynB) return null;
