@@ -17,13 +17,4 @@ public class RailFollowingCamera : RailFollowingObjectTracker
 		}
 		return base.DetermineBaseFocusPoint();
 	}
-
-	/// <summary>
-	/// Cars are placed anew each round, so the camera jumps to them instead of sweeping over.
-	/// </summary>
-	public override void OnRoundStart()
-	{
-		base.OnRoundStart();
-		ResetToFocus();
-	}
 }

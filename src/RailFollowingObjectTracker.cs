@@ -55,6 +55,16 @@ public class RailFollowingObjectTracker : IListenToMainGameEvents
 	}
 
 	/// <summary>
+	/// Cars are placed anew on the grid each round (after the match start), so the object jumps to
+	/// them instead of sweeping over, and its tracked node counts from there as theirs do.
+	/// </summary>
+	public override void OnRoundStart()
+	{
+		base.OnRoundStart();
+		ResetToFocus();
+	}
+
+	/// <summary>
 	/// Starts tracking again from the current focus point and jumps there without smoothing.
 	/// </summary>
 	protected void ResetToFocus()

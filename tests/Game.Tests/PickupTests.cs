@@ -119,5 +119,27 @@ namespace Game.Tests
 			Assert.Matches("Alive\n100%\n[1-9]", scores);
 			Directory.Delete(data, true);
 		}
+
+		/// <summary>
+		/// With a death line 50 nodes behind the leader (Game), the human player, waiting on the grid,
+		/// is caught and dies in each of two rounds; the AI cars driving ahead of it live on.
+		/// </summary>
+		[Fact]
+		public void TheDeathLineKillsOnlyTheCarItCatches()
+		{
+			string data = StartRunner.NewDataDir();
+			string input = Customise + Press("DownArrow", 11) + "C\n10\nReturn\n10\n" + Press("DownArrow", 4) + Press("RightArrow", 1)
+				+ "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\nReturn\n3000\nshow\nReturn\n3500\nshow\n";
+			string output = StartRunner.Run(data, input);
+
+			string[] rounds = output.Split("TOGGLE SCOREBOARD").Skip(1).Select(r => r.Substring(0, r.IndexOf("\n--"))).ToArray();
+			Assert.Equal(2, rounds.Length);
+			foreach (string scores in rounds)
+			{
+				Assert.Single(scores.Split('\n'), line => line == "Dead");
+				Assert.Equal(3, scores.Split('\n').Count(line => line == "Alive"));
+			}
+			Directory.Delete(data, true);
+		}
 	}
 }
