@@ -226,7 +226,7 @@ namespace UnityEngine
 
 		internal override Bounds WorldBounds()
 		{
-			if (!Bake()) return Geometry.WorldBox(transform, Vector3.zero, Vector3.one);
+			if (!Bake()) return new Bounds(transform.position, Vector3.zero);
 			return Geometry.WorldBox(transform, m_Local.center, m_Local.size);
 		}
 		internal override Vector3 ClosestPointWorld(Vector3 p)
@@ -296,7 +296,7 @@ namespace UnityEngine
 		internal override bool ContactSphere(Vector3 center, float radius, out Vector3 normal, out float depth, out Vector3 point)
 		{
 			normal = Vector3.zero; depth = 0f; point = center;
-			if (!Bake() || m_Cells == null) return base.ContactSphere(center, radius, out normal, out depth, out point);
+			if (!Bake() || m_Cells == null) return false;
 			bool any = false;
 			foreach (int i in Candidates(Geometry.LocalBox(transform, new Bounds(center, Vector3.one * radius * 2f))))
 			{
@@ -315,7 +315,7 @@ namespace UnityEngine
 		internal override bool ContactBox(Bounds other, out Vector3 normal, out float depth, out Vector3 point)
 		{
 			normal = Vector3.zero; depth = 0f; point = other.center;
-			if (!Bake() || m_Cells == null) return base.ContactBox(other, out normal, out depth, out point);
+			if (!Bake() || m_Cells == null) return false;
 			bool any = false;
 			Vector3 c = other.center, e = other.extents;
 			foreach (int i in Candidates(Geometry.LocalBox(transform, other)))
