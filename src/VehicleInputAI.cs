@@ -167,18 +167,18 @@ public class VehicleInputAI : MonoBehaviour, IVehicleInput
         dir = dir.normalized;
         bool isReversing = false;
         // Angles beyond 90 degrees either side mean the target is behind, so the car reverses. The
-        // angle is reflected so that 120 becomes -30 and steering flips, which is the direction
-        // needed while backing up.
+        // angle is measured from the tail, so 120 becomes -60 and steering flips, which is the
+        // direction needed while backing up.
         float angle = Vector3.SignedAngle(transform.forward, dir, Vector3.up);
         if (angle > 90)
         {
             isReversing = true;
-            angle = 90 - angle;
+            angle = angle - 180;
         }
         else if (angle < -90)
         {
             isReversing = true;
-            angle = -90 - angle;
+            angle = angle + 180;
         }
 
         if (angle > 0)
