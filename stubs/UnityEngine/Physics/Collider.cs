@@ -326,7 +326,8 @@ namespace UnityEngine
 				if (n.sqrMagnitude < 1E-12f) continue;
 				n = n.normalized;
 				float d = Vector3.Dot(n, c - a);
-				if (d < 0f) { n = -n; d = -d; }
+				// as in Unity, a solid mesh meets a box from its triangles' front faces only (a trigger mesh, convex there, from both)
+				if (d < 0f) { if (!isTrigger) continue; n = -n; d = -d; }
 				float r = e.x * Math.Abs(n.x) + e.y * Math.Abs(n.y) + e.z * Math.Abs(n.z);
 				if (d >= r) continue;
 				Vector3 q = Geometry.ClosestPointOnTriangle(c, a, b, cc);
