@@ -134,11 +134,18 @@ namespace UnityEngine
 			float support = radius >= 0f ? radius : Math.Abs(ext.x * dir.x) + Math.Abs(ext.y * dir.y) + Math.Abs(ext.z * dir.z);
 			if (c is MeshCollider)
 			{
-				RaycastHit h;
-				if (!c.CastRay(origin, dir, maxDistance + support, out h)) return false;
-				h.distance = Math.Max(0f, h.distance - support);
-				hit = h;
-				return true;
+				// rays from the centre (less the shape's reach) and, for a box, from its corners; the nearest hit counts
+				bool any = false;
+				for (int k = radius >= 0f ? 8 : 0; k <= 8; k++)
+				{
+					RaycastHit h;
+					Vector3 o = k == 8 ? Vector3.zero : new Vector3((k & 1) == 0 ? -ext.x : ext.x, (k & 2) == 0 ? -ext.y : ext.y, (k & 4) == 0 ? -ext.z : ext.z);
+					float back = k == 8 ? support : 0f;
+					if (!c.CastRay(origin + o, dir, maxDistance + back, out h)) continue;
+					h.distance = Math.Max(0f, h.distance - back);
+					if (!any || h.distance < hit.distance) { hit = h; any = true; }
+				}
+				return any;
 			}
 			float t; Vector3 n;
 			if (radius >= 0f && c is SphereCollider s)
