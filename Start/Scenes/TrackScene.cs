@@ -39,9 +39,29 @@ public static class TrackScene
 		generator.startingLinePrefab.AddComponent<StartingLine>();
 		generator.minimapPrefab = MeshPrefab(prefabs, "Minimap", false);
 		generator.xrayEdgePrefab = MeshPrefab(prefabs, "TrackEdgeXray", false);
-		generator.buildingPrefabs = new GameObject[0];
 		WorldModes.Track(prefabs, level, generator, manager);
 		Pickups.Track(level, generator);
+
+		// The terrain around the road: the Terraformer's grid (its own size, 100) spread 4 apart
+		// over -200 to 200, 10 below the road and 2 up for each unit of its height; the generator
+		// places the buildings (blank 10 by 20 by 10 boxes) on it from a zone over the same square.
+		GameObject terrain = Make.Child(level, "Terrain");
+		terrain.layer = (int)Constants.PhysicsLayers.GroundPlane;
+		terrain.transform.localPosition = new Vector3(-200, -10, -200);
+		terrain.transform.localScale = new Vector3(4, 2, 4);
+		Make.Add<MeshFilter>(terrain);
+		Make.Add<MeshRenderer>(terrain).sharedMaterial = Make.Material();
+		Make.Add<MeshCollider>(terrain);
+		Terraformer terraformer = Make.Add<Terraformer>(terrain);
+		terraformer.rail = rail;
+		terraformer.shape = Make.Linear();
+		generator.buildingZone = Make.Add<BoxCollider>(Make.Child(level, "Building Zone"));
+		generator.buildingZone.isTrigger = true;
+		generator.buildingZone.center = new Vector3(0, -20, 0);
+		generator.buildingZone.size = new Vector3(400, 0, 400);
+		GameObject building = WorldModes.Box(prefabs, "Building", Vector3.zero, new Vector3(10, 20, 10), true);
+		building.GetComponent<BoxCollider>().center = new Vector3(0, 10, 0);
+		generator.buildingPrefabs = new GameObject[] { building };
 
 		// A checkpoint holds a grid slot for each player.
 		GameObject checkpoint = Make.Child(prefabs, "Checkpoint");
