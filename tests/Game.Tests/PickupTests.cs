@@ -84,7 +84,8 @@ namespace Game.Tests
 		/// <summary>
 		/// The human player waits on the grid with a death line (Game) and no respawns, so is
 		/// eliminated; their afterdeath shockwave (Afterdeath), fired with Return at the middle of the
-		/// screen, takes health from a car the tracking camera looks down on.
+		/// screen, takes health from a car the tracking camera looks down on (the damage the player
+		/// caused, saved with their statistics; the car may be knocked off the road).
 		/// </summary>
 		[Fact]
 		public void AnEliminatedPlayersAfterdeathAbilityFires()
@@ -96,7 +97,7 @@ namespace Game.Tests
 
 			string scores = output.Substring(output.LastIndexOf("TOGGLE SCOREBOARD"));
 			Assert.Contains("Dead", scores);
-			Assert.Matches("Alive\n[1-9]?[0-9]%", scores);
+			Assert.Matches("\"damage_caused\":[1-9]", output);
 			Directory.Delete(data, true);
 		}
 
