@@ -42,7 +42,7 @@ public static class TrackScene
 		Make.Add<MeshRenderer>(terrain).sharedMaterial = Make.Material();
 		Make.Add<MeshCollider>(terrain);
 		Terraformer terraformer = Make.Add<Terraformer>(terrain);
-		terraformer.rail = rail;
+		terraformer.rail = manager.trackRail;
 		terraformer.shape = Make.Linear();
 		generator.buildingZone = Make.Add<BoxCollider>(Make.Child(level, "Building Zone"));
 		generator.buildingZone.isTrigger = true;
