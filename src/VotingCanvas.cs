@@ -411,7 +411,7 @@ public class VotingCanvas : UnitySingleton<VotingCanvas>
 			if (device != null) {
 				if (device.bindingsMenu.Left.WasPressed)
 					Prev (i);
-				if (device.bindingsMenu.Right)
+				if (device.bindingsMenu.Right.WasPressed)
 					Next (i);
 				if (device.bindingsMenu.Select) {
 					Vote (i,true);

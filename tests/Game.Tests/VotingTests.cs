@@ -33,15 +33,15 @@ namespace Game.Tests
 		public void APlayersVoteBetweenRoundsIsAppliedToTheNextRound()
 		{
 			string data = StartRunner.NewDataDir();
-			// After the scores the vote opens; the player moves off the first choice and confirms.
-			string output = StartRunner.Run(data, VotingOnAndPlay + "Return\n100\n" + Choices + "show\nRightArrow\n5\nReturn\n300\n" + Results);
+			// After the scores the vote opens; the player holds D (Right) for 5 frames, moving once, and confirms.
+			string output = StartRunner.Run(data, VotingOnAndPlay + "Return\n100\n" + Choices + "show\nhold D\n5\nrelease D\nReturn\n300\n" + Results);
 
 			string vote = output.Substring(output.IndexOf("choice 1:"));
 			Assert.Matches("\n[1-9]\\.[0-9]\n", vote);
 			string[][] choices = Compare(output);
 			int[] won = Enumerable.Range(0, 3).Where(i => choices[0][i] == choices[1][i]).ToArray();
 			Assert.Single(won);
-			Assert.NotEqual(0, won[0]);
+			Assert.Equal(1, won[0]);
 			Directory.Delete(data, true);
 		}
 

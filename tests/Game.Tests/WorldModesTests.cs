@@ -33,6 +33,27 @@ namespace Game.Tests
 			Directory.Delete(data, true);
 		}
 
+		/// <summary>
+		/// Knockout's customise screen: Round End's Lap Limit slid down to 1; then the Race ranking,
+		/// 120 s, no Players Remaining, and the round running 30 s past the first finisher. The
+		/// scores list the places from last to first, so the finishers' times (tens of seconds, the
+		/// laps being single figures) fall.
+		/// </summary>
+		[Fact]
+		public void FinishersAreRankedByTheirTimes()
+		{
+			string data = StartRunner.NewDataDir();
+			string output = StartRunner.Run(data, "20\nDownArrow\n5\nReturn\n30\nC\n30\n" + Down(8) + "C\n10\nReturn\n10\nhold LeftShift\n10\nrelease LeftShift\n10\n"
+				+ Select + "hold LeftShift\n10\nLeftArrow\n3\nLeftArrow\n3\nrelease LeftShift\n10\n" + Select + "Escape\n10\nEscape\n10\nset Round Ranking = Race\n"
+				+ "set Time Limit = 120\nset Players Remaining = None\nset Round End Conditions = 30\nReturn\n30\nReturn\n6000\nshow\n");
+
+			string scores = output.Substring(output.LastIndexOf("HOLD TO SKIP"));
+			float[] times = Regex.Matches(scores, "^[1-9][0-9]\\.[0-9]{3}$", RegexOptions.Multiline).Select(m => float.Parse(m.Value)).ToArray();
+			Assert.Equal(3, times.Length);
+			Assert.Equal(times.OrderByDescending(t => t), times);
+			Directory.Delete(data, true);
+		}
+
 		const string Select = "Return\n5\n";
 
 		static string Down(int n)

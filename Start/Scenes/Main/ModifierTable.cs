@@ -116,7 +116,7 @@ public static class ModifierTable
 		Category("Scoring", GameModifierRow.Changable.BetweenRounds);
 		// Each ranking's first statistic is the one a live overlay shows.
 		Row("Round Ranking",
-			Ranking("Race", false, Rank("laps"), Rank("lapsCompletedTime", true)),
+			Ranking("Race", false, Rank("lapsCompletedTime", true), Rank("laps")),
 			Ranking("Knockout", false, Rank("timeEliminatedAt"), Rank("health"), Rank("laps")),
 			Ranking("Kills", true, Rank("kills"), Rank("deaths", true)),
 			Ranking("Best Lap", true, Rank("bestLap", true)),
