@@ -163,5 +163,27 @@ namespace Game.Tests
 			Assert.Contains("Firing rockets in fan", output.Substring(output.IndexOf("START GAME")));
 			Directory.Delete(data, true);
 		}
+
+		/// <summary>
+		/// Pickups as above, eight to a grid row (Spawning), so the cars start close; every pickup is
+		/// the shield (Pickup Override, eighteen past None). The human player raises theirs among the
+		/// cars, then coasts while the others raise theirs: pushed off by a shield at a driving speed,
+		/// the human player stays on the track (a fall off it awards CliffDiving).
+		/// </summary>
+		[Fact]
+		public void ARaisedShieldPushesACarOffAtADrivingSpeed()
+		{
+			string data = StartRunner.NewDataDir();
+			string input = Customise + "C\n10\nReturn\n10\n" + Press("DownArrow", 6) + Slide("RightArrow", 5, true) + "Escape\n10\n" + Press("DownArrow", 4) + "C\n10\n"
+				+ Press("RightArrow", 1) + "Return\n5\n" + Press("DownArrow", 1) + Press("RightArrow", 2) + "Return\n5\n" + Press("DownArrow", 1) + Slide("RightArrow", 4) + "Escape\n10\n"
+				+ Press("DownArrow", 3) + "C\n10\n" + Press("DownArrow", 2) + Press("RightArrow", 2) + "Return\n5\nEscape\n10\n"
+				+ "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", 18) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
+				+ "Return\nhold W\n200\n" + string.Concat(Enumerable.Repeat("Return\n10\n", 12)) + "release W\n500\nquit\n";
+			string output = StartRunner.Run(data, input);
+
+			Assert.Contains("START GAME", output);
+			Assert.DoesNotContain("Awarding Trophy CliffDiving", output);
+			Directory.Delete(data, true);
+		}
 	}
 }

@@ -11,6 +11,7 @@ public static class CarPrefab
 		car.layer = (int)Constants.PhysicsLayers.VehicleBody;
 		Rigidbody rigidbody = Make.Add<Rigidbody>(car);
 		rigidbody.isKinematic = true;
+		rigidbody.mass = 2000;
 		// The pivot sits on the ground (the grid and respawns place it at the ground plus
 		// VehicleBodyController.wheelOffset, about 0 for wheel size 1), so the body rests above it.
 		BoxCollider box = Make.Add<BoxCollider>(car);
