@@ -106,14 +106,15 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Each car tows two trailers (Trailers, Max Trailers) through a round of a minute (Round End,
-		/// Time Limit): the AI cars drive a lap on the road, none dies.
+		/// Time Limit): the AI cars drive a lap on the road, none dies, and each car still has its two
+		/// trailers hitched behind it as the round nears its end.
 		/// </summary>
 		[Fact]
 		public void CarsTowingTwoTrailersDriveALapOnTheRoad()
 		{
 			string data = StartRunner.NewDataDir();
 			string input = Customise + Press("DownArrow", 8) + "C\n10\nReturn\n10\n" + Press("DownArrow", 1) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nP\n10\n"
-				+ Press("DownArrow", 10) + "C\n10\n" + Slide("RightArrow", 2, true) + Press("DownArrow", 1) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\nReturn\n4300\nshow\n";
+				+ Press("DownArrow", 10) + "C\n10\n" + Slide("RightArrow", 2, true) + Press("DownArrow", 1) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\nReturn\n3600\ntrailers\n700\nshow\n";
 			string output = StartRunner.Run(data, input);
 
 			Assert.Contains("HOLD TO SKIP", output);
@@ -121,6 +122,7 @@ namespace Game.Tests
 			scores = scores.Substring(0, scores.IndexOf("\n--"));
 			Assert.DoesNotContain("Dead", scores);
 			Assert.Matches("Alive\n100%\n[1-9]", scores);
+			Assert.Equal(4, output.Split('\n').Count(line => line == "trailers 2"));
 			Directory.Delete(data, true);
 		}
 

@@ -21,6 +21,7 @@ using UnityEngine.UI;
 ///   away N                sets the row of the running vote's choice N to another option and
 ///                         prints "choice N: ROW = OPTION", the choice's own option
 ///   choice N              prints "choice N: ROW = OPTION", the row's option now (first player)
+///   trailers              prints "trailers N" for each car, N its trailers hitched in a chain behind it
 /// </summary>
 internal class StartupHook
 {
@@ -69,6 +70,12 @@ internal class StartupHook
 					case "choice":
 						GameModifierRow chosen = Choice(rest).row;
 						Console.WriteLine("choice " + rest + ": " + chosen._GoName + " = " + (string)chosen.GetSelectedModifier<GameModifier>(0).info.name);
+						break;
+					case "trailers":
+						foreach (TrailerSpawner car in UnityEngine.Object.FindObjectsOfType<TrailerSpawner>())
+						{
+							Console.WriteLine("trailers " + Enumerable.Range(0, car.Count).Count(i => car[i].GetComponent<Joint>().connectedBody == (i == 0 ? car.GetComponent<Rigidbody>() : car[i - 1].rigidbody)));
+						}
 						break;
 					default: return line;
 				}
