@@ -26,13 +26,14 @@ namespace Game.Tests
 				GameObject row = new GameObject("Row");
 				row.transform.SetParent(table.transform);
 				row.AddComponent<GameModifierRow>();
-				first = AddOption(row, "Off", true);
-				AddOption(row, "On", true);
+				AddOption(row, "Off", false);
+				first = AddOption(row, "On", true);
+				AddOption(row, "Max", true);
 			});
 			UnityEngine.SceneManagement.SceneManager.LoadScene("Table");
 			EngineHost.RunFrames(2);
 
-			// Of two options marked default, the first one stands.
+			// Of the two options marked default, the first one stands, not the row's first option.
 			GameModifierRow loaded = GameModifierTable.instance.rows[0];
 			Assert.Same(first, loaded.defaultModifier);
 			Assert.Same(first, loaded.selected[0]);
