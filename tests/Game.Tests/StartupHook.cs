@@ -21,6 +21,7 @@ using UnityEngine.UI;
 ///   away N                sets the row of the running vote's choice N to another option and
 ///                         prints "choice N: ROW = OPTION", the choice's own option
 ///   choice N              prints "choice N: ROW = OPTION", the row's option now (first player)
+///   land NAME             frames run until the first player's car stands on the object named NAME
 ///   trailers              prints "trailers N" for each car, N its trailers hitched in a chain behind it
 /// </summary>
 internal class StartupHook
@@ -70,6 +71,10 @@ internal class StartupHook
 					case "choice":
 						GameModifierRow chosen = Choice(rest).row;
 						Console.WriteLine("choice " + rest + ": " + chosen._GoName + " = " + (string)chosen.GetSelectedModifier<GameModifier>(0).info.name);
+						break;
+					case "land":
+						VehicleController first = UnityEngine.Object.FindObjectsOfType<VehicleController>().First(v => v.player.playerNumber == 0);
+						RunUntil(() => first.isGrounded && first.aboveTrack && first.downHit.collider.name == rest);
 						break;
 					case "trailers":
 						foreach (TrailerSpawner car in UnityEngine.Object.FindObjectsOfType<TrailerSpawner>())

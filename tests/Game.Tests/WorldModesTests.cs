@@ -61,14 +61,14 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Holding W from the grid, the human car leaves the road where it bends, lands on the terrain
-		/// beside it, drives off the terrain's edge and dies in the kill zone below: the game's
-		/// CliffDiving trophy, given for a death off the track.
+		/// beside it (the start runs until it stands there), drives off the terrain's edge and dies in
+		/// the kill zone below: the game's CliffDiving trophy, given for a death off the track.
 		/// </summary>
 		[Fact]
 		public void ACarDrivenOffTheRoadFallsIntoTheKillZone()
 		{
 			string data = StartRunner.NewDataDir();
-			string output = StartRunner.Run(data, "Return\n20\nReturn\n30\nReturn\n300\nhold W\n1800\n");
+			string output = StartRunner.Run(data, "Return\n20\nReturn\n30\nReturn\n300\nhold W\nland Terrain\n1800\n");
 
 			Assert.Contains("Awarding Trophy CliffDiving", output);
 			Directory.Delete(data, true);
