@@ -1,5 +1,6 @@
 // Builds the main scene's UI: the "Canvases" root (the code finds "Canvases/PlayerJoinCanvas" by
 // path) holding the menus, the status bar, the in-game canvases and the data objects they read.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -350,7 +351,7 @@ public static class Canvases
 		// One entry per trophy, in enum order. Those the code awards by a count get a plain goal
 		// (the mode trophies: every mode of their style); the others count no progress (-1), and
 		// the code sets BlinkyApproved's, Thorough's and AllRounder's goals itself.
-		System.Collections.Generic.Dictionary<Constants.Trophies, int> goals = new System.Collections.Generic.Dictionary<Constants.Trophies, int>
+		Dictionary<Constants.Trophies, int> goals = new Dictionary<Constants.Trophies, int>
 		{
 			{ Constants.Trophies.DontChoke, 3 }, { Constants.Trophies.GoodTimes, 10 }, { Constants.Trophies.GreatTimes, 10 },
 			{ Constants.Trophies.OnARoll, 3 }, { Constants.Trophies.MassMurder, 5 }, { Constants.Trophies.OuttaMyWay, 10 },
