@@ -43,6 +43,20 @@ public static class Make
 		return Child(parent, name, typeof(RectTransform).IsAssignableFrom(typeof(T)) || typeof(Graphic).IsAssignableFrom(typeof(T))).AddComponent<T>();
 	}
 
+	/// <summary>A child with blank art: a mesh, its renderer with a blank material, and a mesh collider when solid.</summary>
+	public static MeshRenderer Mesh(GameObject parent, string name, bool collider = false)
+	{
+		GameObject g = Child(parent, name);
+		Add<MeshFilter>(g);
+		MeshRenderer r = Add<MeshRenderer>(g);
+		r.sharedMaterial = Material();
+		if (collider)
+		{
+			Add<MeshCollider>(g);
+		}
+		return r;
+	}
+
 	public static Text Text(GameObject parent, string name, string text = "")
 	{
 		Text t = UiChild(parent, name).AddComponent<Text>();

@@ -44,10 +44,10 @@ public static class ArenaScene
 		}
 		manager.trackRail = arena.wallRails[0];
 		// The train base runs a block to and fro; the circle base closes in on the cars.
-		GameObject train = WorldModes.Box(arena.bases[(int)ArenaController.BaseType.Train].gameObject, "Train", new Vector3(0, 1, 35), new Vector3(4, 2, 12), true);
+		GameObject train = WorldModes.Box(arena.bases[(int)ArenaController.BaseType.Train].gameObject, "Train", new Vector3(0, 1, 35), new Vector3(4, 2, 12));
 		Make.Add<TrainOscillation>(train).directionAndMagnitude = new Vector3(35, 0, 0);
 		CircleChasingWallShrink circle = Make.Add<CircleChasingWallShrink>(arena.bases[(int)ArenaController.BaseType.Circle].gameObject);
-		circle.colliderObject = WorldModes.Box(circle.gameObject, "Circle", Vector3.zero, Vector3.one, false);
+		circle.colliderObject = Make.Mesh(circle.gameObject, "Circle").gameObject;
 		circle.particleSystems = new ParticleSystem[0];
 		circle.startRadius = RAIL_RADIUS;
 
@@ -63,16 +63,16 @@ public static class ArenaScene
 		}
 		for (int i = 0; i < 5; i++)
 		{
-			GameObject cube = WorldModes.Box(arena.obstacles[0].gameObject, "Cube" + i, new Vector3(-30 + i * 15, 1, -25), new Vector3(4, 2, 4), true);
+			GameObject cube = WorldModes.Box(arena.obstacles[0].gameObject, "Cube" + i, new Vector3(-30 + i * 15, 1, -25), new Vector3(4, 2, 4));
 			Make.Add<TrainOscillation>(cube).directionAndMagnitude = Vector3.up;
 			cube.GetComponent<TrainOscillation>().startTimeOffsetPercentage = i / 5f;
 		}
-		Make.Add<TrainOscillation>(WorldModes.Box(arena.obstacles[1].gameObject, "Mesh", new Vector3(0, 1, -25), new Vector3(60, 2, 2), true)).directionAndMagnitude = Vector3.up;
+		Make.Add<TrainOscillation>(WorldModes.Box(arena.obstacles[1].gameObject, "Mesh", new Vector3(0, 1, -25), new Vector3(60, 2, 2))).directionAndMagnitude = Vector3.up;
 		for (int i = 0; i < 4; i++)
 		{
-			WorldModes.Box(arena.obstacles[2].gameObject, "Cube" + i, new Vector3(i % 2 == 0 ? -40 : 40, 2, i < 2 ? -40 : 40), new Vector3(8, 4, 8), true);
+			WorldModes.Box(arena.obstacles[2].gameObject, "Cube" + i, new Vector3(i % 2 == 0 ? -40 : 40, 2, i < 2 ? -40 : 40), new Vector3(8, 4, 8));
 		}
-		WorldModes.Box(arena.obstacles[3].gameObject, "Cube", new Vector3(0, 2, 0), new Vector3(8, 4, 8), true);
+		WorldModes.Box(arena.obstacles[3].gameObject, "Cube", new Vector3(0, 2, 0), new Vector3(8, 4, 8));
 		WorldModes.Spinner(arena.obstacles[4].gameObject, "Beam", 30);
 
 		// The outer walls, on while the track walls row gives them a likelihood.
@@ -81,7 +81,7 @@ public static class ArenaScene
 		{
 			Vector3 side = Quaternion.Euler(0, 90 * i, 0) * Vector3.forward * (SIZE / 2);
 			Vector3 size = i % 2 == 0 ? new Vector3(SIZE, 4, 1) : new Vector3(1, 4, SIZE);
-			arena.walls[i] = WorldModes.Box(arenaObject, "Wall" + i, side + Vector3.up * 2, size, true);
+			arena.walls[i] = WorldModes.Box(arenaObject, "Wall" + i, side + Vector3.up * 2, size);
 			arena.walls[i].layer = (int)Constants.PhysicsLayers.Wall;
 		}
 
@@ -93,8 +93,7 @@ public static class ArenaScene
 		generator.arenaController = arena;
 		generator.trackMat = Make.Material();
 		generator.trackEdgeMaterial = Make.Material();
-		generator.wallPrefab = WorldModes.Box(prefabs, "Wall", Vector3.zero, Vector3.one, false);
-		generator.wallPrefab.AddComponent<MeshCollider>();
+		generator.wallPrefab = Make.Mesh(prefabs, "Wall", true).gameObject;
 		generator.buildingPrefabs = new GameObject[0];
 
 		Make.Add<CheckpointManager>(Make.Child(level, "Checkpoints"));

@@ -23,24 +23,21 @@ public static class TrackScene
 		generator.isRandom = true;
 		generator.trackMat = Make.Material();
 		generator.trackEdgeMaterial = Make.Material();
-		generator.wallPrefab = MeshPrefab(prefabs, "Wall", true);
-		generator.startingLinePrefab = MeshPrefab(prefabs, "StartingLine", true);
+		generator.wallPrefab = Make.Mesh(prefabs, "Wall", true).gameObject;
+		generator.startingLinePrefab = Make.Mesh(prefabs, "StartingLine", true).gameObject;
 		generator.startingLinePrefab.AddComponent<StartingLine>();
-		generator.minimapPrefab = MeshPrefab(prefabs, "Minimap", false);
-		generator.xrayEdgePrefab = MeshPrefab(prefabs, "TrackEdgeXray", false);
+		generator.minimapPrefab = Make.Mesh(prefabs, "Minimap").gameObject;
+		generator.xrayEdgePrefab = Make.Mesh(prefabs, "TrackEdgeXray").gameObject;
 		WorldModes.Track(prefabs, level, generator, manager);
 		Pickups.Track(level, generator);
 
 		// The terrain around the road: the Terraformer's grid (its own size, 100) spread 4 apart
 		// over -200 to 200, 10 below the road and 2 up for each unit of its height; the generator
 		// places the buildings (blank 10 by 20 by 10 boxes) on it from a zone over the same square.
-		GameObject terrain = Make.Child(level, "Terrain");
+		GameObject terrain = Make.Mesh(level, "Terrain", true).gameObject;
 		terrain.layer = (int)Constants.PhysicsLayers.GroundPlane;
 		terrain.transform.localPosition = new Vector3(-200, -10, -200);
 		terrain.transform.localScale = new Vector3(4, 2, 4);
-		Make.Add<MeshFilter>(terrain);
-		Make.Add<MeshRenderer>(terrain).sharedMaterial = Make.Material();
-		Make.Add<MeshCollider>(terrain);
 		Terraformer terraformer = Make.Add<Terraformer>(terrain);
 		terraformer.rail = manager.trackRail;
 		terraformer.shape = Make.Linear();
@@ -48,7 +45,7 @@ public static class TrackScene
 		generator.buildingZone.isTrigger = true;
 		generator.buildingZone.center = new Vector3(0, -20, 0);
 		generator.buildingZone.size = new Vector3(400, 0, 400);
-		GameObject building = WorldModes.Box(prefabs, "Building", Vector3.zero, new Vector3(10, 20, 10), true);
+		GameObject building = WorldModes.Box(prefabs, "Building", Vector3.zero, new Vector3(10, 20, 10));
 		building.GetComponent<BoxCollider>().center = new Vector3(0, 10, 0);
 		generator.buildingPrefabs = new GameObject[] { building };
 
@@ -57,17 +54,5 @@ public static class TrackScene
 
 		Make.Add<CheckpointManager>(Make.Child(level, "Checkpoints"));
 		Cameras.Fixed(level);
-	}
-
-	static GameObject MeshPrefab(GameObject prefabs, string name, bool collider)
-	{
-		GameObject g = Make.Child(prefabs, name);
-		Make.Add<MeshFilter>(g);
-		Make.Add<MeshRenderer>(g).sharedMaterial = Make.Material();
-		if (collider)
-		{
-			Make.Add<MeshCollider>(g);
-		}
-		return g;
 	}
 }

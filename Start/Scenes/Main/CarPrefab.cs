@@ -105,8 +105,7 @@ public static class CarPrefab
 		vehicle.deathExplosion = Pickups.Blast();
 		speedMode.indicator = Make.Child(car, "SpeedModeIndicator");
 		speedMode.explosion = new ExplosionOption(1, 0, 0);
-		trailers.towPoint = Make.Child(car, "TowPoint").transform;
-		trailers.towPoint.localPosition = new Vector3(0, 0, -2.5f);
+		trailers.towPoint = Pickups.At(car, "TowPoint", new Vector3(0, 0, -2.5f));
 		trailers.trailerPrefab = Pickups.Trailer(prefabs);
 
 		// The minimap marker.

@@ -134,7 +134,7 @@ public static class Pickups
 		for (int i = 0; i < types.Length; i++)
 		{
 			TrailerBodyController body = Make.Add<TrailerBodyController>(Make.Child(trailer, types.GetValue(i).ToString()));
-			body.renderers.emissiveRenderer = new Renderer[] { Renderer(body.gameObject, "Paint") };
+			body.renderers.emissiveRenderer = new Renderer[] { Make.Mesh(body.gameObject, "Paint") };
 			body.renderers.baseRenderer = new Renderer[0];
 			c.trailerBodies[i] = new TrailerController.TrailerBodyReference { type = (PlayerModifierTrailerModel.Type)i, bodyParent = body };
 		}
@@ -152,8 +152,8 @@ public static class Pickups
 		PickupParticleController particles = Make.Add<PickupParticleController>(Make.Child(g, "Particles"));
 		particles.particles = new ParticleSystem[] { Make.Part<ParticleSystem>(particles.gameObject, "Sparks") };
 		particles.marker = new ParticleSystem[] { Make.Part<ParticleSystem>(particles.gameObject, "Marker") };
-		particles.iconRenderer = Renderer(particles.gameObject, "Icon");
-		particles.gridRenderer = Renderer(particles.gameObject, "Grid");
+		particles.iconRenderer = Make.Mesh(particles.gameObject, "Icon");
+		particles.gridRenderer = Make.Mesh(particles.gameObject, "Grid");
 		Make.Set(p, "_fixedItem", fixedItem);
 		Make.Set(p, "_particles", particles);
 		return p;
@@ -183,7 +183,7 @@ public static class Pickups
 		sphere.isTrigger = true;
 		sphere.radius = 1.5f;
 		p.bomb = Make.Add<StickyBomb>(bomb);
-		p.bomb.renderers = new Renderer[] { Renderer(bomb, "Graphics") };
+		p.bomb.renderers = new Renderer[] { Make.Mesh(bomb, "Graphics") };
 		p.bomb.explosion = Blast();
 		return p;
 	}
@@ -194,7 +194,7 @@ public static class Pickups
 		GameObject wall = Make.Child(holder, "Wall");
 		wall.layer = (int)Constants.PhysicsLayers.Wall;
 		Make.Add<BoxCollider>(wall).size = new Vector3(4, 2, 1);
-		Renderer(wall, "Bricks");
+		Make.Mesh(wall, "Bricks");
 		p.brickWall = wall;
 		return p;
 	}
@@ -206,7 +206,7 @@ public static class Pickups
 		box.isTrigger = true;
 		box.size = new Vector3(3, 1, 1);
 		p.grillPiviot = Make.Child(p.gameObject, "Pivot").transform;
-		p.grillRenderer = Renderer(p.grillPiviot.gameObject, "Grill");
+		p.grillRenderer = Make.Mesh(p.grillPiviot.gameObject, "Grill");
 		return p;
 	}
 
@@ -231,7 +231,7 @@ public static class Pickups
 		PickupHomingRockets p = Add<PickupHomingRockets>(holder, "Homing Missile");
 		p.rocket = Rocket<HomingRocketController>(holder, "Homing Rocket").gameObject;
 		p.aimingLinePrefab = Make.Part<LineRenderer>(holder, "Aiming Line").gameObject;
-		p.aimingLineBallPrefab = Renderer(holder, "Aiming Ball").gameObject;
+		p.aimingLineBallPrefab = Make.Mesh(holder, "Aiming Ball").gameObject;
 		p.notYetTargettedMat = Make.Material();
 		p.targettedMat = Make.Material();
 		p.yawTransform = Make.Child(p.gameObject, "Yaw").transform;
@@ -246,7 +246,7 @@ public static class Pickups
 		p.visibleMines = new GameObject[p.maxUses];
 		for (int i = 0; i < p.visibleMines.Length; i++)
 		{
-			p.visibleMines[i] = Renderer(p.gameObject, "Mine" + i).gameObject;
+			p.visibleMines[i] = Make.Mesh(p.gameObject, "Mine" + i).gameObject;
 		}
 		return p;
 	}
@@ -267,7 +267,7 @@ public static class Pickups
 		p.rocket = ball.gameObject;
 		p.damageRamp = Make.Linear(25, 100);
 		p.sizeRamp = Make.Linear(1, 3);
-		p.chargingRenderer = Renderer(p.gameObject, "Charging");
+		p.chargingRenderer = Make.Mesh(p.gameObject, "Charging");
 		p.chargingIndicator = p.chargingRenderer.transform;
 		p.overChargeExplosion = Blast();
 		return p;
@@ -329,7 +329,7 @@ public static class Pickups
 		SphereCollider sphere = Make.Add<SphereCollider>(rocket);
 		sphere.isTrigger = true;
 		sphere.radius = 0.5f;
-		Renderer(rocket, "Graphics");
+		Make.Mesh(rocket, "Graphics");
 		return Make.Add<T>(rocket);
 	}
 
@@ -339,15 +339,7 @@ public static class Pickups
 		return new ExplosionOption(10, 25, 10, 1);
 	}
 
-	static Renderer Renderer(GameObject parent, string name)
-	{
-		MeshRenderer r = Make.Part<MeshRenderer>(parent, name);
-		Make.Add<MeshFilter>(r.gameObject);
-		r.sharedMaterial = Make.Material();
-		return r;
-	}
-
-	static Transform At(GameObject parent, string name, Vector3 position)
+	public static Transform At(GameObject parent, string name, Vector3 position)
 	{
 		Transform t = Make.Child(parent, name).transform;
 		t.localPosition = position;

@@ -29,7 +29,8 @@ public static class WorldModes
 		SphereCollider trigger = Make.Add<SphereCollider>(coin);
 		trigger.isTrigger = true;
 		trigger.radius = 5;
-		c.coinModel = Box(coin, "Model", Vector3.up, Vector3.one, false).transform;
+		c.coinModel = Make.Mesh(coin, "Model").transform;
+		c.coinModel.localPosition = Vector3.up;
 		MultiplePlayerSelect ring = Make.Add<MultiplePlayerSelect>(Make.UiChild(coin, "Players"));
 		ring.isCoin = true;
 		ring.circle = Make.Sprite();
@@ -54,7 +55,7 @@ public static class WorldModes
 	/// <summary>A piece of sky junk: a falling box, cleared away after a while.</summary>
 	public static GameObject Junk(GameObject prefabs, string name)
 	{
-		GameObject junk = Box(prefabs, name, Vector3.zero, Vector3.one * 2, true);
+		GameObject junk = Box(prefabs, name, Vector3.zero, Vector3.one * 2);
 		Make.Add<Rigidbody>(junk);
 		Make.Add<Clean>(junk).enableTimedDestruction = true;
 		return junk;
@@ -63,7 +64,7 @@ public static class WorldModes
 	/// <summary>The block the Tron rows lay behind a car, on options that name none.</summary>
 	public static void Tron(GameObject prefabs, GameModifierTable table)
 	{
-		GameObject block = Box(prefabs, "TronBlock", Vector3.up * 0.5f, Vector3.one, true);
+		GameObject block = Box(prefabs, "TronBlock", Vector3.up * 0.5f, Vector3.one);
 		foreach (PlayerModifierTronModeObjectType option in table.GetComponentsInChildren<PlayerModifierTronModeObjectType>(true))
 		{
 			if (option.prefabToUse == null)
@@ -98,12 +99,10 @@ public static class WorldModes
 		GameObject[] pads = new GameObject[Pads.Length];
 		for (int i = 0; i < Pads.Length; i++)
 		{
-			GameObject pad = Make.Child(prefabs, Pads[i].tag);
+			GameObject pad = Make.Mesh(prefabs, Pads[i].tag, true).gameObject;
 			pad.layer = (int)Constants.PhysicsLayers.TrackAreaOfEffect;
 			pad.tag = Pads[i].tag;
-			Make.Add<MeshFilter>(pad);
-			Make.Add<MeshRenderer>(pad).sharedMaterial = Make.Material();
-			Make.Add<MeshCollider>(pad).isTrigger = true;
+			pad.GetComponent<MeshCollider>().isTrigger = true;
 			pads[i] = pad;
 		}
 		generator.speedBoostPadPrefab = pads[0];
@@ -115,14 +114,14 @@ public static class WorldModes
 
 		generator.obstacleRampPrefab = Ramp(prefabs);
 		generator.obstacleMinePrefab = Mine(prefabs);
-		generator.obstacleBollardPrefab = Box(prefabs, "Bollard", Vector3.up, new Vector3(1, 2, 1), true);
+		generator.obstacleBollardPrefab = Box(prefabs, "Bollard", Vector3.up, new Vector3(1, 2, 1));
 		generator.obstacleSpikePrefab = Spike(prefabs);
 		generator.obstacleSpinnerPrefab = Spinner(prefabs, "Spinner", 12);
 
 		GameObject wall = Make.Child(level, "Chasing Wall");
 		Make.Add<RailFollowingChasingWall>(wall);
 		Make.Add<Peltatia.DeathLineDistance>(wall);
-		Box(wall, "Visual", Vector3.zero, new Vector3(40, 10, 1), false);
+		Make.Mesh(wall, "Visual");
 		manager.chasingWall = wall.transform;
 	}
 
@@ -155,7 +154,7 @@ public static class WorldModes
 		LandMine m = Make.Add<LandMine>(mine);
 		m.groundingLayers = 1 << (int)Constants.PhysicsLayers.GroundPlane;
 		m.explosion.layerMask = -1;
-		Make.Set(m, "_graphics", Box(mine, "Graphics", Vector3.zero, new Vector3(1, 0.3f, 1), false).GetComponent<Renderer>());
+		Make.Set(m, "_graphics", Make.Mesh(mine, "Graphics"));
 		return mine;
 	}
 
@@ -165,7 +164,7 @@ public static class WorldModes
 		GameObject spike = Make.Child(prefabs, "Spike");
 		Spike s = Make.Add<Spike>(spike);
 		s.spike = Make.Child(spike, "Spike").transform;
-		Box(s.spike.gameObject, "Point", Vector3.up * 1.5f, new Vector3(1, 3, 1), true);
+		Box(s.spike.gameObject, "Point", Vector3.up * 1.5f, new Vector3(1, 3, 1));
 		s.warningEffect = Make.Child(spike, "Warning").transform;
 		s.warningEffectCurve = Make.Linear();
 		s.attackCurve = Make.Linear();
@@ -178,21 +177,16 @@ public static class WorldModes
 	{
 		GameObject spinner = Make.Child(parent, name);
 		Make.Add<Spinner>(spinner).RotationPerSecond = new Vector3(0, 90, 0);
-		Box(spinner, "Beam", Vector3.up * 0.5f, new Vector3(length, 1, 1), true);
+		Box(spinner, "Beam", Vector3.up * 0.5f, new Vector3(length, 1, 1));
 		return spinner;
 	}
 
-	/// <summary>A box with blank art, optionally solid.</summary>
-	public static GameObject Box(GameObject parent, string name, Vector3 position, Vector3 size, bool collider)
+	/// <summary>A solid box with blank art.</summary>
+	public static GameObject Box(GameObject parent, string name, Vector3 position, Vector3 size)
 	{
-		GameObject box = Make.Child(parent, name);
+		GameObject box = Make.Mesh(parent, name).gameObject;
 		box.transform.localPosition = position;
-		Make.Add<MeshFilter>(box);
-		Make.Add<MeshRenderer>(box).sharedMaterial = Make.Material();
-		if (collider)
-		{
-			Make.Add<BoxCollider>(box).size = size;
-		}
+		Make.Add<BoxCollider>(box).size = size;
 		return box;
 	}
 }
