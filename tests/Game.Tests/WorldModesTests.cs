@@ -73,5 +73,27 @@ namespace Game.Tests
 			Assert.Contains("Awarding Trophy CliffDiving", output);
 			Directory.Delete(data, true);
 		}
+
+		/// <summary>
+		/// A hilly track (Track, Track Height 10) through a round of 30 s, the human player waiting on
+		/// the grid: the cars keep the road over the hills, none dies, and together they get round
+		/// more than 0.7 of a lap (some 1.7 on the flat).
+		/// </summary>
+		[Fact]
+		public void CarsKeepTheRoadOnAHillyTrack()
+		{
+			string data = StartRunner.NewDataDir();
+			string output = StartRunner.Run(data, "20\nDownArrow\n5\nReturn\n30\nC\n30\nC\n10\nReturn\n10\n" + Down(3) + Right(2) + Select
+				+ "Escape\n10\nEscape\n10\nReturn\n30\nReturn\n2400\nshow\n");
+
+			Assert.Contains("HOLD TO SKIP", output);
+			string scores = output.Substring(output.LastIndexOf("HOLD TO SKIP"));
+			scores = scores.Substring(0, scores.IndexOf("\n--"));
+			Assert.DoesNotContain("Dead", scores);
+			MatchCollection laps = Regex.Matches(scores, "^Alive\n[0-9]+%\n(-?[0-9.]+)$", RegexOptions.Multiline);
+			Assert.Equal(4, laps.Count);
+			Assert.True(laps.Sum(m => float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)) > 0.7f, scores);
+			Directory.Delete(data, true);
+		}
 	}
 }

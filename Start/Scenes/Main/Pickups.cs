@@ -93,11 +93,14 @@ public static class Pickups
 		((AfterdeathSkyjunk)c.abilitySkyRamps).junkPrefabs = new GameObject[] { _junk[3] };
 	}
 
-	/// <summary>The pickup point prefab and a kill zone below the track for the track scene.</summary>
+	/// <summary>
+	/// The pickup point prefab and a kill zone below the track for the track scene, under the lowest
+	/// road (the rail's heights reach -6 times the Track Height, at most 20).
+	/// </summary>
 	public static void Track(GameObject level, TrackGenerator generator)
 	{
 		generator.pickupPointPrefab = point;
-		KillZone(level, 50);
+		KillZone(level, 130);
 	}
 
 	/// <summary>A kill zone, a wide trigger that far below the level.</summary>

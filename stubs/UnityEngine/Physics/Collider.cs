@@ -58,9 +58,16 @@ namespace UnityEngine
 			if (m > 1E-06f) { normal = d / m; depth = radius - m; return true; }
 			return BoxBox(bounds, new Bounds(center, Vector3.one * radius * 2f), out normal, out depth, out point);
 		}
-		internal virtual bool ContactBox(Bounds other, out Vector3 normal, out float depth, out Vector3 point)
+		internal virtual bool ContactBox(Collider other, out Vector3 normal, out float depth, out Vector3 point)
 		{
-			return BoxBox(bounds, other, out normal, out depth, out point);
+			return BoxBox(bounds, other.bounds, out normal, out depth, out point);
+		}
+
+		// The shape as a world box: centre and half axes (the bounds' own for a shape with no box of its own).
+		internal virtual void Box(out Vector3 center, out Vector3 ax, out Vector3 ay, out Vector3 az)
+		{
+			Bounds b = bounds;
+			center = b.center; ax = new Vector3(b.extents.x, 0f, 0f); ay = new Vector3(0f, b.extents.y, 0f); az = new Vector3(0f, 0f, b.extents.z);
 		}
 
 		internal static bool BoxBox(Bounds a, Bounds b, out Vector3 normal, out float depth, out Vector3 point)
@@ -97,6 +104,12 @@ namespace UnityEngine
 			Vector3 half = m_Size * 0.5f;
 			Vector3 l = transform.InverseTransformPoint(p);
 			return transform.TransformPoint(Vector3.Min(Vector3.Max(l, m_Center - half), m_Center + half));
+		}
+		internal override void Box(out Vector3 center, out Vector3 ax, out Vector3 ay, out Vector3 az)
+		{
+			Transform t = transform;
+			center = t.TransformPoint(m_Center);
+			ax = t.TransformVector(new Vector3(m_Size.x * 0.5f, 0f, 0f)); ay = t.TransformVector(new Vector3(0f, m_Size.y * 0.5f, 0f)); az = t.TransformVector(new Vector3(0f, 0f, m_Size.z * 0.5f));
 		}
 		internal override bool CastRay(Vector3 origin, Vector3 dir, float maxDistance, out RaycastHit hit)
 		{
@@ -312,13 +325,15 @@ namespace UnityEngine
 			}
 			return any;
 		}
-		internal override bool ContactBox(Bounds other, out Vector3 normal, out float depth, out Vector3 point)
+		// A box meets the mesh by its own orientation (centre, axes and half sizes), as in Unity.
+		internal override bool ContactBox(Collider other, out Vector3 normal, out float depth, out Vector3 point)
 		{
-			normal = Vector3.zero; depth = 0f; point = other.center;
+			Vector3 c, ax, ay, az;
+			other.Box(out c, out ax, out ay, out az);
+			normal = Vector3.zero; depth = 0f; point = c;
 			if (!Bake() || m_Cells == null) return false;
 			bool any = false;
-			Vector3 c = other.center, e = other.extents;
-			foreach (int i in Candidates(Geometry.LocalBox(transform, other)))
+			foreach (int i in Candidates(Geometry.LocalBox(transform, other.bounds)))
 			{
 				Vector3 a, b, cc;
 				WorldTriangle(i, out a, out b, out cc);
@@ -328,10 +343,10 @@ namespace UnityEngine
 				float d = Vector3.Dot(n, c - a);
 				// as in Unity, a solid mesh meets a box from its triangles' front faces only (a trigger mesh, convex there, from both)
 				if (d < 0f) { if (!isTrigger) continue; n = -n; d = -d; }
-				float r = e.x * Math.Abs(n.x) + e.y * Math.Abs(n.y) + e.z * Math.Abs(n.z);
+				float r = Math.Abs(Vector3.Dot(n, ax)) + Math.Abs(Vector3.Dot(n, ay)) + Math.Abs(Vector3.Dot(n, az));
 				if (d >= r) continue;
-				Vector3 q = Geometry.ClosestPointOnTriangle(c, a, b, cc);
-				if (!other.Contains(q)) continue;
+				Vector3 q = Geometry.ClosestPointOnTriangle(c, a, b, cc), l = q - c;
+				if (Math.Abs(Vector3.Dot(l, ax)) > ax.sqrMagnitude || Math.Abs(Vector3.Dot(l, ay)) > ay.sqrMagnitude || Math.Abs(Vector3.Dot(l, az)) > az.sqrMagnitude) continue;
 				if (any && r - d <= depth) continue;
 				any = true;
 				depth = r - d; normal = n; point = q;

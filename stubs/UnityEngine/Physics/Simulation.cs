@@ -109,18 +109,56 @@ namespace UnityEngine
 			float invA = dynA ? 1f / ra.mass : 0f, invB = dynB ? 1f / rb.mass : 0f, total = invA + invB;
 			if (dynA) { ra.transform.position -= normal * (depth * invA / total); ra.m_Sleeping = false; }
 			if (dynB) { rb.transform.position += normal * (depth * invB / total); rb.m_Sleeping = false; }
+			// the impulse acts where the shapes bear on each other, so it turns the bodies too: sequential
+			// impulses over the points, each kept from pulling
 			Vector3 va = ra != null ? ra.m_Velocity : Vector3.zero, vb = rb != null ? rb.m_Velocity : Vector3.zero;
-			float closing = Vector3.Dot(vb - va, normal), j = 0f;
-			if (closing < 0f)
-			{
-				float e = (Bounce(a) + Bounce(b)) * 0.5f;
-				j = -(1f + e) * closing / total;
-				if (dynA) ra.m_Velocity -= normal * (j * invA);
-				if (dynB) rb.m_Velocity += normal * (j * invB);
-			}
+			List<Vector3> points = Bearing(a, b, normal, depth, point);
+			float e = (Bounce(a) + Bounce(b)) * 0.5f, j = 0f;
+			float[] target = new float[points.Count], sum = new float[points.Count];
+			for (int k = 0; k < points.Count; k++) target[k] = -e * Math.Min(0f, Closing(ra, rb, points[k], normal));
+			for (int it = 0; it < 4; it++)
+				for (int k = 0; k < points.Count; k++)
+				{
+					Vector3 p = points[k], wa = dynA ? Turn(ra, p, normal) : Vector3.zero, wb = dynB ? Turn(rb, p, normal) : Vector3.zero;
+					float turn = (dynA ? Vector3.Dot(Vector3.Cross(wa, p - ra.WorldCenterOfMass), normal) : 0f) + (dynB ? Vector3.Dot(Vector3.Cross(wb, p - rb.WorldCenterOfMass), normal) : 0f);
+					float d = Math.Max((target[k] - Closing(ra, rb, p, normal)) / (total + turn), -sum[k]);
+					sum[k] += d; j += d;
+					if (dynA) { ra.m_Velocity -= normal * (d * invA); ra.m_AngularVelocity -= wa * d; }
+					if (dynB) { rb.m_Velocity += normal * (d * invB); rb.m_AngularVelocity += wb * d; }
+				}
 			pair.ofA = MakeCollision(a, b, rb, vb - va, -normal, -normal * j, point, depth);
 			pair.ofB = MakeCollision(b, a, ra, va - vb, normal, normal * j, point, depth);
 			return pair;
+		}
+
+		// Turn of a body for a unit impulse along normal at point, by the inertia of the body's box (as Rigidbody.AddTorque).
+		static Vector3 Turn(Rigidbody rb, Vector3 point, Vector3 normal)
+		{
+			Vector3 s = rb.m_ShapeBounds.size == Vector3.zero ? Vector3.one : rb.m_ShapeBounds.size, m = Vector3.Cross(point - rb.WorldCenterOfMass, normal);
+			float k = rb.mass / 12f;
+			return new Vector3(m.x / Math.Max(k * (s.y * s.y + s.z * s.z), 1E-06f), m.y / Math.Max(k * (s.x * s.x + s.z * s.z), 1E-06f), m.z / Math.Max(k * (s.x * s.x + s.y * s.y), 1E-06f));
+		}
+
+		static float Closing(Rigidbody ra, Rigidbody rb, Vector3 point, Vector3 normal)
+		{
+			return Vector3.Dot((rb != null ? rb.PointVelocity(point) : Vector3.zero) - (ra != null ? ra.PointVelocity(point) : Vector3.zero), normal);
+		}
+
+		// A box pressed into a mesh bears on each of its corners within the depth of its deepest one; other pairs on their one point.
+		static List<Vector3> Bearing(Collider a, Collider b, Vector3 normal, float depth, Vector3 point)
+		{
+			var points = new List<Vector3>();
+			Collider box = a is MeshCollider ? b : b is MeshCollider ? a : null;
+			if (!(box is BoxCollider)) { points.Add(point); return points; }
+			Vector3 c, ax, ay, az, n = box == b ? normal : -normal;
+			box.Box(out c, out ax, out ay, out az);
+			float low = -Math.Abs(Vector3.Dot(n, ax)) - Math.Abs(Vector3.Dot(n, ay)) - Math.Abs(Vector3.Dot(n, az));
+			for (int k = 0; k < 8; k++)
+			{
+				Vector3 o = ((k & 1) == 0 ? ax : -ax) + ((k & 2) == 0 ? ay : -ay) + ((k & 4) == 0 ? az : -az);
+				if (Vector3.Dot(n, o) - low < depth) points.Add(c + o);
+			}
+			return points;
 		}
 
 		static float Bounce(Collider c) { return c.sharedMaterial != null ? c.sharedMaterial.bounciness : 0f; }
@@ -141,7 +179,7 @@ namespace UnityEngine
 			bool hit;
 			if (a is MeshCollider && b is MeshCollider) hit = Collider.BoxBox(a.bounds, b.bounds, out normal, out depth, out point);
 			else if (b is SphereCollider s) hit = a.ContactSphere(s.WorldCenter, s.WorldRadius, out normal, out depth, out point);
-			else hit = a.ContactBox(b.bounds, out normal, out depth, out point);
+			else hit = a.ContactBox(b, out normal, out depth, out point);
 			if (flip) normal = -normal;
 			return hit;
 		}
