@@ -46,7 +46,8 @@ namespace Game.Tests
 		/// (Pickup Likelihood), and every car's health draining by 5 a second (Car, Regeneration); the
 		/// favourite picked on the vehicle panel, seven back from None, is the repair kit. A car takes
 		/// no more damage than its health (100) unless healed, so the human player's damage received
-		/// past 100 in the round's statistics shows the kit collected and used.
+		/// past 100 in the round's statistics shows the kit collected and used. Past the first point the
+		/// player lets go of W and waits on the road for the drain.
 		/// </summary>
 		[Fact]
 		public void TheFavouritePickupChosenOnTheVehiclePanelIsTheOneCollected()
@@ -56,7 +57,8 @@ namespace Game.Tests
 				+ Press("RightArrow", 1) + "Return\n5\n" + Press("DownArrow", 1) + Press("RightArrow", 2) + "Return\n5\n" + Press("DownArrow", 1) + Slide("RightArrow", 4) + "Escape\n10\n"
 				+ "P\n10\n" + Press("DownArrow", 1) + "C\n10\nReturn\n10\n" + Press("DownArrow", 1) + Slide("LeftArrow", 5) + "Escape\n10\n"
 				+ Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 6) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
-				+ Press("DownArrow", 2) + Press("LeftArrow", 7) + "Return\nhold W\n" + string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 15)) + "1500\nquit\n";
+				+ Press("DownArrow", 2) + Press("LeftArrow", 7) + "Return\nhold W\n" + string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 4)) + "release W\n"
+				+ string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 11)) + "1500\nquit\n";
 			string output = StartRunner.Run(data, input);
 
 			Assert.True(StartTests.Stat(output, "damage_received") > 101f, "the human player was healed");
