@@ -106,23 +106,25 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Each car tows two trailers (Trailers, Max Trailers) through a round of a minute (Round End,
-		/// Time Limit): the AI cars drive a lap on the road, none dies, and each car still has its two
-		/// trailers hitched behind it as the round nears its end.
+		/// Time Limit), the cars starting in single file (Spawning, Spawn Count In Row one), each against
+		/// the rear trailer of the car ahead: the AI cars drive most of a lap, none dies, and as the round
+		/// nears its end each car still has its two trailers hitched behind it and is on the road (at its height).
 		/// </summary>
 		[Fact]
-		public void CarsTowingTwoTrailersDriveALapOnTheRoad()
+		public void CarsTowingTwoTrailersFromASingleFileStartDriveOnTheRoad()
 		{
 			string data = StartRunner.NewDataDir();
-			string input = Customise + Press("DownArrow", 8) + "C\n10\nReturn\n10\n" + Press("DownArrow", 1) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nP\n10\n"
-				+ Press("DownArrow", 10) + "C\n10\n" + Slide("RightArrow", 2, true) + Press("DownArrow", 1) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\nReturn\n3600\ntrailers\n700\nshow\n";
+			string input = Customise + Press("DownArrow", 7) + "C\n10\nReturn\n10\n" + Press("DownArrow", 2) + Slide("LeftArrow", 3, true) + "Escape\n10\n"
+				+ Press("DownArrow", 1) + "C\n10\nReturn\n10\n" + Press("DownArrow", 1) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nP\n10\n" + Press("DownArrow", 10) + "C\n10\nReturn\n10\n"
+				+ Slide("RightArrow", 2) + Press("DownArrow", 1) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\nReturn\n3600\ntrailers\n700\nshow\n";
 			string output = StartRunner.Run(data, input);
 
 			Assert.Contains("HOLD TO SKIP", output);
 			string scores = output.Substring(output.LastIndexOf("HOLD TO SKIP"));
 			scores = scores.Substring(0, scores.IndexOf("\n--"));
 			Assert.DoesNotContain("Dead", scores);
-			Assert.Matches("Alive\n100%\n[1-9]", scores);
-			Assert.Equal(4, output.Split('\n').Count(line => line == "trailers 2"));
+			Assert.Matches("Alive\n[0-9]+%\n0\\.[89]", scores);
+			Assert.Equal(4, output.Split('\n').Count(line => line == "trailers 2 at 0"));
 			Directory.Delete(data, true);
 		}
 

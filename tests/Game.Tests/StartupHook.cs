@@ -22,7 +22,8 @@ using UnityEngine.UI;
 ///                         prints "choice N: ROW = OPTION", the choice's own option
 ///   choice N              prints "choice N: ROW = OPTION", the row's option now (first player)
 ///   land NAME             frames run until the first player's car stands on the object named NAME
-///   trailers              prints "trailers N" for each car, N its trailers hitched in a chain behind it
+///   trailers              prints "trailers N at Y" for each car, N its trailers hitched in a chain behind it,
+///                         Y its height in whole metres
 /// </summary>
 internal class StartupHook
 {
@@ -79,7 +80,8 @@ internal class StartupHook
 					case "trailers":
 						foreach (TrailerSpawner car in UnityEngine.Object.FindObjectsOfType<TrailerSpawner>())
 						{
-							Console.WriteLine("trailers " + Enumerable.Range(0, car.Count).Count(i => car[i].GetComponent<Joint>().connectedBody == (i == 0 ? car.GetComponent<Rigidbody>() : car[i - 1].rigidbody)));
+							Console.WriteLine("trailers " + Enumerable.Range(0, car.Count).Count(i => car[i].GetComponent<Joint>().connectedBody == (i == 0 ? car.GetComponent<Rigidbody>() : car[i - 1].rigidbody))
+								+ " at " + (int)Math.Round(car.transform.position.y));
 						}
 						break;
 					default: return line;

@@ -84,7 +84,7 @@ namespace UnityEngine
 		}
 
 		// Diagonal inertia in world axes from the box of the body's colliders (a unit box when it has none).
-		Vector3 Inertia()
+		internal Vector3 Inertia()
 		{
 			Vector3 s = m_ShapeBounds.size;
 			if (s == Vector3.zero) s = Vector3.one;

@@ -105,10 +105,13 @@ namespace UnityEngine
 			var pair = new Pair { a = a, b = b, trigger = trigger };
 			if (trigger) return pair;
 
-			// push apart by inverse mass, then take out the closing speed (restitution from the materials)
+			// push apart by inverse mass, then take out the closing speed (restitution from the materials); two moving bodies
+			// part no faster than the speed they closed in at this step and Unity's default depenetration speed (10 m/s)
+			// beyond it, so the ground holds up a body that another presses into it (Unity solves all contacts together)
 			float invA = dynA ? 1f / ra.mass : 0f, invB = dynB ? 1f / rb.mass : 0f, total = invA + invB;
-			if (dynA) { ra.transform.position -= normal * (depth * invA / total); ra.m_Sleeping = false; }
-			if (dynB) { rb.transform.position += normal * (depth * invB / total); rb.m_Sleeping = false; }
+			float most = dynA && dynB ? (10f + Math.Max(0f, -Closing(ra, rb, point, normal))) * Time.fixedDeltaTime : float.PositiveInfinity;
+			if (dynA) { ra.transform.position -= normal * Math.Min(depth * invA / total, most); ra.m_Sleeping = false; }
+			if (dynB) { rb.transform.position += normal * Math.Min(depth * invB / total, most); rb.m_Sleeping = false; }
 			// the impulse acts where the shapes bear on each other, so it turns the bodies too: sequential
 			// impulses over the points, each kept from pulling
 			Vector3 va = ra != null ? ra.m_Velocity : Vector3.zero, vb = rb != null ? rb.m_Velocity : Vector3.zero;
@@ -134,9 +137,8 @@ namespace UnityEngine
 		// Turn of a body for a unit impulse along normal at point, by the inertia of the body's box (as Rigidbody.AddTorque).
 		static Vector3 Turn(Rigidbody rb, Vector3 point, Vector3 normal)
 		{
-			Vector3 s = rb.m_ShapeBounds.size == Vector3.zero ? Vector3.one : rb.m_ShapeBounds.size, m = Vector3.Cross(point - rb.WorldCenterOfMass, normal);
-			float k = rb.mass / 12f;
-			return new Vector3(m.x / Math.Max(k * (s.y * s.y + s.z * s.z), 1E-06f), m.y / Math.Max(k * (s.x * s.x + s.z * s.z), 1E-06f), m.z / Math.Max(k * (s.x * s.x + s.y * s.y), 1E-06f));
+			Vector3 inertia = rb.Inertia(), m = Vector3.Cross(point - rb.WorldCenterOfMass, normal);
+			return new Vector3(m.x / inertia.x, m.y / inertia.y, m.z / inertia.z);
 		}
 
 		static float Closing(Rigidbody ra, Rigidbody rb, Vector3 point, Vector3 normal)
