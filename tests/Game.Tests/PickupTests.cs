@@ -22,6 +22,11 @@ namespace Game.Tests
 			return (first ? "hold LeftShift\n10\nrelease LeftShift\n10\nReturn\n10\n" : "") + "hold LeftShift\n10\n" + Press(key, times) + "release LeftShift\n10\nReturn\n5\n";
 		}
 
+		/// <summary>Pickups on as in the test below, drawn at random (Pickup Mode); back on the categories.</summary>
+		static readonly string RandomPickups = Customise + "C\n10\nReturn\n10\n" + Press("DownArrow", 6) + Slide("RightArrow", 5, true) + "Escape\n10\n"
+			+ Press("DownArrow", 4) + "C\n10\n" + Press("RightArrow", 1) + "Return\n5\n" + Press("DownArrow", 1) + Press("RightArrow", 2) + "Return\n5\n"
+			+ Press("DownArrow", 1) + Slide("RightArrow", 4) + "Escape\n10\n";
+
 		/// <summary>
 		/// Five pickup points a lap (Track, Weapons), two a point as wide as the road (Pickups), so the
 		/// human player, driving straight on, collects the first point's rockets; held past the fan
@@ -53,9 +58,7 @@ namespace Game.Tests
 		public void TheFavouritePickupChosenOnTheVehiclePanelIsTheOneCollected()
 		{
 			string data = StartRunner.NewDataDir();
-			string input = Customise + "C\n10\nReturn\n10\n" + Press("DownArrow", 6) + Slide("RightArrow", 5, true) + "Escape\n10\n" + Press("DownArrow", 4) + "C\n10\n"
-				+ Press("RightArrow", 1) + "Return\n5\n" + Press("DownArrow", 1) + Press("RightArrow", 2) + "Return\n5\n" + Press("DownArrow", 1) + Slide("RightArrow", 4) + "Escape\n10\n"
-				+ "P\n10\n" + Press("DownArrow", 1) + "C\n10\nReturn\n10\n" + Press("DownArrow", 1) + Slide("LeftArrow", 5) + "Escape\n10\n"
+			string input = RandomPickups + "P\n10\n" + Press("DownArrow", 1) + "C\n10\nReturn\n10\n" + Press("DownArrow", 1) + Slide("LeftArrow", 5) + "Escape\n10\n"
 				+ Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 6) + Press("RightArrow", 1) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
 				+ Press("DownArrow", 2) + Press("LeftArrow", 7) + "Return\nhold W\n" + string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 4)) + "release W\n"
 				+ string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 11)) + "1500\nquit\n";
@@ -160,9 +163,7 @@ namespace Game.Tests
 		public void PickupOverrideGivesItsPickup()
 		{
 			string data = StartRunner.NewDataDir();
-			string input = Customise + "C\n10\nReturn\n10\n" + Press("DownArrow", 6) + Slide("RightArrow", 5, true) + "Escape\n10\n" + Press("DownArrow", 4) + "C\n10\n"
-				+ Press("RightArrow", 1) + "Return\n5\n" + Press("DownArrow", 1) + Press("RightArrow", 2) + "Return\n5\n" + Press("DownArrow", 1) + Slide("RightArrow", 4) + "Escape\n10\n"
-				+ "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", 17) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
+			string input = RandomPickups + "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", 17) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
 				+ "Return\nhold W\n" + string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 15)) + "quit\n";
 			string output = StartRunner.Run(data, input);
 
@@ -180,9 +181,7 @@ namespace Game.Tests
 		public void ARaisedShieldPushesACarOffAtADrivingSpeed()
 		{
 			string data = StartRunner.NewDataDir();
-			string input = Customise + "C\n10\nReturn\n10\n" + Press("DownArrow", 6) + Slide("RightArrow", 5, true) + "Escape\n10\n" + Press("DownArrow", 4) + "C\n10\n"
-				+ Press("RightArrow", 1) + "Return\n5\n" + Press("DownArrow", 1) + Press("RightArrow", 2) + "Return\n5\n" + Press("DownArrow", 1) + Slide("RightArrow", 4) + "Escape\n10\n"
-				+ Press("DownArrow", 3) + "C\n10\n" + Press("DownArrow", 2) + Press("RightArrow", 2) + "Return\n5\nEscape\n10\n"
+			string input = RandomPickups + Press("DownArrow", 3) + "C\n10\n" + Press("DownArrow", 2) + Press("RightArrow", 2) + "Return\n5\nEscape\n10\n"
 				+ "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", 18) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
 				+ "Return\nhold W\n200\n" + string.Concat(Enumerable.Repeat("Return\n10\n", 12)) + "release W\n500\nquit\n";
 			string output = StartRunner.Run(data, input);
