@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -188,6 +190,42 @@ namespace Game.Tests
 
 			Assert.Contains("START GAME", output);
 			Assert.DoesNotContain("Awarding Trophy CliffDiving", output);
+			Directory.Delete(data, true);
+		}
+
+		/// <summary>
+		/// Pickups as in the shield test, every pickup the shockwave (Pickup Override, twenty past
+		/// None). The human player sets theirs off among the cars: a car near it is pushed, its speed
+		/// changing by 5 m/s or more from one frame to the next.
+		/// </summary>
+		[Fact]
+		public void AShockwavePushesACar()
+		{
+			string data = StartRunner.NewDataDir();
+			string input = RandomPickups + Press("DownArrow", 3) + "C\n10\n" + Press("DownArrow", 2) + Press("RightArrow", 2) + "Return\n5\nEscape\n10\n"
+				+ "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", 20) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
+				+ "Return\nhold W\n200\n" + string.Concat(Enumerable.Repeat("Return\n" + string.Concat(Enumerable.Repeat("cars\n1\n", 10)), 12)) + "quit\n";
+			string output = StartRunner.Run(data, input);
+
+			IEnumerable<IGrouping<string, int>> speeds = Regex.Matches(output, "^car ([1-3]) speed ([0-9]+)", RegexOptions.Multiline).GroupBy(m => m.Groups[1].Value, m => int.Parse(m.Groups[2].Value));
+			Assert.Contains(speeds, car => car.Zip(car.Skip(1), (a, b) => System.Math.Abs(b - a)).Max() >= 5);
+			Directory.Delete(data, true);
+		}
+
+		/// <summary>
+		/// As above, every pickup the cow catcher (five past None): a cow catcher used in the pack
+		/// lifts a car it meets off the flat track, a metre or more.
+		/// </summary>
+		[Fact]
+		public void ACowCatcherLiftsACar()
+		{
+			string data = StartRunner.NewDataDir();
+			string input = RandomPickups + Press("DownArrow", 3) + "C\n10\n" + Press("DownArrow", 2) + Press("RightArrow", 2) + "Return\n5\nEscape\n10\n"
+				+ "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", 5) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
+				+ "Return\nhold W\n200\n" + string.Concat(Enumerable.Repeat("Return\n10\n", 12)) + string.Concat(Enumerable.Repeat("cars\n2\n", 200)) + "quit\n";
+			string output = StartRunner.Run(data, input);
+
+			Assert.Matches("(?m)^car [0-3] speed [0-9]+ at [1-9]", output);
 			Directory.Delete(data, true);
 		}
 	}

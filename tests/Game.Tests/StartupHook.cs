@@ -24,6 +24,8 @@ using UnityEngine.UI;
 ///   land NAME             frames run until the first player's car stands on the object named NAME
 ///   trailers              prints "trailers N at Y" for each car, N its trailers hitched in a chain behind it,
 ///                         Y its height in whole metres
+///   cars                  prints "car P speed S at Y" for each car, P its player number, S its speed in whole
+///                         metres a second, Y its height in whole metres
 /// </summary>
 internal class StartupHook
 {
@@ -82,6 +84,12 @@ internal class StartupHook
 						{
 							Console.WriteLine("trailers " + Enumerable.Range(0, car.Count).Count(i => car[i].GetComponent<Joint>().connectedBody == (i == 0 ? car.GetComponent<Rigidbody>() : car[i - 1].rigidbody))
 								+ " at " + (int)Math.Round(car.transform.position.y));
+						}
+						break;
+					case "cars":
+						foreach (VehicleController car in UnityEngine.Object.FindObjectsOfType<VehicleController>())
+						{
+							Console.WriteLine("car " + car.player.playerNumber + " speed " + (int)Math.Round(car.rigidbody.velocity.magnitude) + " at " + (int)Math.Round(car.transform.position.y));
 						}
 						break;
 					default: return line;

@@ -42,7 +42,7 @@ public static class CarPrefab
 		// Body, with its anchors.
 		GameObject bodyObject = Make.Child(car, "Body");
 		VehicleBody body = Make.Add<VehicleBody>(bodyObject);
-		body.anchorFont = Make.Child(bodyObject, "AnchorFront").transform;
+		body.anchorFont = Pickups.At(bodyObject, "AnchorFront", new Vector3(0, 0, 3));
 		body.anchorBack = Make.Child(bodyObject, "AnchorBack").transform;
 		body.anchorTop = Make.Child(bodyObject, "AnchorTop").transform;
 		body.anchorCenter = Make.Child(bodyObject, "AnchorCenter").transform;

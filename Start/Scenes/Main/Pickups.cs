@@ -219,7 +219,7 @@ public static class Pickups
 		p.railLength = 100;
 		p.railPrefab = Make.Part<LineRenderer>(holder, name + " Rail").gameObject;
 		p.hitMask = (1 << (int)Constants.PhysicsLayers.VehicleBody) | (1 << (int)Constants.PhysicsLayers.Wall) | (1 << (int)Constants.PhysicsLayers.Projectile);
-		p.explosionOptions = new ExplosionOption(5, 25, 10, 1);
+		p.explosionOptions = Blast(5);
 		PickupMachineGun gun = p as PickupMachineGun;
 		if (gun)
 		{
@@ -311,6 +311,7 @@ public static class Pickups
 		PickupShockwave p = Add<PickupShockwave>(holder, "Shockwave", PickupAnchor.Center);
 		p.forceFalloff = Make.Linear(1, 0);
 		p.explosion.layerMask = -1;
+		p.explosion.maxForce = 30000;
 		return p;
 	}
 
@@ -324,7 +325,7 @@ public static class Pickups
 		return p;
 	}
 
-	/// <summary>A rocket on the Projectile layer; it flies by its transform.</summary>
+	/// <summary>A rocket on the Projectile layer; it flies by its transform and explodes as a blast of radius 5.</summary>
 	static T Rocket<T>(GameObject holder, string name) where T : RocketController
 	{
 		GameObject rocket = Make.Child(holder, name);
@@ -333,13 +334,15 @@ public static class Pickups
 		sphere.isTrigger = true;
 		sphere.radius = 0.5f;
 		Make.Mesh(rocket, "Graphics");
-		return Make.Add<T>(rocket);
+		T controller = Make.Add<T>(rocket);
+		controller.explosion = Blast(5);
+		return controller;
 	}
 
-	/// <summary>The land mine's own explosion, hitting every layer.</summary>
-	public static ExplosionOption Blast()
+	/// <summary>The land mine's explosion, hitting every layer; near its centre it throws a car of 2000 out and up at 10 m/s each.</summary>
+	public static ExplosionOption Blast(float radius = 10)
 	{
-		return new ExplosionOption(10, 25, 10, 1);
+		return new ExplosionOption(radius, 25, 20000, 1);
 	}
 
 	public static Transform At(GameObject parent, string name, Vector3 position)

@@ -153,7 +153,7 @@ public static class WorldModes
 		trigger.radius = 2;
 		LandMine m = Make.Add<LandMine>(mine);
 		m.groundingLayers = 1 << (int)Constants.PhysicsLayers.GroundPlane;
-		m.explosion.layerMask = -1;
+		m.explosion = Pickups.Blast();
 		Make.Set(m, "_graphics", Make.Mesh(mine, "Graphics"));
 		return mine;
 	}
