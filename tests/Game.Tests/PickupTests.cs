@@ -30,6 +30,16 @@ namespace Game.Tests
 			+ Press("DownArrow", 1) + Slide("RightArrow", 4) + "Escape\n10\n";
 
 		/// <summary>
+		/// Pickups at random, eight cars to a grid row (Spawning) so they start close, and every pickup
+		/// the one so many steps past None (Pickup Override); at the track screen.
+		/// </summary>
+		static string InThePack(int pickup)
+		{
+			return RandomPickups + Press("DownArrow", 3) + "C\n10\n" + Press("DownArrow", 2) + Press("RightArrow", 2) + "Return\n5\nEscape\n10\n"
+				+ "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", pickup) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n";
+		}
+
+		/// <summary>
 		/// Five pickup points a lap (Track, Weapons), two a point as wide as the road (Pickups), so the
 		/// human player, driving straight on, collects the first point's rockets; held past the fan
 		/// charge and let go, they fire.
@@ -183,9 +193,7 @@ namespace Game.Tests
 		public void ARaisedShieldPushesACarOffAtADrivingSpeed()
 		{
 			string data = StartRunner.NewDataDir();
-			string input = RandomPickups + Press("DownArrow", 3) + "C\n10\n" + Press("DownArrow", 2) + Press("RightArrow", 2) + "Return\n5\nEscape\n10\n"
-				+ "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", 18) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
-				+ "Return\nhold W\n200\n" + string.Concat(Enumerable.Repeat("Return\n10\n", 12)) + "release W\n500\nquit\n";
+			string input = InThePack(18) + "Return\nhold W\n200\n" + string.Concat(Enumerable.Repeat("Return\n10\n", 12)) + "release W\n500\nquit\n";
 			string output = StartRunner.Run(data, input);
 
 			Assert.Contains("START GAME", output);
@@ -202,9 +210,7 @@ namespace Game.Tests
 		public void AShockwavePushesACar()
 		{
 			string data = StartRunner.NewDataDir();
-			string input = RandomPickups + Press("DownArrow", 3) + "C\n10\n" + Press("DownArrow", 2) + Press("RightArrow", 2) + "Return\n5\nEscape\n10\n"
-				+ "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", 20) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
-				+ "Return\nhold W\n200\n" + string.Concat(Enumerable.Repeat("Return\n" + string.Concat(Enumerable.Repeat("cars\n1\n", 10)), 12)) + "quit\n";
+			string input = InThePack(20) + "Return\nhold W\n200\n" + string.Concat(Enumerable.Repeat("Return\n" + string.Concat(Enumerable.Repeat("cars\n1\n", 10)), 12)) + "quit\n";
 			string output = StartRunner.Run(data, input);
 
 			IEnumerable<IGrouping<string, int>> speeds = Regex.Matches(output, "^car ([1-3]) speed ([0-9]+)", RegexOptions.Multiline).GroupBy(m => m.Groups[1].Value, m => int.Parse(m.Groups[2].Value));
@@ -220,9 +226,7 @@ namespace Game.Tests
 		public void ACowCatcherLiftsACar()
 		{
 			string data = StartRunner.NewDataDir();
-			string input = RandomPickups + Press("DownArrow", 3) + "C\n10\n" + Press("DownArrow", 2) + Press("RightArrow", 2) + "Return\n5\nEscape\n10\n"
-				+ "P\n10\n" + Press("DownArrow", 8) + "C\n10\n" + Press("DownArrow", 7) + Press("RightArrow", 5) + "Return\n5\nEscape\n10\nEscape\n10\nReturn\n30\n"
-				+ "Return\nhold W\n200\n" + string.Concat(Enumerable.Repeat("Return\n10\n", 12)) + string.Concat(Enumerable.Repeat("cars\n2\n", 200)) + "quit\n";
+			string input = InThePack(5) + "Return\nhold W\n200\n" + string.Concat(Enumerable.Repeat("Return\n10\n", 12)) + string.Concat(Enumerable.Repeat("cars\n2\n", 200)) + "quit\n";
 			string output = StartRunner.Run(data, input);
 
 			Assert.Matches("(?m)^car [0-3] speed [0-9]+ at [1-9]", output);
