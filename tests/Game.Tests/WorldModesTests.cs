@@ -96,9 +96,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A hilly track (Track, Track Height 10) through a round of 30 s, the human player waiting on
-		/// the grid: the cars keep the road over the hills, none dies, and together they get round
-		/// more than 0.7 of a lap (some 1.7 on the flat).
+		/// A hilly track (Track, the highest Track Height, 0.25) through a round of 30 s, the human
+		/// player waiting on the grid: the cars keep the road over the hills, none dies, and each AI
+		/// car (the three with the most laps) gets round more than 0.35 of a lap, 0.7 laps a minute
+		/// (some 0.55 on the flat).
 		/// </summary>
 		[Fact]
 		public void CarsKeepTheRoadOnAHillyTrack()
@@ -113,7 +114,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("Dead", scores);
 			MatchCollection laps = Regex.Matches(scores, "^Alive\n[0-9]+%\n(-?[0-9.]+)$", RegexOptions.Multiline);
 			Assert.Equal(4, laps.Count);
-			Assert.True(laps.Sum(m => float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)) > 0.7f, scores);
+			Assert.All(laps.Select(m => float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)).OrderBy(l => l).Skip(1), l => Assert.True(l > 0.35f, scores));
 			Directory.Delete(data, true);
 		}
 	}

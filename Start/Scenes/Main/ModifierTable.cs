@@ -26,7 +26,7 @@ public static class ModifierTable
 		Slider<WorldModifierTrackSize>("Track Size", 0.5f, 3, 0.25f, "Normal", 1, 1.5f, 2);
 		// TrackGenerator's own width before a row sets it.
 		Slider(Row("Track Width", Values<WorldModifierTrackWidth>("Normal", 20, 30, 40).Append(Opt<WorldModifierTrackWidth>("Variable", m => { m.width = 20; m.isVariable = true; })).ToArray()), 10, 60, 5);
-		Slider<WorldModifierTrackHeight>("Track Height", 0, 20, 1, "Flat", 0, 5, 10);
+		Slider<WorldModifierTrackHeight>("Track Height", 0, 0.25f, 0.05f, "Flat", 0, 0.1f, 0.25f);
 		Slider(Row("Track Surface", Each<WorldModifierTrackSurface, WorldModifierTrackSurface.Type>((m, e) => { m.type = e; m.grip = e == WorldModifierTrackSurface.Type.Ice ? 0.5f : 1; })), 0, 2, 0.1f);
 		Slider<WorldModifierTrackStartingGrids>("Starting Grids", 1, 4, 1, "One", 1, 2, 3);
 		Slider<WorldModifierTrackWeapons>("Weapons", 0, 5, 1, "None", 0, 1, 2);

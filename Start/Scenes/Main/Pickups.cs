@@ -94,8 +94,8 @@ public static class Pickups
 	}
 
 	/// <summary>
-	/// The pickup point prefab and a kill zone below the track for the track scene, under the lowest
-	/// road (the rail's heights reach -6 times the Track Height, at most 20).
+	/// The pickup point prefab and a kill zone below the track for the track scene, far under the
+	/// lowest road (the rail's heights reach -6 times the Track Height, at most 0.25) and the terrain.
 	/// </summary>
 	public static void Track(GameObject level, TrackGenerator generator)
 	{
