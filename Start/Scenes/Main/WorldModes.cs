@@ -125,7 +125,10 @@ public static class WorldModes
 		manager.chasingWall = wall.transform;
 	}
 
-	/// <summary>A ramp the cars drive up: a solid slope on the ground layer (a wedge's back and sides would catch a car at its top).</summary>
+	/// <summary>
+	/// A ramp the cars drive up and off: a solid slope on the ground layer (a wedge's back and sides would catch a car at its
+	/// top), rising 0.5 over 8, under 4°, which a car climbs at speed (a steeper one stalls it).
+	/// </summary>
 	static GameObject Ramp(GameObject prefabs)
 	{
 		GameObject ramp = Make.Child(prefabs, "Ramp");
@@ -133,7 +136,7 @@ public static class WorldModes
 		Mesh mesh = new Mesh();
 		mesh.vertices = new Vector3[]
 		{
-			new Vector3(-3, 0, -4), new Vector3(3, 0, -4), new Vector3(-3, 2, 4), new Vector3(3, 2, 4),
+			new Vector3(-3, 0, -4), new Vector3(3, 0, -4), new Vector3(-3, 0.5f, 4), new Vector3(3, 0.5f, 4),
 		};
 		mesh.triangles = new int[] { 0, 2, 1, 1, 2, 3 };
 		mesh.RecalculateBounds();
