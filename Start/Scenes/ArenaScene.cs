@@ -5,8 +5,12 @@ using UnityEngine;
 
 public static class ArenaScene
 {
-	/// <summary>Picked: a 100 by 100 floor, the rails a ring of 8 nodes of radius 45.</summary>
-	const float SIZE = 100, RAIL_RADIUS = 45;
+	/// <summary>
+	/// Picked: a 500 by 500 floor, the rails a ring of 8 nodes of radius 45. The game respawns a car 5
+	/// beside the leading one, and in Battle the AI cars chase their rivals far off the ring (most
+	/// within 250 of the centre), so the floor reaches well past where the leader mostly is.
+	/// </summary>
+	const float SIZE = 500, RAIL_RADIUS = 45;
 	const int RAIL_NODES = 8;
 
 	public static void Build()

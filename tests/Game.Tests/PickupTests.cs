@@ -140,7 +140,7 @@ namespace Game.Tests
 			string scores = output.Substring(output.LastIndexOf("HOLD TO SKIP"));
 			scores = scores.Substring(0, scores.IndexOf("\n--"));
 			Assert.DoesNotContain("Dead", scores);
-			Assert.Matches("Alive\n[0-9]+%\n0\\.[89]", scores);
+			Assert.Matches("Alive\n[0-9]+%\n(0\\.[89]|1\\.)", scores);
 			Assert.Equal(4, output.Split('\n').Count(line => line == "trailers 2 at 0"));
 			Directory.Delete(data, true);
 		}

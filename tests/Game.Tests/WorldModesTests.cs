@@ -8,8 +8,8 @@ namespace Game.Tests
 	/// <summary>Through the start: the world modes, with their rows chosen in the menus.</summary>
 	public class WorldModesTests
 	{
-		/// <summary>Game Modes, then the first style, mode and mutators: the track screen.</summary>
-		const string TrackScreen = "DownArrow\n5\nReturn\n20\nReturn\n20\nReturn\n20\nReturn\n20\n";
+		/// <summary>Game Modes, then the Battle style (the fourth) and its first mode and mutators: the track screen.</summary>
+		const string TrackScreen = "DownArrow\n5\nReturn\n20\n" + "DownArrow\n5\nDownArrow\n5\nDownArrow\n5\nReturn\n20\nReturn\n20\nReturn\n20\n";
 
 		[Fact]
 		public void ACoinRoundIsRankedOnCoinsAndEndsOnCoinsRemaining()
@@ -66,30 +66,38 @@ namespace Game.Tests
 			return string.Concat(System.Linq.Enumerable.Repeat("RightArrow\n5\n", n));
 		}
 
+		/// <summary>
+		/// A Battle round of a minute on the arena, the human player holding W from the start: their
+		/// car drives off the floor's edge now and then, and the game respawns it beside the leading
+		/// car, which lies on the floor, so it dies only a few times (on a floor that ended short of
+		/// the leader, the respawned car fell again at once, 14 times).
+		/// </summary>
 		[Fact]
 		public void AnArenaPickedOnTheTrackScreenPlaysARound()
 		{
 			string data = StartRunner.NewDataDir();
 			// The arena is second on the track screen; then the camera and ready-up screens start it.
-			string output = StartRunner.Run(data, TrackScreen + "DownArrow\n5\nshow\nReturn\n20\nReturn\n20\nReturn\n2500\nshow\n");
+			string output = StartRunner.Run(data, TrackScreen + "DownArrow\n5\nshow\nReturn\n20\nReturn\n20\nhold W\nReturn\n4900\nshow\n");
 
 			Assert.Contains("ARENA Arena", output);
 			string match = output.Substring(output.IndexOf("START GAME"));
 			Assert.Contains("Loaded: Arena", match);
 			Assert.Contains("ROUND SCORES", match);
+			Assert.InRange(StartTests.Stat(output, "deaths"), 1f, 4f);
 			Directory.Delete(data, true);
 		}
 
 		/// <summary>
 		/// Holding W from the grid, the human car leaves the road where it bends, lands on the terrain
-		/// beside it (the start runs until it stands there), drives off the terrain's edge and dies in
-		/// the kill zone below: the game's CliffDiving trophy, given for a death off the track.
+		/// beside it (the start runs until it stands there), turns a little left past a building there,
+		/// drives off the terrain's edge and dies in the kill zone below: the game's CliffDiving
+		/// trophy, given for a death off the track.
 		/// </summary>
 		[Fact]
 		public void ACarDrivenOffTheRoadFallsIntoTheKillZone()
 		{
 			string data = StartRunner.NewDataDir();
-			string output = StartRunner.Run(data, "Return\n20\nReturn\n30\nReturn\n300\nhold W\nland Terrain\n1800\n");
+			string output = StartRunner.Run(data, "Return\n20\nReturn\n30\nReturn\n300\nhold W\nland Terrain\nhold A\n15\nrelease A\n1800\n");
 
 			Assert.Contains("Awarding Trophy CliffDiving", output);
 			Directory.Delete(data, true);
@@ -99,15 +107,18 @@ namespace Game.Tests
 		/// A hilly track (Track, the highest Track Height, 0.25) through a round of 30 s, the human
 		/// player waiting on the grid: the cars keep the road over the hills, none dies, and each AI
 		/// car (the three with the most laps) gets round more than 0.35 of a lap, 0.7 laps a minute
-		/// (some 0.55 on the flat).
+		/// (some 0.55 on the flat). Read every 10 frames, no car goes faster than the AI's top speed
+		/// on the flat (some 13.5 m/s) and a little more downhill: the road's small tilted triangles
+		/// throw none.
 		/// </summary>
 		[Fact]
 		public void CarsKeepTheRoadOnAHillyTrack()
 		{
 			string data = StartRunner.NewDataDir();
 			string output = StartRunner.Run(data, "20\nDownArrow\n5\nReturn\n30\nC\n30\nC\n10\nReturn\n10\n" + Down(3) + Right(2) + Select
-				+ "Escape\n10\nEscape\n10\nReturn\n30\nReturn\n2400\nshow\n");
+				+ "Escape\n10\nEscape\n10\nReturn\n30\nReturn\n" + string.Concat(Enumerable.Repeat("cars\n10\n", 240)) + "show\n");
 
+			Assert.All(Regex.Matches(output, "^car [0-9] speed ([0-9]+)", RegexOptions.Multiline), m => Assert.InRange(int.Parse(m.Groups[1].Value), 0, 15));
 			Assert.Contains("HOLD TO SKIP", output);
 			string scores = output.Substring(output.LastIndexOf("HOLD TO SKIP"));
 			scores = scores.Substring(0, scores.IndexOf("\n--"));

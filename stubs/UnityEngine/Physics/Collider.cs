@@ -70,6 +70,12 @@ namespace UnityEngine
 			center = b.center; ax = new Vector3(b.extents.x, 0f, 0f); ay = new Vector3(0f, b.extents.y, 0f); az = new Vector3(0f, 0f, b.extents.z);
 		}
 
+		// Half the extent of a box (its half axes) along a unit axis.
+		internal static float Extent(Vector3 w, Vector3 ax, Vector3 ay, Vector3 az)
+		{
+			return Math.Abs(Vector3.Dot(w, ax)) + Math.Abs(Vector3.Dot(w, ay)) + Math.Abs(Vector3.Dot(w, az));
+		}
+
 		internal static bool BoxBox(Bounds a, Bounds b, out Vector3 normal, out float depth, out Vector3 point)
 		{
 			normal = Vector3.zero; depth = float.PositiveInfinity; point = Vector3.zero;
@@ -110,6 +116,28 @@ namespace UnityEngine
 			Transform t = transform;
 			center = t.TransformPoint(m_Center);
 			ax = t.TransformVector(new Vector3(m_Size.x * 0.5f, 0f, 0f)); ay = t.TransformVector(new Vector3(0f, m_Size.y * 0.5f, 0f)); az = t.TransformVector(new Vector3(0f, 0f, m_Size.z * 0.5f));
+		}
+		// As in Unity, a box meets another shape's box by both orientations: the least overlap along their axes
+		// and the axes' crosses (the point stays the middle of the bounds' overlap).
+		internal override bool ContactBox(Collider other, out Vector3 normal, out float depth, out Vector3 point)
+		{
+			if (!base.ContactBox(other, out normal, out depth, out point)) return false;
+			Vector3 c, ax, ay, az, d, bx, by, bz;
+			Box(out c, out ax, out ay, out az);
+			other.Box(out d, out bx, out by, out bz);
+			var axes = new System.Collections.Generic.List<Vector3> { ax, ay, az, bx, by, bz };
+			foreach (Vector3 u in new[] { ax, ay, az })
+				foreach (Vector3 v in new[] { bx, by, bz }) axes.Add(Vector3.Cross(u, v));
+			depth = float.PositiveInfinity;
+			foreach (Vector3 a in axes)
+			{
+				if (a.sqrMagnitude < 1E-06f) continue;
+				Vector3 w = a.normalized;
+				float apart = Vector3.Dot(w, d - c), o = Extent(w, ax, ay, az) + Extent(w, bx, by, bz) - Math.Abs(apart);
+				if (o < 0f) return false;
+				if (o < depth) { depth = o; normal = apart >= 0f ? w : -w; }
+			}
+			return true;
 		}
 		internal override bool CastRay(Vector3 origin, Vector3 dir, float maxDistance, out RaycastHit hit)
 		{
@@ -347,11 +375,25 @@ namespace UnityEngine
 				if (d >= r) continue;
 				Vector3 q = Geometry.ClosestPointOnTriangle(c, a, b, cc), l = q - c;
 				if (Math.Abs(Vector3.Dot(l, ax)) > ax.sqrMagnitude || Math.Abs(Vector3.Dot(l, ay)) > ay.sqrMagnitude || Math.Abs(Vector3.Dot(l, az)) > az.sqrMagnitude) continue;
-				if (any && r - d <= depth) continue;
+				// as in Unity, the contact is only as deep as the box overlaps the triangle: the least overlap along
+				// the normal, the box's axes and their crosses with the triangle's edges
+				float deep = r - d;
+				foreach (Vector3 u in new[] { ax, ay, az })
+					foreach (Vector3 w in new[] { u, Vector3.Cross(u, b - a), Vector3.Cross(u, cc - b), Vector3.Cross(u, a - cc) })
+						if (w.sqrMagnitude > 1E-08f) deep = Math.Min(deep, Overlap(w.normalized, c, ax, ay, az, a, b, cc));
+				if (deep <= 0f || any && deep <= depth) continue;
 				any = true;
-				depth = r - d; normal = n; point = q;
+				depth = deep; normal = n; point = q;
 			}
 			return any;
+		}
+
+		// Overlap of a box (centre, half axes) and a triangle along a unit axis.
+		static float Overlap(Vector3 w, Vector3 c, Vector3 ax, Vector3 ay, Vector3 az, Vector3 a, Vector3 b, Vector3 cc)
+		{
+			float r = Extent(w, ax, ay, az), m = Vector3.Dot(w, c);
+			float lo = Math.Min(Vector3.Dot(w, a), Math.Min(Vector3.Dot(w, b), Vector3.Dot(w, cc))), hi = Math.Max(Vector3.Dot(w, a), Math.Max(Vector3.Dot(w, b), Vector3.Dot(w, cc)));
+			return Math.Min(m + r - lo, hi - m + r);
 		}
 	}
 
