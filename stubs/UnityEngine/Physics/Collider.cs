@@ -371,7 +371,7 @@ namespace UnityEngine
 				float d = Vector3.Dot(n, c - a);
 				// as in Unity, a solid mesh meets a box from its triangles' front faces only (a trigger mesh, convex there, from both)
 				if (d < 0f) { if (!isTrigger) continue; n = -n; d = -d; }
-				float r = Math.Abs(Vector3.Dot(n, ax)) + Math.Abs(Vector3.Dot(n, ay)) + Math.Abs(Vector3.Dot(n, az));
+				float r = Extent(n, ax, ay, az);
 				if (d >= r) continue;
 				Vector3 q = Geometry.ClosestPointOnTriangle(c, a, b, cc), l = q - c;
 				if (Math.Abs(Vector3.Dot(l, ax)) > ax.sqrMagnitude || Math.Abs(Vector3.Dot(l, ay)) > ay.sqrMagnitude || Math.Abs(Vector3.Dot(l, az)) > az.sqrMagnitude) continue;

@@ -154,7 +154,7 @@ namespace UnityEngine
 			if (!(box is BoxCollider)) { points.Add(point); return points; }
 			Vector3 c, ax, ay, az, n = box == b ? normal : -normal;
 			box.Box(out c, out ax, out ay, out az);
-			float low = -Math.Abs(Vector3.Dot(n, ax)) - Math.Abs(Vector3.Dot(n, ay)) - Math.Abs(Vector3.Dot(n, az));
+			float low = -Collider.Extent(n, ax, ay, az);
 			for (int k = 0; k < 8; k++)
 			{
 				Vector3 o = ((k & 1) == 0 ? ax : -ax) + ((k & 2) == 0 ? ay : -ay) + ((k & 4) == 0 ? az : -az);
