@@ -67,6 +67,7 @@ public class AvatarDisplay : IListenToMainGameEvents
 
     public void SetBall(PlayerObj ball)
     {
+        this.ball = ball;
         for (int i = 0; i < colouredUIComponents.Length; i++)
         {
             colouredUIComponents[i].ball = ball;
