@@ -113,13 +113,13 @@ public class BallControlledByAI
 
         // A positive difference means the target lies counter-clockwise of the car's current
         // heading.
-        float diff = targetAngle - start;
+        float diff = Mathf.DeltaAngle(start, targetAngle);
 
         if(diff < 0f)
         {
             // The sign is flipped relative to the difference. A difference of -10 gives
-            // InverseLerp(-20, 0, -10) = 0.5. A difference beyond ±20 degrees clamps to full lock.
-            controls.steering = Mathf.InverseLerp(-maxSteerAngle, 0f, diff);
+            // InverseLerp(0, -20, -10) = 0.5. A difference beyond ±20 degrees clamps to full lock.
+            controls.steering = Mathf.InverseLerp(0f, -maxSteerAngle, diff);
         }
         else if(diff > 0f)
         {
