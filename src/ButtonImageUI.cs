@@ -19,9 +19,26 @@ public class ButtonImageUI : MonoBehaviour {
     /// Any device change, binding or user update can change which prompt sprite fits.
     /// </summary>
     private void Start() {
-        Platform.instance.OnDeviceUpdated += (d) => UpdateButton();
-        Platform.instance.OnDeviceBound += (d) => UpdateButton();
-        Platform.instance.OnUserUpdated += (u) => UpdateButton();
+        Platform.instance.OnDeviceUpdated += OnDeviceChanged;
+        Platform.instance.OnDeviceBound += OnDeviceChanged;
+        Platform.instance.OnUserUpdated += OnUserUpdated;
+    }
+
+    private void OnDestroy() {
+        // Platform may be gone during teardown, so unsubscribe only while it exists.
+        if (Platform.exists) {
+            Platform.instance.OnDeviceUpdated -= OnDeviceChanged;
+            Platform.instance.OnDeviceBound -= OnDeviceChanged;
+            Platform.instance.OnUserUpdated -= OnUserUpdated;
+        }
+    }
+
+    private void OnDeviceChanged(VirtualDevice device) {
+        UpdateButton();
+    }
+
+    private void OnUserUpdated(User user) {
+        UpdateButton();
     }
 
     [Button("Update Sprite")]
