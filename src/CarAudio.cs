@@ -128,9 +128,9 @@ public class CarAudio : IListenToMainGameEvents {
 				targetMax = 0.0f;
 				targetIdle = 0.0f;
 			} else if(currentRev == maxRev) {
-				targetUp = 1.0f;
+				targetUp = 0.0f;
 				targetDown = 0.0f;
-				targetMax = 0.0f;
+				targetMax = 1.0f;
 				targetIdle = 0.0f;
 			} else if(currentRev == 0.0f) {
 				targetUp = 0.0f;
@@ -214,9 +214,9 @@ public class CarAudio : IListenToMainGameEvents {
 	}
 
 	void Lerp(AudioSource source, float target) {
-		// The volume multipliers are applied to the result each frame, so while below 1 they pull
-		// the stored volume down again on every call.
-		source.volume = Mathf.Lerp(source.volume, target, lerpFactor * Time.fixedDeltaTime) * globalVolumeMultiply * AudioManager.instance.SfxVolume;
+		// The volume multipliers scale the target, so the stored volume settles at the scaled
+		// level.
+		source.volume = Mathf.Lerp(source.volume, target * globalVolumeMultiply * AudioManager.instance.SfxVolume, lerpFactor * Time.fixedDeltaTime);
 	}
 
 	public override void OnRoundStart() {
