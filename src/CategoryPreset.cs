@@ -133,9 +133,9 @@ public class CategoryPreset : MonoBehaviour
     {
         if (inheritsFrom != null)
         {
-            // applyDefaultFirst is not passed on, so the parent always resets rows to default
-            // before this preset writes over them.
-            inheritsFrom.Apply(player, setDirectly, changeMode);
+            // applyDefaultFirst is passed on, so the parent resets rows to default only when the
+            // caller asks for it, before this preset writes over them.
+            inheritsFrom.Apply(player, setDirectly, changeMode, applyDefaultFirst);
         }
 
         category.currentPreset[player] = this;
@@ -214,11 +214,11 @@ public class CategoryPreset : MonoBehaviour
             }
 
             // Also counts as current when the game preset's loose settings touch any row in this
-            // category; these entries are assumed to have a non-null modifier and row.
+            // category; entries whose modifier or row is null are skipped.
             for (int i = 0; i < GamePreset.currentPreset.modifiersSettings.Count; i++)
             {
                 GameModifier modifier = GamePreset.currentPreset.modifiersSettings[i].modifier.modifier;
-                if (modifier.row.category == category)
+                if (modifier != null && modifier.row != null && modifier.row.category == category)
                 {
                     return true;
                 }
