@@ -246,16 +246,16 @@ public class CheckpointManager : UnitySingleton<CheckpointManager> {
         int index = (start + 1) % checkpoints.Length;
         // Steps forward to the next respawn checkpoint; it gives -1 if it comes back to the start.
         while(!checkpoints[index].isRespawnLocation) {
-            index = (index + 1) % checkpoints.Length;
             if(index == startIndex) {
                 Debug.LogError("No respawn checkpoints available.");
                 return -1;
             }
+            index = (index + 1) % checkpoints.Length;
         }
         // Only the first call after a round start moves forward, so later calls that round give
         // the same checkpoint.
         if(noCheckpointsPassed) {
-            previousRoundMaxCheckpoint = index + 1;
+            previousRoundMaxCheckpoint = index - 1;
             noCheckpointsPassed = false;
         }
         return index;
@@ -316,8 +316,8 @@ public class CheckpointManager : UnitySingleton<CheckpointManager> {
             GameEventSingleton<Cleaner>.instance.CleanRadius(position, player.vehicleBodies.length * 2);
             player.transform.position = position;
             player.transform.rotation = rotation;
-            // A new row per grid slot, so spawn direction is looked up by slot, not by player.
-            float spawnRotation = new TypedGameModifierRow<PlayerModifierSpawnDirection>(i).selected.angle;
+            // A new row per player, so spawn direction is looked up by player, not by slot.
+            float spawnRotation = new TypedGameModifierRow<PlayerModifierSpawnDirection>(player.playerNumber).selected.angle;
             player.transform.Rotate(Vector3.up*spawnRotation);
             player.statistics.checkpoint = nextCheckpoint.index;
             player.nodeIndexDistanceFromStartingPosition = new NodeTraversalTracker(rail, player.transform.position, GameEventSingleton<LevelManager>.instance.isArena ? 1f : .05f);
