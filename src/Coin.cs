@@ -228,9 +228,14 @@ public class Coin : MonoBehaviour {
 
 		this.respawns = respawns;
 
-		// Stopping the coroutine leaves the shrinking flags and _ismoving unchanged.
+		// Stopping the coroutine also clears the shrinking flags and _ismoving.
 		if (_ismoving)
+		{
 			StopCoroutine(_movingCoroutine);
+			_ismoving = false;
+			beamEffect.isShrinking = false;
+			this.isShrinking = false;
+		}
 	}
 
 	void Update()
