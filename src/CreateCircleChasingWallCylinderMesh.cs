@@ -98,6 +98,7 @@ public class CreateCircleChasingWallCylinderMesh : MonoBehaviour
         mesh.vertices = vertexArray;
         mesh.triangles = triangleArray;
         mesh.uv = uvs;
+        mesh.RecalculateNormals();
 
         meshFilter.sharedMesh = mesh;
         meshCollider.sharedMesh = mesh;
