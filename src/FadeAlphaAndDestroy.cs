@@ -21,7 +21,7 @@ public class FadeAlphaAndDestroy : MonoBehaviour
         Color color = r.material.color;
         // Alpha drops by rate per second. With rate 1 and start 1, the object is gone after about
         // one second.
-        color.a -= rate * Time.deltaTime;
+        color.a -= Mathf.Abs(rate) * Time.deltaTime;
         r.material.color = color;
         if (color.a <= 0f)
         {
