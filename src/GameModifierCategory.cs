@@ -151,8 +151,9 @@ public class GameModifierCategory : MonoBehaviour
             }
         }
 
-        // The new preset is not added to presetLookup, so GetPreset cannot find it by id.
+        // The new preset is also entered in presetLookup, so GetPreset can find it by id.
         preset.Init(this);
+        presetLookup[preset.id] = preset;
         preset.transform.parent = transform;
         if (setAsLast)
         {
@@ -197,9 +198,12 @@ public class GameModifierCategory : MonoBehaviour
             }
 
             presets = oldPresets;
+            if (presetLookup.ContainsKey(preset.id) && presetLookup[preset.id] == preset)
+            {
+                presetLookup.Remove(preset.id);
+            }
 
-            // The object is destroyed, but any currentPreset slot or lookup entry that refers to
-            // it remains.
+            // The object is destroyed, but any currentPreset slot that refers to it remains.
             Destroy(preset.gameObject);
             if (updateUI)
             {
