@@ -166,7 +166,7 @@ public class GameModifierRow : MonoBehaviour
 	}
 	/// <summary>
 	/// playerIndex is ignored: every slot is switched to the player-chosen option, and the
-	/// per-player flags are cleared again by SetSelectionsToModifier.
+	/// per-player flags are set by SetSelectionsToModifier.
 	/// </summary>
 	public void SetToChosenByPlayer(int playerIndex)
 	{
@@ -235,7 +235,7 @@ public class GameModifierRow : MonoBehaviour
                     chosenByPlayerOption = modifiers[i];
                 }
                 //since we are checking through the list anyway, we can use this loop to hold onto the default modifier for when the player choice is ignored
-                if (modifiers[i].info.isDefault && playerChosenIsDefaultOption)
+                if (modifiers[i].info.isDefault && playerChosenIsDefaultOption && !(modifiers[i] is GameModifierChosenByPlayers))
                 {
                     modifiers[i].info.isDefault = false;
                     defaultToUseWhenPlayerChosenIsIgnored = modifiers[i]; //a fallback to hold onto so we can easily detect when a player choice is not being used if it matches this fallback
@@ -315,7 +315,7 @@ public class GameModifierRow : MonoBehaviour
 		{
 			selected[i] = gm;
 			selectedRandom[i] = RandomMode.NotRandom;
-            wasPlayerChosenAtStart[i] = false;
+            wasPlayerChosenAtStart[i] = gm is GameModifierChosenByPlayers;
 			// The cached per-player option is what GetFallbackOptionIfPlayerChosenIsStillSelected
 			// reads later, so it must track every change to selected.
 			GameModifierTable.instance.SetCachedPerPlayerOption(this, i, gm);
