@@ -242,6 +242,11 @@ public class GamePresetSummary : MonoBehaviour
 						for (int pm = 0; pm < pModSets.Count; pm++)
 						{
 							var pMod = pModSets[pm].modifier.modifier;
+							if (pMod == null)
+							{
+								Debug.LogError("null mod on " + preset._GoName);
+								continue;
+							}
 							if (!dict.ContainsKey(pMod.row))
 							{
 								dict.Add(pMod.row, new List<GameModifier>());
@@ -325,6 +330,13 @@ public class GamePresetSummary : MonoBehaviour
 						var key = kvp.Key;
 						var rDict = rands[i];
 						DrawRow(key, kvp.Value, rDict.ContainsKey(key) ? rDict[key] : null);
+					}
+					foreach (var rKvp in rands[i])
+					{
+						if (!dict.ContainsKey(rKvp.Key))
+						{
+							DrawRow(rKvp.Key, null, rKvp.Value);
+						}
 					}
 				}
 
