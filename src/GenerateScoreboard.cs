@@ -157,7 +157,8 @@ public class GenerateScoreboard : IListenToMainGameEvents
             return;
         }
 
-        GameController.instance.Blur = true;
+        if (canvas.enabled || !animationOver)
+            GameController.instance.Blur = true;
 
         // The width only grows, at 500 units per second of unscaled time. For example, 1520 to
         // 1770 takes half a second. Overshoot snaps to the target.
@@ -1030,6 +1031,8 @@ public class GenerateScoreboard : IListenToMainGameEvents
             for (int i = 0; i < scoreDisp.Length; i++)
             {
                 int t = targetScoreDisp[i];
+                if (t < 0 && !negativeScoreRow.selected.allowNegativeScore)
+                    t = 0;
                 int diff = Mathf.Abs(t - scoreDisp[i]);
 
                 int incr = incrs[i];
