@@ -58,7 +58,7 @@ public class Keyboard : UnitySingleton<Keyboard> {
         // dialog is open.
         enter = false;
         escape = false;
-        enter |= Input.GetKeyDown(KeyCode.Escape);
+        enter |= Input.GetKeyDown(KeyCode.Return);
         escape |= Input.GetKeyDown(KeyCode.Escape);
         pcInputSelect = Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.X);
         if (UnitySingleton<PCInputDialog>.instance.IsOpen()) {
