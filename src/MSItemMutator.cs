@@ -116,7 +116,11 @@ public class MSItemMutator : ManyScreenItem {
         base.DeSelect();
 
         if (foundAnotherInCategory == null) {
-            categoryPreset.category.GetDefaultPreset().ApplyToWorldOrAllPlayers(GameModifierRow.Changable.AtMenuOnly, true);
+            if (mutatorsCanvasParent.playerNumber == -1) {
+                categoryPreset.category.GetDefaultPreset().ApplyToWorldOrAllPlayers(GameModifierRow.Changable.AtMenuOnly, true);
+            } else {
+                categoryPreset.category.GetDefaultPreset().Apply(mutatorsCanvasParent.playerNumber, false, GameModifierRow.Changable.AtMenuOnly, true);
+            }
         }
         else {
             Debug.Log("but didn't apply the default, as there was another mutator in this category, which was: " + foundAnotherInCategory);
