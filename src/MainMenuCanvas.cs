@@ -297,7 +297,7 @@ public class MainMenuCanvas : IListenToMainGameEventsNetworked, IListenToLanguag
 
 		int oldCurrent = current;
 
-		// Wraps to index 0 past the end; a null slot makes it recurse and skip onward, so at least
+		// Wraps to index 0 past the end; a null slot makes it loop and skip onward, so at least
 		// one row must be non-null or this never ends.
 		++current;
 		if (current >= items.Length)
@@ -305,12 +305,11 @@ public class MainMenuCanvas : IListenToMainGameEventsNetworked, IListenToLanguag
 			current = 0;
 		}
 
-		if (items[current] == null)
+		while (items[current] == null)
 		{
-			// Passes fromRPC through so the skip does not send a second RPC; the RPC was already
+			// Skips in place so the skip does not send a second RPC; the RPC was already
 			// sent above.
-			Next(fromRPC);
-			return;
+			current = (current + 1) % items.Length;
 		}
 
 		UpdateItem(current);
@@ -346,10 +345,9 @@ public class MainMenuCanvas : IListenToMainGameEventsNetworked, IListenToLanguag
 			current = items.Length - 1;
 		}
 
-		if (items[current] == null)
+		while (items[current] == null)
 		{
-			Previous(fromRPC);
-			return;
+			current = (current - 1 + items.Length) % items.Length;
 		}
 
 		UpdateItem(current);
