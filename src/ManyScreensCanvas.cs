@@ -228,9 +228,9 @@ public abstract class ManyScreensCanvas : IListenToMainGameEvents, IListenToLang
 					}
 					this.selectedItem = currentItem;
 				}
-				// Customise never opens the last screen directly; on the screen before it, the
-				// customise view opens in its place.
-				if (nextScreen.IsLastScreen) {
+				// Customise never opens the last screen directly; on the screen before it, or on the
+				// last screen itself, the customise view opens in its place.
+				if (nextScreen == null || nextScreen.IsLastScreen) {
 					Close(false);
 					OpenCustomize();
 				} else {
