@@ -561,6 +561,8 @@ public class SceneLoader : UnitySingleton<SceneLoader>
 
         yield return operation;
 
+        level = null;
+
         yield return new WaitForEndOfFrame();
     }
 
