@@ -179,9 +179,9 @@ public class ModifierVideoAndImage : UnitySingleton<ModifierVideoAndImage>
                     video = mod.info.info.video;
                 }
             }
-            // title is never empty here: a missing modifier sets "CUSTOM" and a present modifier
-            // with info takes its name.
-            description = title.ToUpper() + "\n" + description;
+            // A missing modifier sets "CUSTOM" and a present modifier with info takes its name; a
+            // present modifier without info leaves title null, which counts as empty.
+            description = (title ?? String.Empty).ToUpper() + "\n" + description;
             if (row)
             {
                 GameModifierCategory cat = row.column.categoryPresetColumn.categoryObj;
@@ -255,7 +255,7 @@ public class ModifierVideoAndImage : UnitySingleton<ModifierVideoAndImage>
             // null and adds nothing after the title.
             if (preset != null)
             {
-                description = preset.category.categoryDescription + "\n\n" + title.ToUpper() + "\n" + description;
+                description = preset.category.categoryDescription + "\n\n" + (title ?? String.Empty).ToUpper() + "\n" + description;
             }
         }
         if (string.IsNullOrEmpty(title))
