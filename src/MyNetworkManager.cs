@@ -128,7 +128,14 @@ public class MyNetworkManager : NetworkManager
     public override void OnServerDisconnect(NetworkConnection conn)
     {
         base.OnServerDisconnect(conn);
-        players = 0;
+        bool othersRemain = false;
+        foreach (NetworkConnection other in NetworkServer.connections)
+        {
+            if (other != null && other != conn)
+                othersRemain = true;
+        }
+        if (!othersRemain)
+            players = 0;
     }
 
     /// <summary>
