@@ -40,9 +40,9 @@ public class PAICowCatcher : IPickupAI
             }
             else
             {
-                // The loop still runs while the pickup exists, because distSqr keeps its last
-                // value.
+                // With no player to aim at, the AI stops here and the pickup is not used.
                 Dequip();
+                yield break;
             }
         } while (pickup != null && distSqr >= rangeSqr);
         pickup.Use(IPickup.UseState.Start);
