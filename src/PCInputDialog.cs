@@ -90,7 +90,7 @@ public class PCInputDialog : UnitySingleton<PCInputDialog>
                 {
                     Submit();
                 }
-                else if (Platform.MenuActionSet.Back.WasPressed)
+                else if (cancelButton.enabled && Platform.MenuActionSet.Back.WasPressed)
                 {
                     Cancel();
                 }
