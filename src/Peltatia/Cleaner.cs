@@ -180,7 +180,7 @@ namespace Peltatia
             }
 
             // If we couldnt hit everything due to a lack of space. Alloc instead.
-            if (colliderCount == SPHERECAST_BUFFER_SIZE && missedCount <= 0)
+            if (colliderCount == SPHERECAST_BUFFER_SIZE)
             {
                 Debug.LogError("Cleanup spherecast completed exactly " + SPHERECAST_BUFFER_SIZE + " elements, so another round of clearing will be done to make sure everything was cleaned");
                 // This repeats the cast with no buffer limit, returning every collider in the
