@@ -79,7 +79,11 @@ namespace Peltatia
 
             // Excess coins are dropped from the front of the list, oldest first.
             while (_coins.Count > count)
+            {
+                if (_coins[0] != null)
+                    Destroy(_coins[0].gameObject);
                 _coins.RemoveAt(0);
+            }
 
             // With reset, new coins start at (-1000,-1000,-1000), and ResetCoins then moves every
             // coin onto the track.
