@@ -44,6 +44,7 @@ namespace Peltatia
             // Real time is used, so the delay is unaffected by timeScale.
             float initialTime = Time.realtimeSinceStartup;
             PositionRotation spawnLocation = CalculateRespawnLocation(typeRow.selected.type, vc);
+            Vector3 lift = Vector3.zero;
             // The location is computed before the first wait, so it holds a value even if the loop
             // never runs.
             yield return new WaitForEndOfFrame();
@@ -59,6 +60,7 @@ namespace Peltatia
 
                 //Update our a new spawn position 
                 //IF we arent randomised
+                spawnLocation.position = spawnLocation.position - lift;
                 if (initialTime == Time.realtimeSinceStartup)
                     spawnLocation = CalculateRespawnLocation(typeRow.selected.type, vc);
                 else
@@ -68,7 +70,8 @@ namespace Peltatia
                 Vector3 up = spawnLocation.rotation * Vector3.up;
                 // Up comes from the spawn rotation, so the wheelOffset lift follows the spawn's
                 // tilt rather than world up.
-                spawnLocation.position = spawnLocation.position + up * vc.player.vehicleBodies.wheelOffset;
+                lift = up * vc.player.vehicleBodies.wheelOffset;
+                spawnLocation.position = spawnLocation.position + lift;
                 yield return new WaitForEndOfFrame();
             }
 
