@@ -534,8 +534,8 @@ public class PerPlayerVehicleSetting : IListenToMainGameEvents, IListenToLanguag
 	}
 
     /// <summary>
-    /// Changing this refreshes the panel and then sets Visible straight from the value, so true
-    /// shows the panel and false hides it.
+    /// Changing this refreshes the panel; true hides the panel and false restores its normal
+    /// visibility.
     /// </summary>
     bool _overrideDontShow = false;
     [HideInInspector]
@@ -556,13 +556,13 @@ public class PerPlayerVehicleSetting : IListenToMainGameEvents, IListenToLanguag
                 UpdateVisualRepresentation();
             }
 
-            if(!value)
+            if(value)
             {
                 Visible = false;
             }
             else
             {
-                Visible = true;
+                UpdateVisualRepresentation();
             }
         }
     }
