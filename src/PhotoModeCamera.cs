@@ -250,7 +250,7 @@ public class PhotoModeCamera : UnitySingleton<PhotoModeCamera> {
             }
 
             dragX = dragSpeed * Time.unscaledDeltaTime * (Input.GetKey(KeyCode.A) ? -1f : (Input.GetKey(KeyCode.D) ? 1f : 0f));
-            dragY = dragSpeed * Time.unscaledDeltaTime * (Input.GetKey(KeyCode.Space) ? -1f : (Input.GetKey(KeyCode.LeftShift) ? 1f : 0f));
+            dragY = dragSpeed * Time.unscaledDeltaTime * (Input.GetKey(KeyCode.LeftControl) ? -1f : (Input.GetKey(KeyCode.LeftShift) ? 1f : 0f));
             float scrollAmount = zoomSpeed * Time.unscaledDeltaTime * (Input.GetKey(KeyCode.S) ? -1f : (Input.GetKey(KeyCode.W) ? 1f : 0f));
 
             // Holding O moves the look point around the target instead of moving the camera.
