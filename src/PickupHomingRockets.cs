@@ -216,9 +216,9 @@ public class PickupHomingRockets : IPickupConsumed
             }
         }
 
-        // A closer player in range and inside the normal cone replaces the target, even a locked
-        // one.
-        var closestDistance = float.MaxValue;
+        // A closer player in range and inside the normal cone replaces the target, unless a lock
+        // is held and switching is disabled.
+        var closestDistance = (_isLockedOn && !targetCanChangeOnceLockedOn && _target != null) ? 0f : float.MaxValue;
         for (int i = 0; i < GameController.instance.playersEnabled.Length; i++)
         {
             var other = GameController.instance.playersEnabled[i];
