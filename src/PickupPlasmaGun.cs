@@ -71,9 +71,9 @@ public class PickupPlasmaGun : PickupRockets
                 }
             }
 
-            // Uses grow as hold time times holdDurationForOneUseInSeconds; with 0.25 a 4 s hold
-            // costs 1 use.
-            var usesWillBeTaken = _currentHoldDuration * holdDurationForOneUseInSeconds;
+            // Uses grow as hold time divided by holdDurationForOneUseInSeconds; with 0.25 a 4 s hold
+            // costs 16 uses.
+            var usesWillBeTaken = _currentHoldDuration / holdDurationForOneUseInSeconds;
             // When the hold would cost more than remains, the shot is fired early and the pickup
             // removed.
             if(GetRemainingUses() - usesWillBeTaken < 0)
@@ -90,7 +90,7 @@ public class PickupPlasmaGun : PickupRockets
             // Use is taken here rather than inside the rocket spawn, so the charge cost can differ
             // from one.
             FireSingleRocket(false);
-            var usesWillBeTaken = _currentHoldDuration * holdDurationForOneUseInSeconds;
+            var usesWillBeTaken = _currentHoldDuration / holdDurationForOneUseInSeconds;
             // Even a tap costs at least one use; the fraction is truncated, so 1.9 costs 1.
             if(usesWillBeTaken < 1) usesWillBeTaken = 1;
             DecrementUse((int)usesWillBeTaken);
