@@ -41,7 +41,10 @@ public class PickupRarity
     public bool IsAvailable()
     {
         // Available when any player has it set to "only" or to a likelihood above zero.
-        var modifiers = likelihoodRow.selected;
+        var row = likelihoodRow;
+        if (row == null)
+            return false;
+        var modifiers = row.selected;
 
         if (modifiers == null)
             return false;
@@ -80,11 +83,15 @@ public class PickupRarity
         PlayerModifierPowerupLikelihood forced = overrideRow.GetSelectedForPlayer(player).powerup;
         if (forced != null)
             return forced.row == likelihoodRow;
+        if (likelihoodRow == null)
+            return false;
         var modifiers = likelihoodRow.selected;
         return modifiers[player] is PlayerModifierPowerupLikelhoodOnly;
     }
     public bool IsSetToOff(int player)
     {
+        if (likelihoodRow == null)
+            return true;
         var modifiers = likelihoodRow.selected;
         return modifiers[player] is PlayerModifierPowerupLikelhoodOff;
     }
