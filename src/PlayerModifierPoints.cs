@@ -28,6 +28,8 @@ public abstract class PlayerModifierPoints : GameModifierSlidable
     {
         // Points are whole numbers, so the slider value is truncated.
         amount = (int)value;
+        if (awardPoints != null)
+            awardPoints = new List<int>() { amount };
     }
 
     public override float GetValue()
@@ -39,8 +41,8 @@ public abstract class PlayerModifierPoints : GameModifierSlidable
     {
         base.OnRoundStart(player);
 
-        // Created only once and kept on later rounds. It starts as a single award of the amount at
-        // that time.
+        // Created once and kept on later rounds until the amount changes. It starts as a single
+        // award of the amount at that time.
         if (awardPoints == null)
             awardPoints = new List<int>() { amount }; //Default value
     }
