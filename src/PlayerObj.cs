@@ -294,6 +294,9 @@ public class PlayerObj : IListenToMainGameEventsNetworked
 		playerNumber = newPlayerID;
 		aiFriendRow.player = playerNumber;
 		sizeRow.player = playerNumber;
+		trailerLength.player = playerNumber;
+		killPointsRow.player = playerNumber;
+		deathPointsRow.player = playerNumber;
 		var lostAndOld = GameController.instance.playerObjs[playerNumber];
 		// Any other object already holding this slot is destroyed on the network before this one
 		// takes its place, so each slot has one owner.
@@ -317,7 +320,7 @@ public class PlayerObj : IListenToMainGameEventsNetworked
 		ai = GetComponent<VehicleInputAI>();
 		clearNearbyObjects = GetComponent<ObjectClearerRadius>();
 		// These rows are created with the inspector's playerNumber; SetPlayerIDInGame later
-		// updates the aiFriend and size rows to the final number.
+		// updates these player rows to the final number.
 		aiFriendRow = new TypedGameModifierRow<PlayerModifierAIFriend>(playerNumber);
 		sizeRow = new TypedGameModifierRow<PlayerModifierSize>(playerNumber);
 		trailerLength = new TypedGameModifierRow<PlayerModifierTrailerCount>(playerNumber);
@@ -337,14 +340,16 @@ public class PlayerObj : IListenToMainGameEventsNetworked
 		{
 			hats.SetPlayer(this);
 		}
-		// Any user or device change clears the cached User and reapplies the colours, since the
-		// slot may now belong to someone else.
+		// Any user or device change clears the cached User and trophy tracking and reapplies the
+		// colours, since the slot may now belong to someone else.
 		Platform.UserEvent userEvents = (user) => {
 			_user = null;
+			_trophyTrackingStats = null;
 			UpdateColors();
 		};
 		Platform.DeviceEvent deviceEvents = (device) => {
 			_user = null;
+			_trophyTrackingStats = null;
 			UpdateColors();
 		};
 		Platform.instance.OnUserConnected += userEvents;
