@@ -108,6 +108,7 @@ public class PlayerPrefabSpawner : NetworkBehaviour
         GameController.instance.playerObjs[playerNumber] = obj;
         GameController.instance.playerMenuControl.UpdateDisplay();
 
+        spawnedBalls[playerNumber] = ball;
         return ball;
     }
 
