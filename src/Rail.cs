@@ -464,7 +464,7 @@ public class Rail : MonoBehaviour {
     public float GetClosestGlobalTOnLine(int i1, int i2, Vector3 focusPoint) {
         // The swap puts i1 first in track order, and the (last, 0) pair keeps last first. With 100
         // points that pair can return 99.4, which `GetRailPoint` wraps toward point 0.
-        if ((i1 > i2 && i1 != finalRailNodes.Count - 1) || (i1 == 0 && i2 == finalRailNodes.Count - 1)) {
+        if ((i1 > i2 && !(i1 == finalRailNodes.Count - 1 && i2 == 0)) || (i1 == 0 && i2 == finalRailNodes.Count - 1)) {
             int i3 = i1;
             i1 = i2;
             i2 = i3;
