@@ -32,7 +32,7 @@ public class RotateWithParentVelocity : MonoBehaviour
         var wheelRevolution = distance / circumference;
 
         //avoid division by zero errors
-        if (float.IsInfinity(wheelRevolution)) wheelRevolution = 0;
+        if (float.IsInfinity(wheelRevolution) || float.IsNaN(wheelRevolution)) wheelRevolution = 0;
 
         //apply these
         transform.Rotate(Vector3.left * wheelRevolution * 360 / 2);
