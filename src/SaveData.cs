@@ -100,6 +100,7 @@ public class SaveData
     /// </summary>
     public bool HasPreference(string key)
     {
+        if(this.preferences == null) this.preferences = new Dictionary<string, object>();
         return this.preferences.ContainsKey(key);
     }
 
@@ -108,6 +109,7 @@ public class SaveData
     /// </summary>
     public object GetPreference(string key, object defaultValue)
     {
+        if(this.preferences == null) this.preferences = new Dictionary<string, object>();
         object s;
         // A missing key is inserted with the default and marks the data dirty, so later reads
         // return that stored default even if the caller passes a different one.
@@ -192,6 +194,7 @@ public static class UserPrefs
     /// </summary>
     public static float GetFloat(string key, float defaultValue = 0)
     {
+        if(Application.isPlaying && Platform.MasterPlayer.saveData.GetPreference(key, defaultValue) is double d) return (float)d;
         return GetValue<float>(key, defaultValue);
     }
 
