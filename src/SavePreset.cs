@@ -119,7 +119,7 @@ public class SavePreset : UnitySingleton<SavePreset>
 						categoryPresetSetting.presetsPerPlayer[j].preset = categoryPreset;
 						flag = true;
 					}
-					if ((bool)categoryPreset && categoryPreset.isRandom)
+					if ((bool)categoryPreset && categoryPreset.isRandom && categoryPresetSetting.presetsPerPlayer[j] != null)
 					{
 						// Only slots that passed the check above have a wrapper here. A random
 						// preset that is also default or custom would leave this slot null.
@@ -253,6 +253,7 @@ public class SavePreset : UnitySingleton<SavePreset>
 							setting5.perPlayerRandomMode[n] = selectedRandomMode3;
 							setting5.randomIsTheSameAcrossPlayers = modifier2.randomIsTheSameAcrossPlayers;
 							setting5.usePerPlayerSettings = true;
+							setting5.modifier.row = modifier2.column as ModifierColumn;
 							savedPreset.modifiersSettings.Add(setting5);
 						}
 						else if (!selectedModifier3.IsDefault)
@@ -296,7 +297,7 @@ public class SavePreset : UnitySingleton<SavePreset>
 			{
 				for (int i = 0; i < savedPreset.modifiersSettings.Count; i++)
 				{
-					Debug.Log(savedPreset.modifiersSettings[i].modifier.modifier.info.name);
+					Debug.Log((savedPreset.modifiersSettings[i].modifier.modifier != null) ? savedPreset.modifiersSettings[i].modifier.modifier.info.name : string.Empty);
 					savedPreset.modifiersSettings[i].Save();
 				}
 			}
@@ -307,9 +308,12 @@ public class SavePreset : UnitySingleton<SavePreset>
 				savedPreset.presets.AddRange(preset.presets);
 				for (int j = 0; j < savedPreset.presets.Count; j++)
 				{
-					// The log line reads preset.preset.name, so any entry whose wrapper or preset
-					// is null throws here.
-					Debug.Log(savedPreset.presets[j].preset.preset.name);
+					// The log line reads preset.preset.name, so it is skipped for any entry whose
+					// wrapper or preset is null.
+					if (savedPreset.presets[j].preset != null && (bool)savedPreset.presets[j].preset.preset)
+					{
+						Debug.Log(savedPreset.presets[j].preset.preset.name);
+					}
 					savedPreset.presets[j].Save();
 				}
 			}
