@@ -10,9 +10,13 @@ public class ScaleWithCurve : MonoBehaviour
 
     public float constant;
 
-	public void LateUpdate ()
+	private void Start ()
 	{
 	    constant = transform.localScale.x;
+	}
+
+	public void LateUpdate ()
+	{
 	    // phase multiplies time, so it acts as a rate in radians per second: 6.28 gives about one
 	    // cycle per second.
 	    float f = constant + amplitude * Mathf.Sin(phase * Time.time);
