@@ -51,10 +51,10 @@ public class ScoreController : IListenToMainGameEvents {
 	PlayerObj[] players;
 	bool tiesAllowed;
 	/// <summary>
-	/// Shared by GetTotalScoreRanks and IsPlayerOnMatchPoint, so whichever runs first in a frame
-	/// refreshes currentPlayerRankings for both.
+	/// Frame in which IsPlayerOnMatchPoint last rebuilt possibleScores and currentPlayerRankings.
 	/// </summary>
 	int lastFrameWeCachedPossibles = 0;
+	int lastFrameWeCachedRanks = 0;
 	int TEST_OFFSET;
 	List<int> currentPlayerRankings = new List<int>(4);
 	void Awake() {
@@ -198,8 +198,8 @@ public class ScoreController : IListenToMainGameEvents {
 	public int[] GetTotalScoreRanks() {
 		// Within one frame the cached order is returned even if scores changed since it was
 		// cached.
-		if(lastFrameWeCachedPossibles != Time.frameCount) {
-			lastFrameWeCachedPossibles = Time.frameCount;
+		if(lastFrameWeCachedRanks != Time.frameCount) {
+			lastFrameWeCachedRanks = Time.frameCount;
 			GetTotalScoreRanksNonAlloc(currentPlayerRankings);
 		}
 		return currentPlayerRankings.ToArray();
@@ -257,8 +257,8 @@ public class ScoreController : IListenToMainGameEvents {
 		// Treated as a row into possibleScores; -1 means the player takes no part.
 		int rank = player.playerIndex;
 		if(rank == -1) return false;
-		// Same frame check as GetTotalScoreRanks; whichever method runs first sets the stamp, so a
-		// ranking refreshed there leaves this score table unbuilt for that frame.
+		// Rebuilt at most once per frame; GetTotalScoreRanks keeps its own frame stamp, so it does
+		// not stop this score table being built.
 		if(lastFrameWeCachedPossibles != Time.frameCount) {
 			GetTotalScoreRanksNonAlloc(currentPlayerRankings);
 			for(int rankCounter = 0; rankCounter < numPlayers; ++rankCounter) {
