@@ -255,9 +255,9 @@ public class SettingsUI : IListenToMainGameEventsNetworked, IListenToLanguageCha
                          break;
                     case SettingType.List:
                          intValue--;
-                         // Wraps from the first value to the last. It only catches exactly -1, so
-                         // intValue must already be a valid index.
-                         if (intValue == -1)
+                         // Wraps from the first value to the last, including from the -1 that Init
+                         // leaves when the stored value matches nothing.
+                         if (intValue < 0)
                          {
                               intValue = listValues.Count - 1;
                          }
@@ -265,7 +265,7 @@ public class SettingsUI : IListenToMainGameEventsNetworked, IListenToLanguageCha
                          break;
                     case SettingType.OnOff:
                          intValue--;
-                         if (intValue == -1)
+                         if (intValue < 0)
                          {
                               intValue = listValues.Count - 1;
                          }
@@ -620,8 +620,8 @@ public class SettingsUI : IListenToMainGameEventsNetworked, IListenToLanguageCha
                                    callback = (Item item) =>
                                    {
                                         // Asks for confirmation only while the setting is still
-                                        // off. With no stored value it counts as on, so no dialog
-                                        // is shown.
+                                        // off. With no stored value it counts as off, so the
+                                        // dialog is shown.
                                         if (!UnitySingleton<Settings>.instance.GetBool(item.setting, true))
                                         {
                                              ScreenManager.PGScreen screen = ScreenManager.PGScreen.Create(Localization.GetTermObject("Settings/Unlock Everything"), Localization.GetTermObject("Settings/Unlock Everything Message"), ScreenManager.ScreenType.Dialog);
