@@ -35,15 +35,16 @@ public class SkyjunkController : IListenToMainGameEvents
         }
     }
 
-    bool endLoop = false;
+    int roundEnds = 0;
     public override void OnRoundEnd()
     {
         base.OnRoundEnd();
-        endLoop = true;
+        roundEnds++;
     }
 
     IEnumerator SpawnRoutine()
     {
+        int roundEndsAtStart = roundEnds;
         while (true)
         {
             // The wait comes first, so the earliest junk falls one frequency interval after the
@@ -56,11 +57,11 @@ public class SkyjunkController : IListenToMainGameEvents
 
             SpawnSkyjunk(pos);
 
-            // The round end is only seen after a wait and a spawn; clearing the flag lets the next
-            // round's routine run.
-            if (endLoop)
+            // The round end is only seen after a wait and a spawn. Each routine counts only the
+            // round ends after its own start, so a round end with no routine running, or a routine
+            // still waiting when the next round starts, cannot stop the next round's routine.
+            if (roundEnds != roundEndsAtStart)
             {
-                endLoop = false;
                 break;
             }
 
