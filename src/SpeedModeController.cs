@@ -103,8 +103,8 @@ public class SpeedModeController : IListenToMainGameEvents
 		}
 
 		UpdateSpeedometres();
-		if (speedThresholdSpeedometre.enabled)
-			speedThresholdSpeedometre.enabled = currentSpeedSpeedometre.enabled = false;
+		if (!speedThresholdSpeedometre.enabled)
+			speedThresholdSpeedometre.enabled = currentSpeedSpeedometre.enabled = true;
     }
 
     public override void OnRoundStart()
