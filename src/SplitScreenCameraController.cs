@@ -95,7 +95,7 @@ public class SplitScreenCameraController : IListenToMainGameEvents {
 
 	public int GetDisplayForPlayerCamera (int i) {
 		if (!spreadAcrossMultipleDisplays) return 0;
-		return i / totalDisplays;
+		return i % totalDisplays;
 	}
 
 	[System.Serializable]
