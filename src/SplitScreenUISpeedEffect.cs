@@ -34,7 +34,7 @@ public class SplitScreenUISpeedEffect : MonoBehaviour
         float yRot = Mathf.Lerp(minYRot, maxYRot, normSpeed);
         float zRot = Mathf.Lerp(minZRot, maxZRot, normSpeed);
 
-        transform.localRotation = Quaternion.Euler(new Vector3(transform.localRotation.x, yRot, zRot));
+        transform.localRotation = Quaternion.Euler(new Vector3(transform.localEulerAngles.x, yRot, zRot));
 
         float xScale = Mathf.Lerp(minXScale, maxXScale, normSpeed);
 
