@@ -144,6 +144,7 @@ public class StatusBarButton : MonoBehaviour {
 			UpdateDisplay();
 		
 		if (isHoldButton && action != null) {
+			_heldExtraFrame = holdValue >= 1f;
 			
 			// Unscaled time keeps holds working while the game is paused; releasing drains three
 			// times faster than holding fills, so a 1s hold empties in about 0.33s.
