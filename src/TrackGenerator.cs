@@ -953,7 +953,7 @@ public class TrackGenerator : UnitySingleton<TrackGenerator>
             {
                 // Open tracks keep 20 nodes clear at each end; for example, 1000 nodes and 3
                 // checkpoints give 20, 500 and 980.
-                startT = i * (pts - 40) / (numberOfCheckpoints - 1) + 20;
+                startT = i * (pts - 40) / Mathf.Max(1, numberOfCheckpoints - 1) + 20;
             }
             int startIndex = (int)startT;
 
