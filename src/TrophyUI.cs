@@ -36,6 +36,7 @@ public class TrophyUI : ManyScreensCanvas
         // Items are rebuilt on every open so they show the current progress.
         ClearItems();
         Init();
+        currentPage = -1;
         SetPage(0);
         base.Open(back, instant);
     }
