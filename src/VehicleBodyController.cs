@@ -194,20 +194,17 @@ public class VehicleBodyController : IListenToMainGameEvents
     }
 
     /// <summary>
-    /// Picks a random body and colour from the globals; it only applies them when both differ from
-    /// the current ones.
+    /// Picks a random body and colour from the globals; it applies each one that differs from the
+    /// current one.
     /// </summary>
     public void RandomizeCar() {
         GameModifier body = carBodyRow.row.GetRandom();
         Color color = UnitySingleton<GlobalsSingleton>.instance.playerColours[UnityEngine.Random.Range(0, UnitySingleton<GlobalsSingleton>.instance.playerColours.Length)];
-        if(body != carBodyRow.selected && color != UnitySingleton<GlobalsSingleton>.instance.GetPlayerColour(player.playerNumber)) {
+        if(body != carBodyRow.selected) {
             carBodyRow.row.SetSelectionToModifier(player.playerNumber, body, GameModifierRow.Changable.InRound);
-            UnitySingleton<GlobalsSingleton>.instance.SetPlayerColour(player.playerNumber, color, true);
         }
-        else {
-            // Calls itself until both differ; with one body or one colour this never ends and
-            // overflows the stack.
-            RandomizeCar();
+        if(color != UnitySingleton<GlobalsSingleton>.instance.GetPlayerColour(player.playerNumber)) {
+            UnitySingleton<GlobalsSingleton>.instance.SetPlayerColour(player.playerNumber, color, true);
         }
     }
 }
