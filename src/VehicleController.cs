@@ -600,7 +600,7 @@ public class VehicleController : IListenToMainGameEvents, IDamagable
                         stickSteering = currentSteering;
                     }
                     // Round the value to 1/-1 if the player is turning.
-                    stickSteering = stickSteering > 0 ? 1 : -1;
+                    stickSteering = stickSteering > 0 ? 1 : (stickSteering < 0 ? -1 : 0);
 
                 }
                 currentSteering = reverseControlsRow.selected.on ? -stickSteering : stickSteering;
@@ -1167,12 +1167,12 @@ public class VehicleController : IListenToMainGameEvents, IDamagable
         _frameDamage = 0;
         // Health is written without clamping. A value of 0 or less goes through Kill, which does
         // nothing if the car is already dead or respawning.
-        _health = health;
-
         if (health <= 0)
         {
             Kill();
         }
+
+        _health = health;
 
 		CarCanvas.DoAction( player, ( c ) => c.SetHealth( _health, showHealthBar ) );
 		player.statistics.health = _health;

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -26,6 +28,22 @@ namespace Game.Tests
 			Assert.Contains("ROUND SCORES", match);
 			Assert.Contains("KILLS\nDEATHS\n", match);
 			Assert.DoesNotContain("TIME ELIMINATED", match);
+			Directory.Delete(data, true);
+		}
+
+		/// <summary>
+		/// A quick match with Steering Lock on (On With Straight), the human player holding W and no
+		/// steering: the car drives on along the road, where a full lock turns it round in a circle on
+		/// the grid.
+		/// </summary>
+		[Fact]
+		public void ASteeringLockedCarWithNoSteeringDrivesStraightOn()
+		{
+			string data = StartRunner.NewDataDir();
+			string output = StartRunner.Run(data, "Return\n20\nReturn\n30\nset Steering Lock = On With Straight\nReturn\n10\nhold W\n800\ncars\nquit\n");
+
+			Match human = Regex.Match(output, "^car 0 .* laps (-?[0-9.]+)$", RegexOptions.Multiline);
+			Assert.True(float.Parse(human.Groups[1].Value, CultureInfo.InvariantCulture) > 0.1f, human.Value);
 			Directory.Delete(data, true);
 		}
 

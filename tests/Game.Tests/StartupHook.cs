@@ -24,8 +24,8 @@ using UnityEngine.UI;
 ///   land NAME             frames run until the first player's car stands on the object named NAME
 ///   trailers              prints "trailers N at Y" for each car, N its trailers hitched in a chain behind it,
 ///                         Y its height in whole metres
-///   cars                  prints "car P speed S at Y" for each car, P its player number, S its speed in whole
-///                         metres a second, Y its height in whole metres
+///   cars                  prints "car P speed S at Y laps L" for each car, P its player number, S its speed in
+///                         whole metres a second, Y its height in whole metres, L its laps this round
 /// </summary>
 internal class StartupHook
 {
@@ -89,7 +89,7 @@ internal class StartupHook
 					case "cars":
 						foreach (VehicleController car in UnityEngine.Object.FindObjectsOfType<VehicleController>())
 						{
-							Console.WriteLine("car " + car.player.playerNumber + " speed " + (int)Math.Round(car.rigidbody.velocity.magnitude) + " at " + (int)Math.Round(car.transform.position.y));
+							Console.WriteLine("car " + car.player.playerNumber + " speed " + (int)Math.Round(car.rigidbody.velocity.magnitude) + " at " + (int)Math.Round(car.transform.position.y) + " laps " + car.player.statistics.laps.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 						}
 						break;
 					default: return line;
