@@ -320,9 +320,9 @@ public class VehicleInputAI : MonoBehaviour, IVehicleInput
         float cutMinium = sideOffsetMinium;
         float cutMaxium = sideOffsetMaxium;
 
-        // True while the last cut began less than straightImpatience seconds ago, which lets a new
+        // True once the last cut began more than straightImpatience seconds ago, which lets a new
         // cut start even on a straight.
-        bool timeout = Time.time - _lastCutTime < straightImpatience;
+        bool timeout = Time.time - _lastCutTime > straightImpatience;
 
 
         Vector3 planarForward = transform.forward;
@@ -339,14 +339,14 @@ public class VehicleInputAI : MonoBehaviour, IVehicleInput
                 if (_lastCutSide <= 0)
                 {
                     _lastCutOffset = Random.Range(cutMinium, cutMaxium);
-                    _lastCutSide = 0;
+                    _lastCutSide = 1;
                     _lastCutTime = Time.time;
                     _isCutting = true;
                 }
             }
             if (timeout || _currentCutAngle < -allowedCutAngle)
             {
-                if (_lastCutSide >= 0)
+                if (!_isCutting && _lastCutSide >= 0)
                 {
                     _lastCutOffset = -Random.Range(cutMinium, cutMaxium);
                     _lastCutSide = -1;

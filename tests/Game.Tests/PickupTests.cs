@@ -63,8 +63,9 @@ namespace Game.Tests
 		/// (Pickup Likelihood), and every car's health draining by 5 a second (Car, Regeneration); the
 		/// favourite picked on the vehicle panel, seven back from None, is the repair kit. A car takes
 		/// no more damage than its health (100) unless healed, so the human player's damage received
-		/// past 100 in the round's statistics shows the kit collected and used. Past the first point the
-		/// player lets go of W and waits on the road for the drain.
+		/// past 100 in the round's statistics, alive when the AI cars have drained away and the round
+		/// ends, shows the kit collected and used. Past the first point the player lets go of W and
+		/// waits on the road for the drain.
 		/// </summary>
 		[Fact]
 		public void TheFavouritePickupChosenOnTheVehiclePanelIsTheOneCollected()
@@ -76,7 +77,7 @@ namespace Game.Tests
 				+ string.Concat(Enumerable.Repeat("hold Return\n60\nrelease Return\n60\n", 11)) + "1500\nquit\n";
 			string output = StartRunner.Run(data, input);
 
-			Assert.True(StartTests.Stat(output, "damage_received") > 101f, "the human player was healed");
+			Assert.True(StartTests.Stat(output, "damage_received") > 100f && StartTests.Stat(output, "deaths") == 0f, "the human player was healed");
 			Directory.Delete(data, true);
 		}
 
