@@ -28,7 +28,6 @@ public class WorldModifierPointsForCompletion : GameModifierSlidable
     /// Gives one entry for each enabled player, in playersEnabled order, each holding the same
     /// penalty.
     /// </summary>
-    [HideInInspector]
     public List<int>[] CalculatePenalty() {
         PlayerObj[] playerScoreOrder = GameController.instance.playersEnabled;
         List<int>[] penldy = new List<int>[playerScoreOrder.Length];
