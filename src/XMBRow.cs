@@ -347,6 +347,16 @@ public class XMBRow : NetworkBehaviour, IListenToLanguageChange
         categoryRowGroups = new CanvasGroup[categories.Length];
         rememberedGroups = new int[categories.Length];
 
+        if (tabs != null)
+        {
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                if (tabs[i] != null)
+                {
+                    Destroy(tabs[i].gameObject);
+                }
+            }
+        }
         tabs = new RectTransform[groups.Length];
         tabsTargetPos = new Vector3[groups.Length];
         l1.gameObject.SetActive(false);
