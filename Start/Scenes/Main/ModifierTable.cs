@@ -79,7 +79,7 @@ public static class ModifierTable
 
 		Category("Skyjunk", GameModifierRow.Changable.InRound);
 		Row("Skyjunk", Each<WorldModifierSkyjunkType, WorldModifierSkyjunkType.Type>((m, e) => m.type = e));
-		Slider<WorldModifierSkyjunkFrequency>("Skyjunk Frequency", 0, 10, 0.5f, "None", 0, 1, 2);
+		Slider<WorldModifierSkyjunkFrequency>("Skyjunk Frequency", 0.5f, 10, 0.5f, "5", 5, 1, 2);
 		Slider<WorldModifierSkyjunkDisappear>("Skyjunk Disappear", 0, 60, 5, "Clear Delay", -1, 10, 30);
 
 		Category("Spawning", GameModifierRow.Changable.BetweenRounds);
