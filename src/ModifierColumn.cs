@@ -1344,7 +1344,8 @@ public class ModifierColumn : XMBColumn
 			{
 				for (int i = 0; i < currentPreset.modifiersSettings.Count; i++)
 				{
-					bool matchesRow = currentPreset.modifiersSettings[i].modifier.modifier.row == this.row;
+					GameModifier modifier = currentPreset.modifiersSettings[i].modifier.modifier;
+					bool matchesRow = modifier != null && modifier.row == this.row;
 					if (matchesRow)
 					{
 						return true;
