@@ -1256,15 +1256,14 @@ public class GameController : MonoBehaviour
             bool allHuman = true;
             bool allAlive = true;
             bool allDidSomeKills = true;
-            float bestLapOfAll = 0;
+            float slowestBestLap = 0;
             foreach (PlayerObj p in playersEnabled)
             {
                 allAlive &= p.isAlive;
                 allHuman &= p.playerIsHuman;
                 allDidSomeKills &= p.statistics.kills > 0;
-                // Despite its name, bestLapOfAll keeps the largest best lap. The trophy below
-                // therefore needs every player's best lap under 12.
-                bestLapOfAll = Mathf.Max(p.statistics.bestLap, bestLapOfAll);
+                // The trophy below needs every player's best lap under 12.
+                slowestBestLap = Mathf.Max(p.statistics.bestLap, slowestBestLap);
             }
 
             if (allHuman && allAlive)
@@ -1277,7 +1276,7 @@ public class GameController : MonoBehaviour
                 Platform.instance.AwardTrophyGlobally(Constants.Trophies.EnemiesEternal);
             }
 
-            if (allHuman && bestLapOfAll < 12f &&
+            if (allHuman && slowestBestLap < 12f &&
                 GamePreset.currentPreset == TrophyDetails.instance.bestLapTimePreset &&
                 instance.trackDesignRow.selected == TrophyDetails.instance.figure8TrackModifier)
             {
