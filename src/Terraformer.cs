@@ -126,18 +126,18 @@ public class Terraformer : MonoBehaviour
 
     struct RoadHeight
     {
-        private float heightTotal ;
+        private float lowestHeight ;
         private int count;
 
         public void Add( float h ) {
             // Keeps the lowest height seen so far. The first sample replaces the zero default, so
             // a positive height is not lost to min(0, h).
-            heightTotal = count == 0 ? h : Mathf.Min( h, heightTotal );
+            lowestHeight = count == 0 ? h : Mathf.Min( h, lowestHeight );
             count++;
         }
 
         public float Get() {
-            return heightTotal ;
+            return lowestHeight ;
         }
 
         public int Count() {
@@ -428,18 +428,17 @@ public class Terraformer : MonoBehaviour
         Vector3 maxP = transform.InverseTransformPoint( bounds.max );
         int x1 = Mathf.Clamp( (int)maxP.x + 1, 0, size - 1 );
         int z1 = Mathf.Clamp( (int)maxP.z + 1, 0, size - 1 );
-        // Despite its name, this variable tracks the minimum height.
-        float maxHeight = float.MaxValue;
+        float lowestHeight = float.MaxValue;
 
         for( int z = z0; z <= z1; z++ ) {
             for( int x = x0; x <= x1; x++ ) {
-                if( heights[x, z] < maxHeight ) {
-                    maxHeight = heights[x, z];
+                if( heights[x, z] < lowestHeight ) {
+                    lowestHeight = heights[x, z];
                 }
             }
         }
 
-        return maxHeight;
+        return lowestHeight;
     }
 
     public float GetAverageHeightAtWorld( Bounds bounds ) {
