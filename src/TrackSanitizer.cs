@@ -198,7 +198,7 @@ public class TrackSanitizer {
 
         Vector3[] temp = new Vector3[lefts.Count];
         for (int l=0; l<loops; l++) {
-            int numGoodEnough = 0;
+            int steepSegmentCount = 0;
             for (int i=0; i<lefts.Count; i++) {
                 Vector3 a = lefts[i];
                 Vector3 b = lefts[(i+1)%lefts.Count];
@@ -213,12 +213,12 @@ public class TrackSanitizer {
                     Vector3 t = lefts[i];
                     t.y = a.y+diff.y/2.0f;
                     temp[i] = t;
-                    // This counts steep segments, despite its name. At zero the loop stops early.
-                    numGoodEnough++;
+                    // At zero the loop stops early.
+                    steepSegmentCount++;
                 }
             }
 
-            if (numGoodEnough==0)
+            if (steepSegmentCount==0)
                 break;
 
             for (int i=0; i<lefts.Count; i++) {
