@@ -206,11 +206,11 @@ public class PickupHomingRockets : IPickupConsumed
         else if (_isLockedOn && _target != null)
         {
             var diff = _target.transform.position - transform.position;
-            // Holds the plain distance despite its name, compared directly with maxDetectDistance.
-            var distSqr = diff.magnitude;
+            // Compared directly with maxDetectDistance.
+            var distance = diff.magnitude;
 
             if (AngleIsBetween(_target, maxDetectAngleWhileLockedOn) == false ||
-                distSqr > maxDetectDistance)
+                distance > maxDetectDistance)
             {
                 _target = null;
             }
