@@ -163,10 +163,7 @@ public class Keyboard : UnitySingleton<Keyboard> {
     public bool PerPlayerHeld() {
         return perPlayerAny;
     }
-    /// <summary>
-    /// Despite its name, this reports a press in this frame only, not a held key.
-    /// </summary>
-    public bool GetKey(KeyCode keyCode) {
+    public bool GetKeyDown(KeyCode keyCode) {
         return Input.GetKeyDown(keyCode);
     }
 
