@@ -8,7 +8,7 @@ public class MenuSoundHooks : UnitySingleton<MenuSoundHooks> {
 	/// <summary>
 	/// Every menu sound goes through here to the interface channel of AudioManager.
 	/// </summary>
-	void SolsarioIsLazy(AudioClip c) {
+	void PlayMenuSound(AudioClip c) {
 		AudioManager.instance.PlayInterfaceSound(c, 0);
 	}
 
@@ -24,23 +24,23 @@ public class MenuSoundHooks : UnitySingleton<MenuSoundHooks> {
 	/// rumble.
 	/// </summary>
 	public void Select(bool mainMenuItem = false) {
-		SolsarioIsLazy(AudioManager.instance.SelectClip);
+		PlayMenuSound(AudioManager.instance.SelectClip);
 		Platform.MasterDevice.AddRumble();
 	}
 	public void Back() {
-		SolsarioIsLazy(AudioManager.instance.BackClip);
+		PlayMenuSound(AudioManager.instance.BackClip);
 		Platform.MasterDevice.AddRumble();
 	}
 	public void Navigate(bool loopAround = false, bool navigationFailed = false, bool categoryChange = false, bool rowChange = false, bool goDeeperButtonHighlighted = false) {
-		SolsarioIsLazy(AudioManager.instance.MenuMove);
+		PlayMenuSound(AudioManager.instance.MenuMove);
 		Platform.MasterDevice.AddRumble();
 	}
 	public void SelectCustomizeScreenOption(bool alreadySelected = false, bool perPlayer = false, bool categoryPreset = false, bool random = false) {
-		SolsarioIsLazy(AudioManager.instance.SelectClip);
+		PlayMenuSound(AudioManager.instance.SelectClip);
 		Platform.MasterDevice.AddRumble();
 	}
 	public void EnterGame() {
-		SolsarioIsLazy(AudioManager.instance.StartClip);
+		PlayMenuSound(AudioManager.instance.StartClip);
 		Platform.MasterDevice.AddRumble();
 	}
 	public void EnterTitle() {
@@ -50,24 +50,24 @@ public class MenuSoundHooks : UnitySingleton<MenuSoundHooks> {
 	/// MenuIn and MenuOut use the same clips as entering and leaving deep customization.
 	/// </summary>
 	public void MenuIn() {
-		SolsarioIsLazy(AudioManager.instance.DownLevel);
+		PlayMenuSound(AudioManager.instance.DownLevel);
 	}
 	public void MenuOut() {
-		SolsarioIsLazy(AudioManager.instance.UpLevel);
+		PlayMenuSound(AudioManager.instance.UpLevel);
 	}
 
 	/// <summary>
 	/// sound of customisation depths
 	/// </summary>
 	public void EnteredDeepCustomization() {
-		SolsarioIsLazy(AudioManager.instance.DownLevel);
+		PlayMenuSound(AudioManager.instance.DownLevel);
 	}
 
 	/// <summary>
 	/// sound of customisation depths
 	/// </summary>
 	public void ExittedDeepCustomization() {
-		SolsarioIsLazy(AudioManager.instance.UpLevel);
+		PlayMenuSound(AudioManager.instance.UpLevel);
 	}
 
 	/// <summary>
@@ -82,7 +82,7 @@ public class MenuSoundHooks : UnitySingleton<MenuSoundHooks> {
 	/// </summary>
 	/// <param name="cancelled"></param>
 	public void ExitDialog(bool cancelled = false) {
-		SolsarioIsLazy(AudioManager.instance.SelectClip);
+		PlayMenuSound(AudioManager.instance.SelectClip);
 		//sound of side menu disappears
 	}
 }
