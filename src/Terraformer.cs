@@ -118,10 +118,10 @@ public class Terraformer : MonoBehaviour
     }
 
     [ContextMenu("Create Terrain")]
-    public void Fudgeroonicals()
+    public void CreateTerrain()
     {
-        Terror();
-        Terror2();
+        GenerateHeights();
+        BuildMesh();
     }
 
     struct RoadHeight
@@ -145,7 +145,7 @@ public class Terraformer : MonoBehaviour
         }
     }
 
-    public void Terror()
+    public void GenerateHeights()
     {
         // With fixedTerrain set, the previous perlinOffset is reused, so the same noise field is
         // sampled again.
@@ -230,7 +230,7 @@ public class Terraformer : MonoBehaviour
         AdjustForRoad( heights, roadHeights );
     }
 
-    public void Terror2()
+    public void BuildMesh()
     {
         Vector2 centre = new Vector2(size * 0.5f, size * 0.5f) * perlinScale + perlinOffset;
         float mag = (float)size * 0.5f * perlinScale;
@@ -466,7 +466,7 @@ public class Terraformer : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the height array changes. Run Terror2 afterwards to rebuild the visible mesh and
+    /// Only the height array changes. Run BuildMesh afterwards to rebuild the visible mesh and
     /// collider.
     /// </summary>
     public void SetHeightAtWorld( Bounds bounds, float height )

@@ -223,7 +223,7 @@ public class TrackGenerator : UnitySingleton<TrackGenerator>
         //Prepare terraforming
         if (terry != null)
         {
-            terry.Terror();
+            terry.GenerateHeights();
         }
         
 
@@ -271,7 +271,7 @@ public class TrackGenerator : UnitySingleton<TrackGenerator>
 
         if(terry != null)
         {
-            terry.Terror2();
+            terry.BuildMesh();
         }
         
     }
