@@ -15,7 +15,7 @@ public class TrackGenerator : UnitySingleton<TrackGenerator>
     [HideInInspector] public List<StartingLine> startingLines = new List<StartingLine>(20);
     private bool isArena = true;
     private Transform pickupsParent;
-    private Terraformer terry;
+    private Terraformer terraformer;
     public bool makeCamberedCorners;
 
     public GameObject wallPrefab;
@@ -132,9 +132,9 @@ public class TrackGenerator : UnitySingleton<TrackGenerator>
             rail = GameEventSingleton<LevelManager>.instance.trackRail;
         }
 
-        if (terry == null)
+        if (terraformer == null)
         {
-            terry = FindObjectOfType<Terraformer>();
+            terraformer = FindObjectOfType<Terraformer>();
         }
         if (pickupsParent == null)
         {
@@ -221,14 +221,14 @@ public class TrackGenerator : UnitySingleton<TrackGenerator>
         yield return new WaitForEndOfFrame();
 
         //Prepare terraforming
-        if (terry != null)
+        if (terraformer != null)
         {
-            terry.GenerateHeights();
+            terraformer.GenerateHeights();
         }
         
 
         //Spawn Buildings
-        if(terry != null && buildingZone != null)
+        if(terraformer != null && buildingZone != null)
         {
             int successfulBuildings = 0;
             int attempts = 0;
@@ -247,10 +247,10 @@ public class TrackGenerator : UnitySingleton<TrackGenerator>
                 spawnedBuilding.transform.position = spawnPosition;
                 // The height is sampled under the building's collider footprint, so the building
                 // is positioned first.
-                float averageHeightAtWorld = terry.GetAverageHeightAtWorld(buildingCollider.bounds);
+                float averageHeightAtWorld = terraformer.GetAverageHeightAtWorld(buildingCollider.bounds);
                 // Raises the building to the average terrain height under it but never lowers it
                 // below its random y.
-                spawnPosition.y = Mathf.Max(spawnPosition.y, terry.transform.TransformPoint(new Vector3(0, averageHeightAtWorld, 0)).y);
+                spawnPosition.y = Mathf.Max(spawnPosition.y, terraformer.transform.TransformPoint(new Vector3(0, averageHeightAtWorld, 0)).y);
                 spawnedBuilding.transform.position = spawnPosition;
 
                 RaycastHit hit;
@@ -263,15 +263,15 @@ public class TrackGenerator : UnitySingleton<TrackGenerator>
                 }
 
                 // Flattens the terrain under an accepted building to the height it was placed at.
-                terry.SetHeightAtWorld(buildingCollider.bounds, averageHeightAtWorld);
+                terraformer.SetHeightAtWorld(buildingCollider.bounds, averageHeightAtWorld);
                 successfulBuildings += 1;
 
             }
         }
 
-        if(terry != null)
+        if(terraformer != null)
         {
-            terry.BuildMesh();
+            terraformer.BuildMesh();
         }
         
     }
