@@ -1068,7 +1068,7 @@ public class GameController : MonoBehaviour
         startCountdownOnResume = true;
         Time.timeScale = 0;
     }
-    public IEnumerator EndRound2()
+    public IEnumerator EndRound()
     {
         yield return new WaitForEndOfFrame();
 

@@ -58,7 +58,7 @@ class RoundEnder : IListenToMainGameEvents
 		if (seconds > 0) yield return new WaitForAdjustedSeconds(seconds);
 
 		if (roundNumber == currentRound) {
-			yield return GameController.instance.EndRound2();
+			yield return GameController.instance.EndRound();
 		}
 	}
 
@@ -108,7 +108,7 @@ class RoundEnder : IListenToMainGameEvents
         AudioManager.instance.PlayEndBeep(true);
         if (roundNumber == currentRound)
         {
-            yield return GameController.instance.EndRound2();
+            yield return GameController.instance.EndRound();
         }
     }
 
