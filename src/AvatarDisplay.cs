@@ -23,7 +23,7 @@ public class AvatarDisplay : IListenToMainGameEvents
     public bool inAction;
     private PlayerObj ball;
     private bool triggerPop;
-    private int flag;
+    private int popRequestCount;
     public float scale = 1f;
 
     private void Start()
@@ -80,16 +80,16 @@ public class AvatarDisplay : IListenToMainGameEvents
     }
 
     /// <summary>
-    /// Each call bumps flag, so only the most recent call clears triggerPop. An overlapping call
+    /// Each call bumps popRequestCount, so only the most recent call clears triggerPop. An overlapping call
     /// extends the pop rather than being cut short by an earlier one.
     /// </summary>
     private IEnumerator PopFor(float seconds = 1f)
     {
         triggerPop = true;
-        flag++;
-        int flagWhenEntered = flag;
+        popRequestCount++;
+        int requestWhenEntered = popRequestCount;
         yield return new WaitForSeconds(seconds);
-        if (flagWhenEntered == flag)
+        if (requestWhenEntered == popRequestCount)
         {
             triggerPop = false;
         }
