@@ -16,8 +16,8 @@ public class Stacker
 
     public delegate void OnStackerModifiedEvent(Stackable stackable, float value);
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private OnStackerModifiedEvent ps;
-    public event OnStackerModifiedEvent OnModified { add { ps += value; } remove { ps -= value; } }
+    private OnStackerModifiedEvent onModified;
+    public event OnStackerModifiedEvent OnModified { add { onModified += value; } remove { onModified -= value; } }
 
     public ParticleSystem effect;
 
@@ -76,9 +76,9 @@ public class Stacker
         _currentstack.Clear();
         float val = Collapse();
 
-        if(ps != null)
+        if(onModified != null)
         {
-            ps.Invoke(null, val);
+            onModified.Invoke(null, val);
         }
 
         return val;
@@ -118,9 +118,9 @@ public class Stacker
         // behind.
         UpdateParticleSystem();
 
-        if (ps != null)
+        if (onModified != null)
         {
-            ps.Invoke(stackable, Collapse());
+            onModified.Invoke(stackable, Collapse());
         }
 
         return stackable;
@@ -196,9 +196,9 @@ public class Stacker
         bool removed = _currentstack.Remove(item);
         UpdateParticleSystem();
 
-        if(ps != null)
+        if(onModified != null)
         {
-            ps.Invoke(item, Collapse());
+            onModified.Invoke(item, Collapse());
         }
 
         return removed;
@@ -206,9 +206,9 @@ public class Stacker
 
     public void OnStackableChanged(Stackable stackable)
     {
-        if (ps != null)
+        if (onModified != null)
         {
-            ps.Invoke(stackable, Collapse());
+            onModified.Invoke(stackable, Collapse());
         }
     }
 }
