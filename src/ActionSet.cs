@@ -4,14 +4,14 @@ using InControl;
 
 public abstract class ActionSet : PlayerActionSet  {
 
-	private VirtualDevice _vc;
+	private VirtualDevice _virtualDevice;
 		
 	public ActionSet(VirtualDevice device)
 	{
-		_vc = device;
+		_virtualDevice = device;
 		// Actions are created before any bindings, since every Create*Bindings method adds to
 		// those actions.
-		Device = _vc.physicalDevice;
+		Device = _virtualDevice.physicalDevice;
 		CreatePlayerActions();
 		
 		// Keyboard bindings are added when there is no physical device or keyboard is requested.
@@ -33,9 +33,9 @@ public abstract class ActionSet : PlayerActionSet  {
 		}
 	}
 	
-	public VirtualDevice VirtualDevice { get { return _vc; } }
-	public VirtualDevice NeighbourDevice { get { return _vc.neighbour; } }
-	public bool UseKeyboard { get { return _vc.useKeyboard; } }
+	public VirtualDevice VirtualDevice { get { return _virtualDevice; } }
+	public VirtualDevice NeighbourDevice { get { return _virtualDevice.neighbour; } }
+	public bool UseKeyboard { get { return _virtualDevice.useKeyboard; } }
 	
 	protected abstract void CreatePlayerActions();
 	protected abstract void CreateKeyboardBindings();
