@@ -7,82 +7,82 @@ public class ScrollTextWithinMask : MonoBehaviour
 {
     private RectTransform parent;
 
-    private RectTransform us;
+    private RectTransform content;
 
     public float parentWidth;
 
     public float ourWidth;
 
-    private float x;
+    private float scrollOffset;
 
     private float speed = 100f;
 
-    private bool leftRight;
+    private bool scrollingBack;
 
     private float waitTime = 1f;
 
-    private float t;
+    private float timeSinceTurn;
 
     private void Start()
     {
         parent = base.transform.parent.GetComponent<RectTransform>();
-        us = GetComponentInChildren<RectTransform>();
+        content = GetComponentInChildren<RectTransform>();
         // The parent width is read only once, here. A parent resized later is not noticed.
         parentWidth = parent.rect.width;
-        ourWidth = us.rect.width;
-        leftRight = true;
+        ourWidth = content.rect.width;
+        scrollingBack = true;
     }
 
     private void Update()
     {
-        float width = us.rect.width;
+        float width = content.rect.width;
         // When the content width changes, for example new text, the scroll restarts from the left
         // edge and first heads toward the far end.
         if (!Mathf.Approximately(ourWidth, width))
         {
-            x = 0f;
-            t = 0f;
-            leftRight = false;
+            scrollOffset = 0f;
+            timeSinceTurn = 0f;
+            scrollingBack = false;
         }
         ourWidth = width;
         // Content that fits inside the parent is never moved.
         if (!(ourWidth < parentWidth))
         {
-            float num = 0f;
-            if (!leftRight)
+            float endX = 0f;
+            if (!scrollingBack)
             {
                 // The target position is 0 going back and the overflow at the far end. Example:
-                // 300 wide in a 200 mask scrolls to x = 100.
-                num = ourWidth - parentWidth;
+                // 300 wide in a 200 mask scrolls to scrollOffset = 100.
+                endX = ourWidth - parentWidth;
             }
-            float num2 = speed * Time.deltaTime * ((!leftRight) ? 1 : (-1));
+            float step = speed * Time.deltaTime * ((!scrollingBack) ? 1 : (-1));
             // During the first waitTime seconds after each turn, the position is left where it is.
-            if (t < waitTime)
+            if (timeSinceTurn < waitTime)
             {
-                num2 = 0f;
+                step = 0f;
             }
             else
             {
-                x += num2;
-                if (!leftRight)
+                scrollOffset += step;
+                if (!scrollingBack)
                 {
-                    if (x > num)
+                    if (scrollOffset > endX)
                     {
-                        x = num;
-                        leftRight = true;
-                        t = 0f;
+                        scrollOffset = endX;
+                        scrollingBack = true;
+                        timeSinceTurn = 0f;
                     }
                 }
-                else if (x < num)
+                else if (scrollOffset < endX)
                 {
-                    x = num;
-                    leftRight = false;
-                    t = 0f;
+                    scrollOffset = endX;
+                    scrollingBack = false;
+                    timeSinceTurn = 0f;
                 }
             }
-            t += Time.deltaTime;
-            // A positive x moves the content left, which reveals its right-hand end.
-            base.transform.localPosition = Vector2.left * x;
+            timeSinceTurn += Time.deltaTime;
+            // A positive scrollOffset moves the content left, which reveals its right-hand end.
+            base.transform.localPosition = Vector2.left * scrollOffset;
         }
     }
 }
