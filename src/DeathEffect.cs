@@ -7,15 +7,15 @@ public class DeathEffect : IListenToMainGameEvents
 	public ParticleSystem subDeathCubeEffect;
 	private VehicleController _myVehicle;
 	public float maxCubeHeight = 15;
-	private Renderer main;
-	private Renderer sub;
+	private Renderer mainRenderer;
+	private Renderer subRenderer;
 
 	// Use this for initialization
 	void Start ()
 	{
 		_myVehicle = this.GetComponentInChildren<VehicleController>();
-		this.main = this.DeathCubeEffect.GetComponent<Renderer>();
-		this.sub = this.subDeathCubeEffect.GetComponent<Renderer>();
+		this.mainRenderer = this.DeathCubeEffect.GetComponent<Renderer>();
+		this.subRenderer = this.subDeathCubeEffect.GetComponent<Renderer>();
 	}
 	
 	public override void OnRoundStart()
@@ -30,11 +30,11 @@ public class DeathEffect : IListenToMainGameEvents
 		Color main = SaturateColour(_myVehicle.player.Color);
 		Color sub = SaturateColour(_myVehicle.player.Color);
 
-		this.main.material.color = main;
-		this.sub.material.color = main;
+		this.mainRenderer.material.color = main;
+		this.subRenderer.material.color = main;
 
-		this.main.material.SetColor("_EmissionColor", sub);
-		this.sub.material.SetColor("_EmissionColor", sub); 
+		this.mainRenderer.material.SetColor("_EmissionColor", sub);
+		this.subRenderer.material.SetColor("_EmissionColor", sub); 
 	}
 
 	public Color SaturateColour(Color playerColor)
@@ -69,12 +69,12 @@ public class DeathEffect : IListenToMainGameEvents
 		}
 		this.DeathCubeEffect.gameObject.SetActive(true);
 
-		ParticleSystem.SizeOverLifetimeModule mame = DeathCubeEffect.sizeOverLifetime;
-		ParticleSystem.SizeOverLifetimeModule sub = subDeathCubeEffect.sizeOverLifetime;
+		ParticleSystem.SizeOverLifetimeModule mainSize = DeathCubeEffect.sizeOverLifetime;
+		ParticleSystem.SizeOverLifetimeModule subSize = subDeathCubeEffect.sizeOverLifetime;
 
-		mame.yMultiplier = height;
+		mainSize.yMultiplier = height;
 		// The secondary burst rises a third as high as the main one.
-		sub.yMultiplier = height * 0.333f;
+		subSize.yMultiplier = height * 0.333f;
 	}
 
 	private void DisableDeathCubesOverTime()
