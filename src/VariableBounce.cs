@@ -124,24 +124,24 @@ public class VariableBounce : IListenToMainGameEvents
 				_storedHitAvgPos = GetAverageNormalHitPoint(collision);
 				// The angle between the hit normal and the other car's direction of travel sets
 				// the bounce strength.
-				float num2 = Vector3.SignedAngle(_storedHitDir, _storedOtherVehicle.rigidbody.velocity.normalized, Vector3.up);
+				float hitAngle = Vector3.SignedAngle(_storedHitDir, _storedOtherVehicle.rigidbody.velocity.normalized, Vector3.up);
 				Vector3 force = Vector3.Reflect(_myVehicle.rigidbody.velocity, _storedHitDir);
 				_myVehicle.rigidbody.AddForce(force, ForceMode.Impulse);
 				_myVehicle.rigidbody.velocity += _storedHitDir;
-				float num3 = 30f;
-				float num4 = 150f;
-				float num5 = 1f;
+				float rampAngle = 30f;
+				float falloffStartAngle = 150f;
+				float bounceScale = 1f;
 				// Bounce ramps from 0 to full over the first 30°, stays full up to 150°, then
 				// falls off past 150°. Example: 15° gives 0.5 and 165° gives 0.5.
-				if (Mathf.Abs(num2) < num3)
+				if (Mathf.Abs(hitAngle) < rampAngle)
 				{
-					num5 = Mathf.Abs(num2) / num3;
+					bounceScale = Mathf.Abs(hitAngle) / rampAngle;
 				}
-				if (Mathf.Abs(num2) > num4)
+				if (Mathf.Abs(hitAngle) > falloffStartAngle)
 				{
-					num5 = 1f - (Mathf.Abs(num2) - num4) / num3;
+					bounceScale = 1f - (Mathf.Abs(hitAngle) - falloffStartAngle) / rampAngle;
 				}
-				_myVehicle.rigidbody.velocity += _storedHitDir * bounce * num5;
+				_myVehicle.rigidbody.velocity += _storedHitDir * bounce * bounceScale;
 				_bounceFrame = Time.frameCount;
 			}
 		}
@@ -155,37 +155,37 @@ public class VariableBounce : IListenToMainGameEvents
 		}
 		if (!(_myVehicle == null) && !(_storedOtherVehicle == null) && _storedHitDir != Vector3.zero)
 		{
-			float num2 = Vector3.SignedAngle(_storedHitDir, _storedOtherVehicle.rigidbody.velocity.normalized, Vector3.up);
+			float hitAngle = Vector3.SignedAngle(_storedHitDir, _storedOtherVehicle.rigidbody.velocity.normalized, Vector3.up);
 			// In a near head-on push, past 150°, the other car is turned by the signed angle per
 			// second.
-			if (Mathf.Abs(num2) > 150f)
+			if (Mathf.Abs(hitAngle) > 150f)
 			{
-				_storedOtherVehicle.rigidbody.MoveRotation(_storedOtherVehicle.rigidbody.rotation * Quaternion.Euler(0f, num2 * Time.deltaTime, 0f));
+				_storedOtherVehicle.rigidbody.MoveRotation(_storedOtherVehicle.rigidbody.rotation * Quaternion.Euler(0f, hitAngle * Time.deltaTime, 0f));
 			}
 		}
 	}
 
 	private Vector3 GetAverageNormalHitDirection(Collision collision)
 	{
-		Vector3 vector = Vector3.zero;
+		Vector3 sum = Vector3.zero;
 		ContactPoint[] contacts = collision.contacts;
 		foreach (ContactPoint contactPoint in contacts)
 		{
-			vector += contactPoint.normal;
+			sum += contactPoint.normal;
 		}
 		// Averages the contact normals. The result is not normalised, so opposing normals shrink
 		// it toward zero.
-		return vector / collision.contacts.Length;
+		return sum / collision.contacts.Length;
 	}
 
 	private Vector3 GetAverageNormalHitPoint(Collision collision)
 	{
-		Vector3 vector = Vector3.zero;
+		Vector3 sum = Vector3.zero;
 		ContactPoint[] contacts = collision.contacts;
 		foreach (ContactPoint contactPoint in contacts)
 		{
-			vector += contactPoint.point;
+			sum += contactPoint.point;
 		}
-		return vector / collision.contacts.Length;
+		return sum / collision.contacts.Length;
 	}
 }
