@@ -674,7 +674,7 @@ public class GamePresetSummary : MonoBehaviour
 		return g;
 	}
 
-	GameObject CreateText(string text, string text2)
+	GameObject CreateText(string name, string description)
 	{
 		var g = GameObject.Instantiate(textMultiLinePrefab);
 		g.transform.SetParent(pivot, true);
@@ -683,11 +683,11 @@ public class GamePresetSummary : MonoBehaviour
 			+ offset;
 		g.transform.localScale = Vector2.one;
 		var child = g.transform.Find("Name");
-		var i = child.GetComponentInChildren<Text>();
-		i.text = text;
+		var nameText = child.GetComponentInChildren<Text>();
+		nameText.text = name;
 		child = g.transform.Find("MaskFFS/Description");
-		var j = child.GetComponentInChildren<Text>();
-		j.text = text2;
+		var descriptionText = child.GetComponentInChildren<Text>();
+		descriptionText.text = description;
 		(g.transform as RectTransform).ForceUpdateRectTransforms();
 
 		items.Add(g);
