@@ -48,21 +48,21 @@ public class Spike : MonoBehaviour
 
         // This is the fraction of the state still remaining, running from 1 down to 0, so curves
         // are sampled backwards in time. For example, 0.5 s left of a 2 s warning gives 0.25.
-        float value = Mathf.Clamp01((timeOfStateEnd - Time.time) / stateDur);
-        float value2 = 1f;
+        float remaining = Mathf.Clamp01((timeOfStateEnd - Time.time) / stateDur);
+        float amount = 1f;
         switch (state)
         {
             case State.Warn:
-                value2 = 5f * warningEffectCurve.Evaluate(value);
-                warningEffect.localScale = new Vector3(value2, 2f, value2);
+                amount = 5f * warningEffectCurve.Evaluate(remaining);
+                warningEffect.localScale = new Vector3(amount, 2f, amount);
                 break;
             case State.Attack:
-                value2 = -3f * attackCurve.Evaluate(value);
-                spike.localPosition = new Vector3(0f, value2, 0f);
+                amount = -3f * attackCurve.Evaluate(remaining);
+                spike.localPosition = new Vector3(0f, amount, 0f);
                 break;
             case State.Reset:
-                value2 = -3f * resetCurve.Evaluate(value);
-                spike.localPosition = new Vector3(0f, value2, 0f);
+                amount = -3f * resetCurve.Evaluate(remaining);
+                spike.localPosition = new Vector3(0f, amount, 0f);
                 break;
         }
 
