@@ -60,24 +60,24 @@ public class TwitchCanvas: UnitySingleton<TwitchCanvas>
 
 	public Line AddLine(string text, bool addToTop=false) {
 		GameObject go = Instantiate(linePrefab) as GameObject;
-		Text t2 = go.GetComponentInChildren<Text> ();
-        RectTransform t = go.GetComponent<RectTransform>();
+		Text label = go.GetComponentInChildren<Text> ();
+        RectTransform rect = go.GetComponent<RectTransform>();
 		string elipses = string.Empty;
 		// Text is cut to 100 characters plus an ellipsis, so displayed lines are at most 103
 		// characters.
 		if (text.Length > 100) {
             elipses = "...";
         }
-		t2.text = text.Substring(0, Mathf.Min(text.Length, 100)) + elipses;
-		t.SetParent(listPivot, false);
-		t.SetAsLastSibling ();
+		label.text = text.Substring(0, Mathf.Min(text.Length, 100)) + elipses;
+		rect.SetParent(listPivot, false);
+		rect.SetAsLastSibling ();
 		if (addToTop) {
-			t.SetAsFirstSibling ();
+			rect.SetAsFirstSibling ();
 		}
 		Line l = new Line();
 		l.obj = go;
-		l.t = t;
-		l.line = t2.text;
+		l.t = rect;
+		l.line = label.text;
 		l.time = Time.unscaledTime;
         // The list keeps the newest line at index 0.
         lines.Insert(0, l);
