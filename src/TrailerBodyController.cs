@@ -66,10 +66,10 @@ public class TrailerBodyController : MonoBehaviour
 		this.color = color;
 		// Example: colour (1, 0.5, 0) at emission 2 gives emission colour (2, 1, 0); "_Color"
 		// keeps the unscaled value.
-		Color color2 = color * _emission;
+		Color emissionColor = color * _emission;
 		for (int i = 0; i < renderers.emissiveRenderer.Length; i++)
 		{
-			renderers.emissiveRenderer[i].material.SetColor("_EmissionColor", color2);
+			renderers.emissiveRenderer[i].material.SetColor("_EmissionColor", emissionColor);
 		}
 		for (int j = 0; j < renderers.emissiveRenderer.Length; j++)
 		{
@@ -81,7 +81,7 @@ public class TrailerBodyController : MonoBehaviour
 		{
 			for (int k = 0; k < renderers.baseRenderer.Length; k++)
 			{
-				renderers.baseRenderer[k].material.SetColor("_EmissionColor", color2);
+				renderers.baseRenderer[k].material.SetColor("_EmissionColor", emissionColor);
 			}
 		}
 		else
