@@ -413,10 +413,10 @@ public class XMBRow : NetworkBehaviour, IListenToLanguageChange
 
                 currentCategoryName = newCategoryName;
             }
-            RectTransform t1 = AddModifierRowItem(GameModifierTable.instance.rows[i], counterCategoryPreset, counter, groupCounter);
+            RectTransform rowItem = AddModifierRowItem(GameModifierTable.instance.rows[i], counterCategoryPreset, counter, groupCounter);
             // The 128 here is the same step as CATEGORY_ITEM_HEIGHT.
-            t1.localPosition = new Vector2(0, -128 * counterCategoryPreset);
-            t1.ForceUpdateRectTransforms();
+            rowItem.localPosition = new Vector2(0, -128 * counterCategoryPreset);
+            rowItem.ForceUpdateRectTransforms();
 
             ModifierColumn rowobj = AddModifierRow(row, counter);
             rowobj.category = newCategoryName;
