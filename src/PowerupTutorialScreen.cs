@@ -24,27 +24,27 @@ public class PowerupTutorialScreen : IListenToMainGameEvents
 		{
 			return;
 		}
-		foreach (GameModifier gameModifier in this.powerupRowSquare.modifiers)
+		foreach (GameModifier modifier in this.powerupRowSquare.modifiers)
 		{
 			// Every power-up in the square row starts flagged for display except the none option;
 			// the other rows skip the match-power-up-1 entry.
-			if (!(gameModifier is PlayerModifierPowerupNone))
+			if (!(modifier is PlayerModifierPowerupNone))
 			{
-				this.SetShouldDisplay(gameModifier as PlayerModifierPowerup, flag);
+				this.SetShouldDisplay(modifier as PlayerModifierPowerup, flag);
 			}
 		}
-		foreach (GameModifier gameModifier2 in this.powerupRowCricle.modifiers)
+		foreach (GameModifier modifier in this.powerupRowCricle.modifiers)
 		{
-			if (!(gameModifier2 is PlayerModifierPowerupMatchPowerup1))
+			if (!(modifier is PlayerModifierPowerupMatchPowerup1))
 			{
-				this.SetShouldDisplay(gameModifier2 as PlayerModifierPowerup, flag);
+				this.SetShouldDisplay(modifier as PlayerModifierPowerup, flag);
 			}
 		}
-		foreach (GameModifier gameModifier3 in this.powerupRowTriangle.modifiers)
+		foreach (GameModifier modifier in this.powerupRowTriangle.modifiers)
 		{
-			if (!(gameModifier3 is PlayerModifierPowerupMatchPowerup1))
+			if (!(modifier is PlayerModifierPowerupMatchPowerup1))
 			{
-				this.SetShouldDisplay(gameModifier3 as PlayerModifierPowerup, flag);
+				this.SetShouldDisplay(modifier as PlayerModifierPowerup, flag);
 			}
 		}
 	}
