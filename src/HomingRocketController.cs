@@ -83,7 +83,7 @@ public class HomingRocketController : RocketController
 
             if (player.isAlive && player != exclude)
             {
-                float dist = (float)(player.transform.position - startPosition).magnitude;
+                float dist = (player.transform.position - startPosition).magnitude;
                 bool condition = true;
 
                 {

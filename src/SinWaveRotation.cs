@@ -23,7 +23,7 @@ public class SinWaveRotation : MonoBehaviour
      {
           // Sin of time times frequency, scaled by amplitude and shifted by offset, used as
           // degrees. With amplitude 1 and offset 0 the object sways between -1° and 1°.
-          float amt = (float)(Mathf.Sin(Time.timeSinceLevelLoad * frequency + phase) * amplitude + offset);
+          float amt = Mathf.Sin(Time.timeSinceLevelLoad * frequency + phase) * amplitude + offset;
           // Sets the rotation about Z outright each frame, replacing any local rotation set in the
           // inspector.
           transform.localRotation = Quaternion.AngleAxis(amt, Vector3.forward);
