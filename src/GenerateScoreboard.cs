@@ -1053,7 +1053,7 @@ public class GenerateScoreboard : IListenToMainGameEvents
                     else
                     {
                         // Any row still moving keeps the loop running for at least one more pass.
-                        allScoresUpToDate &= false;
+                        allScoresUpToDate = false;
                     }
 
                     // When negative totals are not allowed, the shown score stops at zero even if

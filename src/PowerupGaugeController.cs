@@ -47,8 +47,7 @@ public class PowerupGaugeController : IListenToMainGameEvents
 		this.timeElapsed += Time.deltaTime;
 		// Alpha drops by one per second, so a full gauge fades in about one second, e.g. 60 frames
 		// at 1/60 s each.
-		float num = Time.deltaTime * 1f;
-		this.group.alpha -= num;
+		this.group.alpha -= Time.deltaTime;
 		if (this.ball.IsInAfterDeathMode)
 		{
 			return;
