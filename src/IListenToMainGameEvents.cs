@@ -45,9 +45,7 @@ public class IListenToMainGameEventsNetworked : NetworkBehaviour, MainGameEvents
 	/// </summary>
 	public override bool OnSerialize(NetworkWriter writer, bool forceAll)
 	{
-		bool dataWritten = default(bool);
-
-		return dataWritten;
+		return false;
 	}
 	public override void OnDeserialize(NetworkReader reader, bool initialState)
 	{

@@ -2414,8 +2414,7 @@ public class XMBRow : NetworkBehaviour, IListenToLanguageChange
     }
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool flag = default(bool);
-        return flag;
+        return false;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)
