@@ -32,7 +32,6 @@ public class CurrentLapTimeUI : MonoBehaviour {
         float seconds = Mathf.Floor(timeIn - minutes * 60); // between 0 and 59
         float temp = timeIn - Mathf.Floor(timeIn); // removing seconds and minutes
         float miliSeconds = temp * 1000; // between 0 and 999
-        string timeString = string.Format("{0:00}:{1:00}:{2:000}", minutes, seconds, miliSeconds);
-        return timeString;
+        return string.Format("{0:00}:{1:00}:{2:000}", minutes, seconds, miliSeconds);
     }
 }

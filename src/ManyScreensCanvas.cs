@@ -707,13 +707,11 @@ public abstract class ManyScreensCanvas : IListenToMainGameEvents, IListenToLang
 			parent = this.layout.transform;
 		}
 		GameObject newItem = GameObject.Instantiate(itemPrefab, parent);
-		ManyScreenItem item = newItem.GetComponent<ManyScreenItem>();
-		return item;
+		return newItem.GetComponent<ManyScreenItem>();
 	}
 	public MSItemNextScreen CreateNextScreenItem() {
 		GameObject newItem = GameObject.Instantiate(nextScreenItemPrefab, this.layout.transform);
-		MSItemNextScreen item = newItem.GetComponent<MSItemNextScreen>();
-		return item;
+		return newItem.GetComponent<MSItemNextScreen>();
 	}
 	public virtual void ClearItems() {
 		this.items = GetComponentsInChildren<ManyScreenItem>(includeInactive:true);

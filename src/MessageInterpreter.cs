@@ -513,8 +513,7 @@ public class MessageInterpreter : IListenToMainGameEvents
         }
         useFilter = false;
         sliderValue = float.NegativeInfinity;
-        InterpreterState state = Parse(words, InterpreterState.CHECK_PREFIX, true);
-        return state;
+        return Parse(words, InterpreterState.CHECK_PREFIX, true);
     }
 
     /// <summary>

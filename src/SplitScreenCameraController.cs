@@ -32,7 +32,6 @@ public class SplitScreenCameraController : IListenToMainGameEvents {
 
 	int camerasToDisplayCount {
 		get {
-			int playerCount = this.playerCount;
 			return playerCount;
 		}
 	}

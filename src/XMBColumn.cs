@@ -286,8 +286,7 @@ public class XMBColumn : MonoBehaviour {
 	}
 	
     private int	VisibleCount() {
-	    int result = items.Count;
-	    return result;
+	    return items.Count;
     }
     
     public virtual void UpdateDescriptionText() {
