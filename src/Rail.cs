@@ -248,8 +248,7 @@ public class Rail : MonoBehaviour {
         int sizevarx = Mathf.FloorToInt(Mathf.Clamp(c.x, 0, closestRailNodeCacheSizes.x - 1));
         int sizevary = Mathf.FloorToInt(Mathf.Clamp(c.y, 0, closestRailNodeCacheSizes.y - 1));
         int sizevarz = Mathf.FloorToInt(Mathf.Clamp(c.z, 0, closestRailNodeCacheSizes.z - 1));
-        int index = closestRailNodeCache[(sizevarx + sizevary * (int)closestRailNodeCacheSizes.x) + sizevarz * (int)(closestRailNodeCacheSizes.y * closestRailNodeCacheSizes.x)];
-        return index;
+        return closestRailNodeCache[(sizevarx + sizevary * (int)closestRailNodeCacheSizes.x) + sizevarz * (int)(closestRailNodeCacheSizes.y * closestRailNodeCacheSizes.x)];
     }
 
     public int GetNearestNodeIndex(Vector3 pos, int oldIndex, int maxJumpAllowed = int.MaxValue) {
@@ -429,8 +428,7 @@ public class Rail : MonoBehaviour {
         Vector3 b = p2 - p0;
         Vector3 c = 2f * p0 - 5f * p1 + 4f * p2 - p3;
         Vector3 d = -p0 + 3f * p1 - 3f * p2 + p3;
-        Vector3 pos = 0.5f * (a + (b * t) + (c * t * t) + (d * t * t * t));
-        return pos;
+        return 0.5f * (a + (b * t) + (c * t * t) + (d * t * t * t));
     }
 
     public Vector3 InterpolateBSplinePosition(float t, Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3) {
@@ -438,8 +436,7 @@ public class Rail : MonoBehaviour {
         float _3mt2t = 3*(1-t)*(1-t)*t;
         float _3mtt2 = 3*(1-t)*t*t;
         float t3 = t * t * t;
-        Vector3 pos = mt3 * p0 + _3mt2t * p1 + _3mtt2 * p2 + t3 * p3;
-        return pos;
+        return mt3 * p0 + _3mt2t * p1 + _3mtt2 * p2 + t3 * p3;
     }
 
     // returns the closest point to the focus point on the rail between two nodes
@@ -455,8 +452,7 @@ public class Rail : MonoBehaviour {
             return p2;
         }
         Vector3 closestVect = line * dot;
-        Vector3 closest = p1 + closestVect;
-        return closest;
+        return p1 + closestVect;
     }
     
     // returns the t value between i1 and i2

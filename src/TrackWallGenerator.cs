@@ -369,8 +369,7 @@ public class TrackWallGenerator
                     GetTrackEdgePointAtTrackIndex(ii, out var p1, out var p2, out var p3, out var p4);
 
                     // Lerping 2% toward the top keeps the strip just above the base line.
-                    var result = Vector3.Lerp(Vector3.Lerp(p3, p4, 0.02f), Vector3.Lerp(p1, p2, 0.02f), j);
-                    return result;
+                    return Vector3.Lerp(Vector3.Lerp(p3, p4, 0.02f), Vector3.Lerp(p1, p2, 0.02f), j);
                 }
                 UnitySingleton<TrackGenerator>.instance.AddSubdividedSurface(verts, uvs, tris, null, segmentLength, 3, GetGapOnlyEdge, (int ii, float j, float totalDistance) =>
                 {
@@ -426,8 +425,7 @@ public class TrackWallGenerator
                 {
                     GetTeleportEdgePointAtTrackIndex(ii, out var w1, out var w2, out var w3, out var w4);
 
-                    var result = Vector3.Lerp(Vector3.Lerp(w3, w4, 0.02f), Vector3.Lerp(w1, w2, 0.02f), j);
-                    return result;
+                    return Vector3.Lerp(Vector3.Lerp(w3, w4, 0.02f), Vector3.Lerp(w1, w2, 0.02f), j);
                 }, (int ii, float j, float totalDistance) =>
                 {
                     return new Vector2(Mathf.Lerp(0.5f, 1f, j), totalDistance);

@@ -144,8 +144,7 @@ namespace Peltatia
             // again.
             var randomCirclePos = Random.insideUnitSphere * randomRadiusTrackPercent * 10;
             randomCirclePos.y = 0;
-            Vector3 itemPos = trackCenter.position + randomCirclePos;
-            return itemPos;
+            return trackCenter.position + randomCirclePos;
             
 
         }

@@ -274,8 +274,7 @@ namespace Peltatia
             if (!avg.HasValue) return RespawnBehindLeader(vc);
 
             // Casting the global T to int truncates it, so 12.7 selects node 12.
-            PositionRotation track = TrackGenerator.instance.rail.GetPositionRotationAtIndex((int)TrackGenerator.instance.rail.GetClosestGlobalTOnLine(0, TrackGenerator.instance.rail.totalNodes - 1, avg.Value));
-            return track;
+            return TrackGenerator.instance.rail.GetPositionRotationAtIndex((int)TrackGenerator.instance.rail.GetClosestGlobalTOnLine(0, TrackGenerator.instance.rail.totalNodes - 1, avg.Value));
         }
 
 
