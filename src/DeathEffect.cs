@@ -27,14 +27,13 @@ public class DeathEffect : IListenToMainGameEvents
 	void DetermineColour()
 	{
 		// Both colours come from the same saturated player colour.
-		Color main = SaturateColour(_myVehicle.player.Color);
-		Color sub = SaturateColour(_myVehicle.player.Color);
+		Color colour = SaturateColour(_myVehicle.player.Color);
 
-		this.mainRenderer.material.color = main;
-		this.subRenderer.material.color = main;
+		this.mainRenderer.material.color = colour;
+		this.subRenderer.material.color = colour;
 
-		this.mainRenderer.material.SetColor("_EmissionColor", sub);
-		this.subRenderer.material.SetColor("_EmissionColor", sub); 
+		this.mainRenderer.material.SetColor("_EmissionColor", colour);
+		this.subRenderer.material.SetColor("_EmissionColor", colour); 
 	}
 
 	public Color SaturateColour(Color playerColor)
