@@ -414,8 +414,7 @@ public class XMBRow : NetworkBehaviour, IListenToLanguageChange
                 currentCategoryName = newCategoryName;
             }
             RectTransform rowItem = AddModifierRowItem(GameModifierTable.instance.rows[i], counterCategoryPreset, counter, groupCounter);
-            // The 128 here is the same step as CATEGORY_ITEM_HEIGHT.
-            rowItem.localPosition = new Vector2(0, -128 * counterCategoryPreset);
+            rowItem.localPosition = new Vector2(0, -CATEGORY_ITEM_HEIGHT * counterCategoryPreset);
             rowItem.ForceUpdateRectTransforms();
 
             ModifierColumn rowobj = AddModifierRow(row, counter);
