@@ -1506,12 +1506,12 @@ public class MessageInterpreter : IListenToMainGameEvents
         }
         if (player2 == -1)
         {
-            // Picks until the two players differ. With one enabled player, a random second pick
-            // never finishes.
+            // Picks until the two players differ. With one enabled player or none, the first pick
+            // stands.
             do
             {
                 player2 = UnityEngine.Random.Range(0, GameController.instance.playersEnabled.Length);
-            } while (player2 == player1);
+            } while (player2 == player1 && GameController.instance.playersEnabled.Length > 1);
         }
         else
         {

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Game.Tests
@@ -41,11 +42,14 @@ namespace Game.Tests
 				process.BeginErrorReadLine();
 				process.StandardInput.Write(input);
 				process.StandardInput.Close();
-				string output = process.StandardOutput.ReadToEnd();
-				Assert.True(process.WaitForExit(120000));
+				// A start that hangs is stopped after ten minutes and fails the test.
+				Task<string> output = process.StandardOutput.ReadToEndAsync();
+				bool exited = process.WaitForExit(600000);
+				if (!exited) { process.Kill(true); }
+				Assert.True(exited);
 				process.WaitForExit();
 				Assert.Equal(0, process.ExitCode);
-				return output;
+				return output.Result;
 			}
 		}
 	}

@@ -49,10 +49,11 @@ namespace Game.Tests
 		public void ViewersVotesThroughTheChatServerCountInTheVote()
 		{
 			string data = StartRunner.NewDataDir();
+			// At the menu, with no car in play, a viewer's swap is refused and the game goes on.
 			// Quick game; in round one voting and sky junk are switched on and a viewer drops junk.
 			// In the vote the player stays on the first choice; bob votes for the third and carol
 			// seconds him.
-			string output = StartRunner.Run(data, "chat arena\nsay alice: !PC help\nexpect /w alice --- PARTY GOLF BOT HELP\n"
+			string output = StartRunner.Run(data, "chat arena\nsay erin: !PC swap\n10\nsay alice: !PC help\nexpect /w alice --- PARTY GOLF BOT HELP\n"
 				+ "Return\n20\nReturn\n30\nReturn\n400\nset Voting = Majority\nset Vote Countdown = 10\nset Skyjunk = All\n"
 				+ "say dave: !PC junk 3\nshow\n3100\nReturn\n100\n" + Choices
 				+ "say bob: !PC vote 3\nsay carol: !PC second bob\n700\n" + Results);
