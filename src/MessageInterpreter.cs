@@ -582,12 +582,12 @@ public class MessageInterpreter : IListenToMainGameEvents
                     Macro m = GetMacro(word);
                     if (m != null)
                     {
-                        // The parse fields are not reset between messages, so a macro field that
-                        // is null leaves the value from an earlier parse in place. The checks
-                        // below pick the first non-null of category, row, categoryPreset,
-                        // modifier.
+                        // The checks below pick the first non-null of category, row,
+                        // categoryPreset, modifier; a field the macro leaves empty is null.
                         category = m.category;
                         row = m.row;
+                        categoryPreset = null;
+                        modifier = null;
                         if (m.catgoryPresetWrapper != null)
                         {
                             categoryPreset = m.catgoryPresetWrapper.preset;
