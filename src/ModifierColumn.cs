@@ -257,6 +257,8 @@ public class ModifierColumn : XMBColumn
 				{
 					bool allMatched = this.row.AllRandomModesMatch(this.randomMode);
 					this.row.SetSelectionsToRandomMode(this.randomMode, GameModifierRow.Changable.AtMenuOnly);
+					this.column.RemoveSliderValue();
+					this.column.categoryPresetColumn.ChangeToCustom();
 					MenuSoundHooks.instance.SelectCustomizeScreenOption(allMatched, false, false, true);
 					return true;
 				}
