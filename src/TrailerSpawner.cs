@@ -60,9 +60,8 @@ public class TrailerSpawner : MonoBehaviour
 
 	public void DetatchAll()
 	{
-		// Detatch removes entries from _trailers while this loop runs, so it skips every other
-		// trailer.
-		for (int i = 0; i < _trailers.Count; i++)
+		// Detatch removes entries from _trailers, so the loop runs from the last one back.
+		for (int i = _trailers.Count - 1; i >= 0; i--)
 		{
 			_trailers[i].Detatch();
 		}
