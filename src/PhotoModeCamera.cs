@@ -223,7 +223,7 @@ public class PhotoModeCamera : UnitySingleton<PhotoModeCamera> {
             if (Platform.MenuActionSet.Next.WasPressed || Input.GetKeyDown(KeyCode.F)) {
                 NextFrame();
             }
-            if (Input.GetKeyDown(KeyCode.F)) {
+            if (Input.GetKeyDown(KeyCode.G)) {
                 followMode = !followMode;
             }
 
