@@ -44,9 +44,9 @@ public class MSItemTrophy : ManyScreenItem
             progress.enabled = false;
         }
         
-        // Replaces the StreamingAssets part of the path with the Trophies image path, with the id
-        // padded to three digits, e.g. 7 becomes TROP007.PNG.
-        string path = Application.streamingAssetsPath.Replace("Assets/StreamingAssets", "Trophies/TROP" + ((int)trophyID).ToString("D3") + ".PNG");
+        // The Trophies folder stands two levels above StreamingAssets, with the id padded to three
+        // digits, e.g. 7 becomes TROP007.PNG.
+        string path = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(Application.streamingAssetsPath)), "Trophies", "TROP" + ((int)trophyID).ToString("D3") + ".PNG");
 
         Debug.Log(path);
 
