@@ -50,11 +50,11 @@ public class WorldModifierRoundRanking : GameModifier
 		}
 
 		/// <summary>
-		/// Reads from playerObjs rather than playersEnabled, so the index refers to that array.
+		/// The index refers to playersEnabled, as in Compare.
 		/// </summary>
 		public string Formatted(int playerIndex)
 		{
-			PlayerObj player = GameController.instance.playerObjs[playerIndex];
+			PlayerObj player = GameController.instance.playersEnabled[playerIndex];
 
 			return UnitySingleton<StatisticManager>.instance.Format(player.statistics, statisticToRank);
 		}
@@ -157,7 +157,7 @@ public class WorldModifierRoundRanking : GameModifier
 		shows.Clear();
 		for( int i = 0; i < GameController.instance.numPlayers; ++i )
 		{
-			shows.Add(false); // set all flags to false
+			shows.Add(true); // stays true while the player ties on every statistic so far
 		}
 
 		// The last statistic is skipped, and each flag is written to the next statistic's slot.
