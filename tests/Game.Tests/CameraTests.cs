@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Game.Tests
@@ -34,14 +35,18 @@ namespace Game.Tests
 		/// <summary>
 		/// In a paused round P opens photo mode, keypad Enter takes a photo into the data folder and
 		/// Backspace leaves it, back to the paused round: its time stands until Escape resumes it. A
-		/// second opening takes a photo too.
+		/// second opening takes a photo too. Aimed at the second car (T twice), F steps one frame
+		/// and the camera stays where it is; after G turns follow mode on, a step moves it with the car.
 		/// </summary>
 		[Fact]
 		public void PhotoModeOpensInThePauseTakesAPhotoAndLeavesToThePause()
 		{
 			string data = StartRunner.NewDataDir();
-			string output = StartRunner.Run(data, QuickMatch + "Escape\n5\nP\n10\nKeypadEnter\n10\nBackspace\n10\nP\n10\nKeypadEnter\n10\nBackspace\n10\nKeypadEnter\n2500\nshow\nEscape\n2500\nshow\n");
+			string output = StartRunner.Run(data, QuickMatch + "Escape\n5\nP\n10\nT\n5\nT\n5\ncamera\nF\n10\ncamera\nG\n5\nF\n10\ncamera\nKeypadEnter\n10\nBackspace\n10\nP\n10\nKeypadEnter\n10\nBackspace\n10\nKeypadEnter\n2500\nshow\nEscape\n2500\nshow\n");
 
+			string[] camera = output.Split('\n').Where(l => l.StartsWith("camera at")).ToArray();
+			Assert.Equal(camera[0], camera[1]);
+			Assert.NotEqual(camera[1], camera[2]);
 			Assert.NotEmpty(Directory.GetFiles(Path.Combine(data, "persistent"), "*.png"));
 			string left = output.Substring(output.LastIndexOf("took screenshot"));
 			Assert.NotEqual(output.IndexOf("took screenshot"), output.LastIndexOf("took screenshot"));

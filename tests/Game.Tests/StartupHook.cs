@@ -92,6 +92,7 @@ internal class StartupHook
 							Console.WriteLine("car " + car.player.playerNumber + " speed " + (int)Math.Round(car.rigidbody.velocity.magnitude) + " at " + (int)Math.Round(car.transform.position.y) + " laps " + car.player.statistics.laps.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 						}
 						break;
+					case "camera": Console.WriteLine("camera at " + UnitySingleton<PhotoModeCamera>.instance.transform.position); break;
 					default: return line;
 				}
 			}
